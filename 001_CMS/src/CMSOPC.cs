@@ -47,9 +47,9 @@ namespace CMS
         /// Read only for its licensekey table, and only after CheckLicenceFromCPU has confirmed
         /// that this schema exists.
         /// </summary>
-        public static string SQLnameInv = "inverteredge_v4_0_2";
+        public static string SQLnameInv = "inverteredge_v4_1_0";
         public static string Logpath = "";
-        public static string SQLpassword = "CHANGE_ME";
+        public static string SQLpassword = "YOUR_SQL_ROOT_PASSWORD";
 
         /// <summary>
         /// Base names; monthly tables append the year and month as yyyy_MM to realdata, processdata
@@ -138,6 +138,7 @@ namespace CMS
             MySQL.SQLname = SQLnameCMS;//检查mysql数据库的名字
             MySQL.Logpath = Logpath;//本项目的路径
             MySQL.SQLpassword = SQLpassword;
+            InverterEdgeV32.Program.logger = new MethodLibrary.Logger(Logpath);//EventPublish（核心）出错时写日志
             //检查有无重复kill进程
             Process[] processes = Process.GetProcesses();
             // For each running process, the list of processes whose name contains CMS is read
@@ -1057,7 +1058,7 @@ namespace CMS
                                 }
                             }
                             // The pause comes after the whole pass, not after each module.
-                            EventPublish.Delayms(ProScantime);//延时
+                            MethodLibrary.Delayms(ProScantime);//延时
                         }
                     }
 
@@ -1377,7 +1378,7 @@ namespace CMS
                                     }
                                 }
                             }
-                            EventPublish.Delayms(RealScantime);//延时
+                            MethodLibrary.Delayms(RealScantime);//延时
                         }
                     }
 

@@ -1,4 +1,3 @@
-using Capacitor_V2;
 using Dec;
 using MQTTnet;
 using MySqlConnector;
@@ -16,7 +15,7 @@ using System;
 using static InverterEdgeV32netcore.ComHigherInfo;
 using static InverterEdgeV32netcore.USSProtocol;
 using static InverterEdgeV32netcore.MethodLibrary;
-using static InverterEdgeV32.Program;
+using static InverterEdgeV32netcore.InverterEdgeV32.Program;
 using System.Net.Sockets;
 
 namespace InverterEdgeV32netcore

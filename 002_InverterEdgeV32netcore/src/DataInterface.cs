@@ -1,9 +1,4 @@
-using Capacitor_V2._1;
 using MQTTnet;
-using MQTTnet.Client;
-using MQTTnet.Client.Options;
-using MQTTnet.Client.Receiving;
-using MQTTnet.Client.Subscribing;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -92,7 +87,7 @@ namespace InverterEdgeV32netcore
                     }
                     else
                     {
-                        var factory = new MqttFactory();
+                        var factory = new MqttClientFactory();
                         // A new client is created on every call and overwrites the shared static
                         // one, so handlers and publishmessage act on the most recent client.
                         mqttClient = factory.CreateMqttClient();
@@ -115,7 +110,7 @@ namespace InverterEdgeV32netcore
    .WithTcpServer("203.0.113.10", 1883) // Set the MQTT broker address and port
                        .WithCredentials("admin", "<mqtt-password>") // Set the username and password for the server
                        .Build();
-                        mqttClient.UseConnectedHandler(async e =>
+                        mqttClient.ConnectedAsync += async e =>
                         {
                             InverterEdgeV32.Program.logger.WriteLog("Connected successfully to MQTT broker.");
                             //订阅topic后也就是主题后服务器才会返回数据
@@ -128,13 +123,13 @@ namespace InverterEdgeV32netcore
                             // below.
                             publishmessage(data);
                             Console.WriteLine("Subscribed to 'realdata_mm' and 'SLM' topics.");
-                        });
-                        mqttClient.UseDisconnectedHandler(async e =>
+                        };
+                        mqttClient.DisconnectedAsync += async e =>
                         {
                             Console.WriteLine("Disconnected from MQTT broker.");
-                        });
+                        };
 
-                        mqttClient.UseApplicationMessageReceivedHandler(async e =>
+                        mqttClient.ApplicationMessageReceivedAsync += async e =>
                         {
                             //处理接收到的消息
                             var topic = e.ApplicationMessage.Topic;
@@ -189,7 +184,7 @@ namespace InverterEdgeV32netcore
                             // topic it arrived on.
                             string[] peyload=contentlist.ToArray(typeof(string)) as string[];
                             await PublishMessageAsync(mqttClient, topic, peyload);
-                        });
+                        };
 
                         await mqttClient.ConnectAsync(options);
                     }
@@ -231,7 +226,7 @@ namespace InverterEdgeV32netcore
                 var message = new MqttApplicationMessage
                 {
                     Topic = PublishTopic,
-                    Payload = Encoding.UTF8.GetBytes(MessageSend),
+                    Payload = new System.Buffers.ReadOnlySequence<byte>(Encoding.UTF8.GetBytes(MessageSend)),
                     QualityOfServiceLevel = MQTTnet.Protocol.MqttQualityOfServiceLevel.AtLeastOnce,
                     Retain = false,
                 };

@@ -9,12 +9,12 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using InverterEdgeV32;
-using static MethodLibrary.MethodLibrary;
+using static InverterEdgeV32netcore.InverterEdgeV32;
+using static InverterEdgeV32netcore.MethodLibrary;
 
 namespace InverterEdgeV32netcore
 {
-    class EventPublish
+    public class EventPublish
     {
         /// <summary>
         ///接受obj并解析传到对应数据库存储

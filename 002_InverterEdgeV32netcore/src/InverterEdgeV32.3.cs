@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.Linq;
-using static MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 
 namespace InverterEdgeV32netcore
 {

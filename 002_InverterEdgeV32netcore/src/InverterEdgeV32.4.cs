@@ -7,13 +7,13 @@ using static InverterEdgeV32netcore.InverterEdgeV32.Program;
 
 namespace InverterEdgeV32netcore
 {
-    public class InverterEdgeV32
+    public partial class InverterEdgeV32
     {
-        public class Program
+        public partial class Program
         {
-            public static MethodLibrary.Logger logger;
-            public static string[,] faultParameterNo ;
-            public static string[,] alarmParameterNo ;
+            //public static MethodLibrary.Logger logger;
+            //public static string[,] faultParameterNo ;
+            //public static string[,] alarmParameterNo ;
 
             /// <summary>
             /// 读取最后故障码

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using Microsoft.VisualBasic;
 using System.Collections;
-using Microsoft.EntityFrameworkCore;
 using Opc.Ua.Client;
 using Opc.Ua;
 using Opc.Ua.Configuration;
@@ -295,7 +294,7 @@ namespace InverterEdgeV32netcore
                         logger.WriteLog(ex.ToString() + "辅助线程1错误");
                         // The event is also set after an error, so a failed pass does not leave
                         // the user-defined reader threads blocked for good.
-                        Thread.Sleep(5000);
+                        System.Threading.Thread.Sleep(5000);
                         envent.Set();
                     }
 

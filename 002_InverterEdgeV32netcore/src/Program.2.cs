@@ -11,33 +11,33 @@ namespace InverterEdgeV32netcore
     {
         public partial class Program
         {
-            public static MethodLibrary.Logger logger;//日志对象
-            public static string SQLname;
-            public static bool V41 = false;
-            public static string SQLCurrentRecord;
-            public static string SQLeventidinfo;
-            public static string SQLFaultsolution;
-            public static string SQLFaultsolutionen;
-            /// <summary>
-            /// Trace2参数值
-            /// </summary>
-            public static string[] inverterTrace2SettingParameterValue;
-            /// <summary>
-            /// Trace2参数下标
-            /// </summary>
-            public static string[,] inverterTrace2SettingParameterNo;
-            /// <summary>
-            /// Trace2信号源参数下标
-            /// </summary>
-            public static string[,] inverterTrace1SettingSignalParameterNo;
-            /// <summary>
-            /// Trace2故障触发MM参数下标
-            /// </summary>
-            public static string[,] inverterTrace2FaultTriggerMMParameterNo;
-            /// <summary>
-            /// Trace2信号记录参数下标
-            /// </summary>
-            public static string[] inverterTrace2RecordParameterNo;
+            //public static MethodLibrary.Logger logger;//日志对象
+            //public static string SQLname;
+            //public static bool V41 = false;
+            //public static string SQLCurrentRecord;
+            //public static string SQLeventidinfo;
+            //public static string SQLFaultsolution;
+            //public static string SQLFaultsolutionen;
+            ///// <summary>
+            ///// Trace2参数值
+            ///// </summary>
+            //public static string[] inverterTrace2SettingParameterValue;
+            ///// <summary>
+            ///// Trace2参数下标
+            ///// </summary>
+            //public static string[,] inverterTrace2SettingParameterNo;
+            ///// <summary>
+            ///// Trace2信号源参数下标
+            ///// </summary>
+            //public static string[,] inverterTrace1SettingSignalParameterNo;
+            ///// <summary>
+            ///// Trace2故障触发MM参数下标
+            ///// </summary>
+            //public static string[,] inverterTrace2FaultTriggerMMParameterNo;
+            ///// <summary>
+            ///// Trace2信号记录参数下标
+            ///// </summary>
+            //public static string[] inverterTrace2RecordParameterNo;
             /// <summary>
             /// Trace2开始配置(可不停机配置)
             /// </summary>

@@ -1,9 +1,7 @@
-using Capacitor_V2;
 using InverterEdgeV32netcore;
-using MethodLibrary;
+using static InverterEdgeV32netcore.MethodLibrary;
 using System.Collections;
 using System.Text.RegularExpressions;
-using static MethodLibrary.NPOIHelper;
 namespace InverterEdgeV32netcore
 {
     public partial class InverterEdgeV32

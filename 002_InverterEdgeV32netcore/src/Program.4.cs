@@ -1,5 +1,4 @@
-using MethodLibrary;
-using MQTT2;
+using static InverterEdgeV32netcore.MethodLibrary;
 using MySql.Data.MySqlClient;
 using Newtonsoft.Json;
 using Opc.Ua;

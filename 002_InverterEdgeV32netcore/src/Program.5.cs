@@ -4,22 +4,15 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Linq;
 using System.Collections;
-using S7.Net;
-using AesSetting;
-using AlibabaCloud.SDK.Dysmsapi20170525;
-using Tea.Models;
-using MethodLibrary;
 using MySqlX.XDevAPI.Relational;
 using System.Diagnostics;
-using EventPublish;
-using static MethodLibrary.MethodLibrary;
+using static InverterEdgeV32netcore.EventPublish;
+using static InverterEdgeV32netcore.MethodLibrary;
 using OpcUaHelper;
 using System.Collections.Generic;
 using System.Dynamic;
-using TimeCalculator;
 using NPOI.Util;
 using Newtonsoft.Json;
-using Capacitor_V2;
 using InverterEdgeV32netcore;
 using System.Net.Sockets;
 
@@ -49,7 +42,7 @@ namespace InverterEdgeV32netcore
                     // entries are row positions in IT as first read, before any rows are removed.
                     if(Deviceinfo[0][0].OfflineNO.Count != 0)   //有设备断连，删除base表中对应的设备基础数据
                     {
-                        EventPublish.DataToProtocolStruct dataToProtocolStruct= new EventPublish.DataToProtocolStruct();
+                        EventPublish.DataToProtocolStruct dataToProtocolStruct1= new EventPublish.DataToProtocolStruct();
                         ArrayList ListofProtocol = new ArrayList();
 
                         for (int DCMNo = 0; DCMNo < Deviceinfo[0][0].OfflineNO.Count; DCMNo++)
@@ -98,11 +91,11 @@ namespace InverterEdgeV32netcore
                                     }
                                     if(!isrepeat)
                                     {
-                                        dataToProtocolStruct.SQLname = SQLname;
-                                        dataToProtocolStruct.SQLTableName = SQLAsset;
-                                        dataToProtocolStruct.DatatoMySQL=ListofProtocol;
-                                        dataToProtocolStruct.Update = false;
-                                        EventPublish.DataToProtocols(dataToProtocolStruct);
+                                        dataToProtocolStruct1.SQLname = SQLname;
+                                        dataToProtocolStruct1.SQLTableName = SQLAsset;
+                                        dataToProtocolStruct1.DatatoMySQL=ListofProtocol;
+                                        dataToProtocolStruct1.Update = false;
+                                        EventPublish.DataToProtocols(dataToProtocolStruct1);
                                     }
                                     // ListofProtocol is reused for every drive name and must be
                                     // emptied before the next one. Otherwise the fields would pile

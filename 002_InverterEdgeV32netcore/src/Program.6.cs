@@ -16,13 +16,13 @@ using InverterEdgeV32netcore;
 
 namespace InverterEdgeV32netcore
 {
-    public class InverterEdgeV32
+    public partial class InverterEdgeV32
     {
         #region 逆变器数据定义
         #region 逆变器定义
-        public class Program
+        public partial class Program
         {
-            public static MethodLibrary.Logger logger;
+            //public static MethodLibrary.Logger logger;
 
             //判断特性1
             public static List<string> Assetisrepeat(List<string> config, List<string> aesset)

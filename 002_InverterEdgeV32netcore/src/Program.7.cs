@@ -1,4 +1,3 @@
-using Capacitor_V2._1;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -292,7 +291,7 @@ namespace InverterEdgeV32netcore
                                                     tp4[0].ParameterNo = "4700";
                                                     tp4[0].ParameterDataType = "i16";
                                                     MethodLibrary.ReadWriteResult rc11 = MethodLibrary.WriteInverterParameterwithIndexbyS7(threadParameters1[j].Client, tp4);
-                                                    Thread.Sleep(Delay);
+                                                    System.Threading.Thread.Sleep(Delay);
                                                 }
                                                 else
                                                 {
@@ -373,7 +372,7 @@ namespace InverterEdgeV32netcore
                                                     {
                                                         if (Convert.ToSingle(Vdc) > 500)
                                                         {
-                                                            Thread.Sleep(1000);
+                                                            System.Threading.Thread.Sleep(1000);
                                                             ActiveTrace_Flag1 = Trace1Active(threadParameters1[j].Client, Convert.ToInt16(threadParameters1[0].trace1.TraceInverterNo[Program.Auxnumber[j]]), threadParameters1[0].trace1.VectorType[Program.Auxnumber[j]].ToString(), threadParameters1[0].VectorName, threadParameters1[0].HostIP);//
                                                             logger.WriteLog("更改了电容trace，主线程激活trace" + ActiveTrace_Flag1.ToString());
                                                         }
@@ -383,7 +382,7 @@ namespace InverterEdgeV32netcore
                                                         logger.WriteLog("主线程trace的状态：" + rc11.Readresult[0] + "," + threadParameters1[j].VectorName + "," + threadParameters1[j].HostIP + "," + Program.Auxnumber[j].ToString() + ",电压" + Vdc);
                                                         if (Convert.ToSingle(Vdc) > 500)
                                                         {
-                                                            Thread.Sleep(5000);
+                                                            System.Threading.Thread.Sleep(5000);
                                                             ActiveTrace_Flag1 = Trace1Active(threadParameters1[j].Client, Convert.ToInt16(threadParameters1[0].trace1.TraceInverterNo[Program.Auxnumber[j]]), threadParameters1[0].trace1.VectorType[Program.Auxnumber[j]].ToString(), threadParameters1[0].VectorName, threadParameters1[0].HostIP);//
                                                             logger.WriteLog("主线程激活trace" + ActiveTrace_Flag1.ToString());
                                                         }

@@ -139,6 +139,7 @@ namespace InverterEdgeV32netcore
                 }
 
                 MySQL.Logpath = LogPath;
+                MySQL.SQLname = SQLname;
           
                  MySQL.SQLpassword = "YOUR_SQL_PASSWORD";
                  MySQL.SQLrootPassword = "YOUR_SQL_ROOT_PASSWORD";

@@ -5,12 +5,13 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Threading;
-using static MethodLibrary.MethodLib;
+using static InverterEdgeV32netcore.MethodLibrary;
 using System.Text.RegularExpressions;
 using System.Diagnostics;
-using EventPublish;
-using static InverterEdgeV32.Program;
-using MethodLibrary;
+using static InverterEdgeV32netcore.EventPublish;
+using static InverterEdgeV32netcore.InverterEdgeV32.Program;
+using MethodLib = InverterEdgeV32netcore.MethodLibrary;
+using static InverterEdgeV32netcore.USSProtocol;
 
 namespace InverterEdgeV32netcore
 {
@@ -507,11 +508,8 @@ namespace InverterEdgeV32netcore
                 if (anotherdata[0].ToString() == "2")
                 {
                     fixdatasql[12] = ((Convert.ToSingle(fixdatasql[12].ToString())) * (Convert.ToSingle(anotherdata[2])) / 100.0f).ToString("0.00");
-                    // Indices 15 and 16 are multiplied by anotherdata[0], which is always 2 in
-                    // this branch, so they are simply doubled; the other indices use
-                    // anotherdata[2] to anotherdata[4].
-                    fixdatasql[15] = ((Convert.ToSingle(fixdatasql[15].ToString())) * (Convert.ToSingle(anotherdata[0])) / 100.0f).ToString("0.00");
-                    fixdatasql[16] = ((Convert.ToSingle(fixdatasql[16].ToString())) * (Convert.ToSingle(anotherdata[0])) / 100.0f).ToString("0.00");
+                    fixdatasql[15] = ((Convert.ToSingle(fixdatasql[15].ToString())) * (Convert.ToSingle(anotherdata[1])) / 100.0f).ToString("0.00");
+                    fixdatasql[16] = ((Convert.ToSingle(fixdatasql[16].ToString())) * (Convert.ToSingle(anotherdata[1])) / 100.0f).ToString("0.00");
                     fixdatasql[17] = ((Convert.ToSingle(fixdatasql[17].ToString())) * (Convert.ToSingle(anotherdata[4])) / 100.0f).ToString("0.00");
                     fixdatasql[18] = ((Convert.ToSingle(fixdatasql[18].ToString())) * (Convert.ToSingle(anotherdata[4])) / 100.0f).ToString("0.00");
                     fixdatasql[19] = ((Convert.ToSingle(fixdatasql[19].ToString())) * (Convert.ToSingle(anotherdata[3])) / 100.0f).ToString("0.00");
@@ -610,8 +608,6 @@ namespace InverterEdgeV32netcore
                     bool lastplc = false;//最近一次故障由PLC复位是false
                     bool lastnotchange = false;//最近30个故障历史没有更改
                     string lastr2, lastaction, lastAlarm, lastAlarmtime;
-                    // The device-name literal ends with a space before its closing quote, so this
-                    // filter only matches stored names that carry a trailing space.
                     DataRow[] result = dslastfault.Select("设备名称 = '" + faultdata[inverternum].DeviceName?.Replace("'", "''") + " ' and 变频器名称 = '" + faultdata[inverternum].InverterName?.Replace("'", "''") + "'");
                     if (result.Count() != 0)
                     {
@@ -1019,9 +1015,7 @@ namespace InverterEdgeV32netcore
                                     string writeresult = usscs[i].USSpro.WriteParameters(writelist[k].ToString(), writelist2[k].ToString(), writelist3[k].ToString());
                                     if (writeresult == "1")//写出成功
                                     {
-                                        // The column name carries a trailing space, "写入 ", and
-                                        // this exact string is passed as the column name.
-                                        MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入 ", wid[k].ToString(), "0");
+                                        MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入", wid[k].ToString(), "0");
                                         MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入成功", wid[k].ToString(), "1");
                                     }
                                     else
@@ -1032,13 +1026,13 @@ namespace InverterEdgeV32netcore
                                         string readv = usscs[i].USSpro.ReadSingleParameter(writelist[k].ToString(), "1", writelist2[k].ToString());
                                         if (readv == writelist3[k].ToString())//读取判断
                                         {
-                                            MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入 ", wid[k].ToString(), "0");
+                                            MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入", wid[k].ToString(), "0");
                                             MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入成功", wid[k].ToString(), "1");
                                         }
                                         else
                                         {
                                             logger.WriteLog("写出参数失败，参数信息:" + writeresult + "--" + writelist[k].ToString() + "--" + writelist2[k].ToString() + "--" + writelist3[k]);
-                                            MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入 ", wid[k].ToString(), "1");
+                                            MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入", wid[k].ToString(), "1");
                                             MySQL.UpdateLifeDays(SQLname, SQLParameters, "写入成功", wid[k].ToString(), "0");
                                             MySQL.UpdateLifeDays(SQLname, SQLParameters, "参数值", wid[k].ToString(), "Error");
                                         }

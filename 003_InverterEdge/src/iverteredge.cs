@@ -491,7 +491,7 @@ namespace InverterEdge部署
             {
 
 
-                string password = "YOUR_ROOT_PASSWORD";
+                string password = "YOUR_SQL_ROOT_PASSWORD";
                 MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection("server=localhost;port=3306;user=root;password='" + password + "'; database='" + SQLname + "';");
                 try
                 {
@@ -811,7 +811,7 @@ namespace InverterEdge部署
             {
 
 
-                string password = "YOUR_ROOT_PASSWORD";
+                string password = "YOUR_SQL_ROOT_PASSWORD";
                 MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection("server=localhost;port=3306;user=root;password='" + password + "'; database='" + SQLname + "';");
                 try
                 {
@@ -1127,7 +1127,7 @@ namespace InverterEdge部署
             {
 
 
-                string password = "YOUR_ROOT_PASSWORD";
+                string password = "YOUR_SQL_ROOT_PASSWORD";
                 MySql.Data.MySqlClient.MySqlConnection conn = new MySql.Data.MySqlClient.MySqlConnection("server=localhost;port=3306;user=root;password='" + password + "'; database='" + SQLname + "';");
                 try
                 {
@@ -1193,15 +1193,15 @@ namespace InverterEdge部署
                 Console.ReadKey();
             }
             // These two version strings are fixed and feed only schema and dump file names, e.g.
-            // capacitor_v2_0 and capacitor_v2_0.sql, motoredge_v2 and motoredge_v2.sql.
+            // capacitor_v2_0 and capacitor_v2_0.sql, motoredge_v1 and motoredge_v1.sql.
             string Version_capacitor = "2_0";
-            string version_motoredge = "2";
+            string version_motoredge = "1";
             // ApplicationBase ends with a directory separator, so subfolder names such as
             // 02_InverterEdge are appended directly.
             string currentDirectory = AppDomain.CurrentDomain.SetupInformation.ApplicationBase;
 
             // 获取程序目录下的文件，并存储文件名到列表中
-            IEnumerable<string> fileNames = Directory.GetFiles(currentDirectory + "\\02_InverterEdge")
+            IEnumerable<string> fileNames = Directory.GetFiles(Path.Combine(currentDirectory, "02_InverterEdge"))
                 .Select(filePath => Path.GetFileName(filePath))
                 .Where(fileName => fileName.Contains("InverterEdge") && !fileName.Contains("结束"));
             // Only the last matching file name is kept, in whatever order GetFiles returns. With
@@ -1221,14 +1221,14 @@ namespace InverterEdge部署
 
             // For this folder and for 05_CMS the filter is a plain substring test on the name, and
             // again the last match wins.
-            fileNames = Directory.GetFiles(currentDirectory + "\\01_AnalyzingMyDrive")
+            fileNames = Directory.GetFiles(Path.Combine(currentDirectory, "01_AnalyzingMyDrive"))
                .Select(filePath => Path.GetFileName(filePath))
                .Where(fileName => fileName.Contains("AnalyzingMyDrive"));
             foreach (var item in fileNames)
             {
                 AnylyzVersion = item;
             }
-            fileNames = Directory.GetFiles(currentDirectory + "\\05_CMS")
+            fileNames = Directory.GetFiles(Path.Combine(currentDirectory, "05_CMS"))
                   .Select(filePath => Path.GetFileName(filePath))
                  .Where(fileName => fileName.Contains("CMS"));
             foreach (var item in fileNames)
@@ -1249,10 +1249,10 @@ namespace InverterEdge部署
             // These static fields are the shared state read by CreateRequiredShortcuts, the nested
             // classes, the scheduled tasks and the launches, so they must be set before any of
             // those run.
-            InverterEdgeStart = currentDirectory + "02_InverterEdge\\" + InverterEdgeversion;
-            AnalyzingMyDrive = currentDirectory + "01_AnalyzingMyDrive\\" + AnylyzVersion;
-            CMS = currentDirectory + "05_CMS\\" + cmsVersion;
-            Web = currentDirectory + "03_Web\\" + WebVersion;
+            InverterEdgeStart = Path.Combine(currentDirectory, "02_InverterEdge", InverterEdgeversion);
+            AnalyzingMyDrive = Path.Combine(currentDirectory, "01_AnalyzingMyDrive", AnylyzVersion);
+            CMS = Path.Combine(currentDirectory, "05_CMS", cmsVersion);
+            Web = Path.Combine(currentDirectory, "03_Web", WebVersion);
             Productline = currentDirectory + "07_ProductLineWeb";
             // Any Chinese culture, such as zh-CN or zh-TW, yields 'zh' and selects the Chinese
             // licence and messages; every other culture gets English.
@@ -1261,11 +1261,11 @@ namespace InverterEdge部署
             string filePath = "";
             if (isoLanguageCode == "zh")
             {
-                filePath = currentDirectory + "08_Other\\read_cn.txt";
+                filePath = Path.Combine(currentDirectory, "08_Other", "read_cn.txt");
             }
             else
             {
-                filePath = currentDirectory + "08_Other\\read_en.txt";
+                filePath = Path.Combine(currentDirectory, "08_Other", "read_en.txt");
             }
             try
             {
@@ -1408,10 +1408,10 @@ namespace InverterEdge部署
                 // A write failure is only printed, and installation continues without create.txt.
                 Console.WriteLine("发生错误: " + ex.Message);
             }
-            string encryptedFile = currentDirectory + "04_MySQL\\bin\\encrypted_file.sql";
-            // The decrypted dump goes into the Windows System32 folder, which needs an elevated
-            // process, and it is deleted right after its import.
-            string decryptedFile = "C:\\Windows\\System32\\inverteredge.sql";
+            string encryptedFile = Path.Combine(currentDirectory, "04_MySQL", "bin", "encrypted_file.sql");
+            // The decrypted dump goes into the installer's own folder, and it is deleted right after
+            // its import.
+            string decryptedFile = Path.Combine(currentDirectory, "inverteredge.sql");
             string key = "YOUR_16_CHAR_KEY";
             // Must run before the import commands, which read the decrypted file.
             DecryptFile(encryptedFile, decryptedFile, key);
@@ -1436,22 +1436,22 @@ namespace InverterEdge部署
                 // Each bundled installer runs to completion before the next one starts, so
                 // install.bat runs after the redistributable and the mysql calls run after
                 // install.bat.
-                Process mySQl = Process.Start(currentDirectory + "\\04_MySQL\\redist.exe");
-                mySQl.WaitForInputIdle();
+                Process mySQl = Process.Start(Path.Combine(currentDirectory, "04_MySQL", "redist.exe"));
+                if (OperatingSystem.IsWindows()) mySQl.WaitForInputIdle();
                 mySQl.WaitForExit();
                 mySQl.Close();
 
                 // IIS.bat, dotnet.exe and install.bat are started through the shell and awaited in
                 // turn; a missing file throws, and the outer catch ends the installation.
-                Process iisProcess = Process.Start(currentDirectory + "08_Other\\IIS.bat");
+                Process iisProcess = Process.Start(Path.Combine(currentDirectory, "08_Other", "IIS.bat"));
 
                 iisProcess.WaitForExit();
                 iisProcess.Close();
-                Process Dotn = Process.Start(currentDirectory + "08_Other\\dotnet.exe");
+                Process Dotn = Process.Start(Path.Combine(currentDirectory, "08_Other", "dotnet.exe"));
                 Dotn.WaitForExit();
                 Dotn.Close();
 
-                Process my_install = Process.Start(currentDirectory + "04_MySQL\\install.bat");
+                Process my_install = Process.Start(Path.Combine(currentDirectory, "04_MySQL", "install.bat"));
                 my_install.WaitForExit();
                 my_install.Close();
                 if (isoLanguageCode == "zh")
@@ -1468,17 +1468,17 @@ namespace InverterEdge部署
                 // This first call logs in as root with no password and sets a root password with
                 // the mysql_native_password plugin; every later call supplies that password with
                 // -p.
-                CMD("cd 04_MySQL/bin\r\nmysql -u root -e \"ALTER USER 'root'@'localhost' IDENTIFIED WITH mysql_native_password BY 'YOUR_ROOT_PASSWORD'\"");
+                CMD("cd 04_MySQL/bin\r\nmysql -u root -e \"ALTER USER 'root'@'localhost' IDENTIFIED WITH mysql_native_password BY 'YOUR_SQL_ROOT_PASSWORD'\"");
                 // Runs create.txt to make the four schemas, which the imports below need.
-                CMD("cd 04_MySQL/bin\r\n" + $"mysql -uroot -pYOUR_ROOT_PASSWORD<create.txt");
+                CMD("cd 04_MySQL/bin\r\n" + $"mysql -uroot -pYOUR_SQL_ROOT_PASSWORD<create.txt");
                 // Each dump is fed into its schema by input redirection, e.g. capacitor_v2_0.sql
                 // into capacitor_v2_0.
-                CMD("cd 04_MySQL/bin\r\nmysql -uroot -pYOUR_ROOT_PASSWORD capacitor_v" + Version_capacitor + "<capacitor_v" + Version_capacitor + ".sql");
-                CMD("cd 04_MySQL/bin\r\n" + $"mysql -uroot -pYOUR_ROOT_PASSWORD invedgeproductlines<invedgeproductlines.sql");
-                CMD("cd 04_MySQL/bin\r\nmysql -uroot -pYOUR_ROOT_PASSWORD motoredge_v" + version_motoredge + "<motoredge_v" + version_motoredge + ".sql");
+                CMD("cd 04_MySQL/bin\r\nmysql -uroot -pYOUR_SQL_ROOT_PASSWORD capacitor_v" + Version_capacitor + "<capacitor_v" + Version_capacitor + ".sql");
+                CMD("cd 04_MySQL/bin\r\n" + $"mysql -uroot -pYOUR_SQL_ROOT_PASSWORD invedgeproductlines<invedgeproductlines.sql");
+                CMD("cd 04_MySQL/bin\r\nmysql -uroot -pYOUR_SQL_ROOT_PASSWORD motoredge_v" + version_motoredge + "<motoredge_v" + version_motoredge + ".sql");
                 // Imports the dump decrypted earlier into the versioned schema, e.g.
                 // inverteredge_v1_2_3.
-                CMD("cd 04_MySQL/bin\r\nmysql -uroot -pYOUR_ROOT_PASSWORD inverteredge_v" + inveredgeSQLVersion + "<C:\\Windows\\System32\\inverteredge.sql");
+                CMD("cd 04_MySQL/bin\r\nmysql -uroot -pYOUR_SQL_ROOT_PASSWORD inverteredge_v" + inveredgeSQLVersion + "<" + decryptedFile);
                 // The decrypted dump is removed once its import call has returned.
                 File.Delete(decryptedFile);
                 if (isoLanguageCode == "zh")
@@ -1491,7 +1491,7 @@ namespace InverterEdge部署
                 }
                 // 设置你的 MySQL 服务器连接信息
                 string mySqlUsername = "root"; // 管理员权限的 MySQL 用户名
-                string mySqlPassword = "YOUR_ROOT_PASSWORD"; // 管理员权限的 MySQL 用户密码
+                string mySqlPassword = "YOUR_SQL_ROOT_PASSWORD"; // 管理员权限的 MySQL 用户密码
 
                 // 需要添加的新 MySQL 用户信息
                 string newDBName = "inverteredge";
@@ -1908,7 +1908,7 @@ namespace InverterEdge部署
         {
             // 开始新增 MySQL 用户
             string server = "localhost";
-            string password1 = "YOUR_ROOT_PASSWORD";
+            string password1 = "YOUR_SQL_ROOT_PASSWORD";
             string database1 = "inverteredge";
             // Opening fails unless a database named inverteredge already exists on the local
             // server.

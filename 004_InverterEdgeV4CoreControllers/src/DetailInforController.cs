@@ -175,7 +175,7 @@ namespace InverterEdgeV4Core.Controllers
             String[] TempName = axisName.Split(':');
             string commName = TempName[0];
             string slaveName = TempName[1];
-            sqlStr = "SELECT id,recordname,variablename,minvalue,maxvalue,unit,devicetype FROM gaugeboardconfig WHERE isactive = 1";
+            sqlStr = "SELECT id,recordname,variablename,minvalue,`maxvalue`,unit,devicetype FROM gaugeboardconfig WHERE isactive = 1";
             MySqlConnection myConn = new MySqlConnection(connStr);
 
             try

@@ -1,0 +1,156 @@
+using System.Collections.Concurrent;
+using System.Data;
+using InverterEdgeV32netcore;
+using MySqlConnector;
+using Xunit;
+using Core = InverterEdgeV32netcore.InverterEdgeV32.Program;
+using static InverterEdgeV32netcore.USSProtocol;
+
+/// <summary>
+/// USS drives behind the licence check: the rows of inverterconfigfilter with a host:port address go to
+/// USS.USSMain as ThreadMain hands them over; the drives are PNUSS stand-ins preset here. USSMain runs once
+/// per test run (its polling threads never end); the core tests and the web test share it.
+/// </summary>
+static class Uss
+{
+    public static ConcurrentDictionary<(int No, int Index), string> D1, D2;
+    static readonly Lazy<bool> run = new(Start0);
+    public static void Start() => _ = run.Value;
+
+    static bool Start0()
+    {
+        // the settings ThreadMain makes before the licence check (Linux)
+        Core.SQLname = MySQL.SQLname = "inverteredge_v4_1_0";
+        Core.LogPath = MethodLibrary.MethodLibLogpath = MySQL.Logpath = "/mnt/InverterEdge/20_log";
+        Core.logger = new MethodLibrary.Logger(Core.LogPath);
+        (MySQL.user, MySQL.SQLhost, MySQL.SQLpassword) = ("root", "datamysql", "YOUR_SQL_ROOT_PASSWORD");
+        foreach (var t in new[] { "inverterconfigfilter", "assetrecord", "inverterparameter", "inforecord", "faultrecord", "parametersetting" })
+            Sql($"DELETE FROM {t} WHERE 设备名称 LIKE 'ussdev%'");
+        (D1, D2) = (Drive(17101), Drive(17102));
+        // the last fault seen before (7850, fault case 1): only the newer cases are read again
+        MySQL.WriteInverterDataToMysql(Core.SQLname, "inforecord", new System.Collections.ArrayList { "ussdev1", "ussinv1", "-", "7850", "500", "8", "0", "0", "0", "0", "0", "0", "0" });
+        // ussdev9: no drive at its gateway address
+        foreach (var (dev, port, inv) in new[] { ("ussdev1", 17101, "ussinv1"), ("ussdev2", 17102, "ussinv2"), ("ussdev9", 17109, "ussinv9") })
+            Sql("INSERT INTO inverterconfigfilter (设备名称, 设备类型, IP地址, 控制单元名称, 逆变器1名称, UpdateFlag) VALUES (@p0, 'G120', @p1, 'usscu', @p2, '0')", dev, "127.0.0.1:" + port, inv);
+        Core.CreatNewAllTableOneYear();
+        DataTable config = MySQL.ReadDataFromSQL(Core.SQLname, Core.SQLInverterConfigKey), uss = config.Clone();
+        foreach (DataRow r in config.Rows)
+            if (r[0].ToString().StartsWith("ussdev")) uss.Rows.Add(r.ItemArray);
+        USS.USSMain(uss);
+        return true;
+    }
+
+    static ConcurrentDictionary<(int No, int Index), string> Drive(int port)
+    {
+        var d = PNUSS.AddDrive("127.0.0.1", port);
+        foreach (var (no, ix, v) in new (int, int, string)[] {
+            (203, 0, "114"), (300, 0, "1"), (964, 1, "6213"), (964, 2, "4"), (964, 3, "12"), (964, 4, "3456"), (964, 6, "1304"), // assets
+            (505, 0, "2"), (2000, 0, "1500"), (2002, 0, "10"), (1084, 0, "50"),            // p0505 = 2: limits in % of the references
+            (945, 0, "7860"), (949, 0, "1"), (948, 0, "1000"), (2130, 0, "9"), (2109, 0, "61000"), (2136, 0, "9"), // fault case 0, 1 min long
+            (945, 8, "7850"), (948, 8, "500"), (2130, 8, "8"), (945, 16, "7840"), (948, 16, "500"), (2130, 16, "7"), // cases 1, 2
+            (2114, 0, "5000"), (2114, 1, "10"),                                             // drive clock
+            (2, 0, "41"), (68, 0, "40"), (207, 0, "20"), (1082, 0, "1500") })
+            d[(no, ix)] = v;
+        return d;
+    }
+
+    public static void Sql(string sql, params object[] values) => WebHostFixture.Sql(sql, values);
+
+    /// <summary>The rows (SELECT *) of table where where holds.</summary>
+    public static List<string[]> Rows(string table, string where, params object[] values)
+    {
+        using var conn = new MySqlConnection(WebHostFixture.ConnStr);
+        conn.Open();
+        using var cmd = new MySqlCommand($"SELECT * FROM {table} WHERE {where}", conn);
+        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
+        using var r = cmd.ExecuteReader();
+        var rows = new List<string[]>();
+        while (r.Read()) rows.Add(Enumerable.Range(0, r.FieldCount).Select(i => r[i].ToString()).ToArray());
+        return rows;
+    }
+
+    public static string[] Row(string table, string where, params object[] values) => Rows(table, where, values).FirstOrDefault();
+
+    /// <summary>Waits up to 20 s for the row that the polling threads make.</summary>
+    public static string[] WaitRow(string table, string where, params object[] values)
+    {
+        for (int i = 0; i < 100; i++, Thread.Sleep(200))
+            if (Row(table, where, values) is string[] row) return row;
+        return null;
+    }
+}
+
+[Collection("core")]
+public class CoreUssTests
+{
+    public CoreUssTests() => Uss.Start();
+
+    [Fact]
+    public void DrivesThatConnectGetAssetRows()
+    {
+        string[] a = Uss.Row("assetrecord", "设备名称 = 'ussdev1'");
+        Assert.Equal(new[] { "ussinv1", "127.0.0.1", "usscu", "G120MM", "CU240E-2", "PM240 (SINAMICS G120/S120)", "异步电机" },
+            new[] { a[2], a[4], a[5], a[7], a[8], a[12], a[15] });
+        Assert.Null(Uss.Row("assetrecord", "设备名称 = 'ussdev9'"));
+    }
+
+    [Fact]
+    public void FixedParametersAreScaledToTheReferences()
+    {
+        // p1084 = 50 % of p2000 1500; "500" stands before the last three values
+        string[] p = Uss.Row("inverterparameter", "设备名称 = 'ussdev1'");
+        Assert.Equal(new[] { "ussinv1", "750.00", "500" }, new[] { p[2], p[16], p[24] });
+    }
+
+    [Fact]
+    public void FaultHistoryIsRecorded()
+    {
+        // the stored last fault is brought up to date; case 2, older than the stored case 1, is not read again
+        Assert.Equal("7860", Assert.Single(Uss.Rows("inforecord", "设备名称 = 'ussdev1'"))[4]);
+        var f = Uss.Rows("faultrecord", "设备名称 = 'ussdev1'");
+        Assert.Equal(new[] { "7860", "1", "1.00" }, new[] { f[0][5], f[0][6], f[0][11] });
+        Assert.Equal(new[] { "7860", "7850" }, f.Select(r => r[5]));
+    }
+
+    [Fact]
+    public void PollingWritesRealTimeRows()
+    {
+        string month = DateTime.Now.ToString("yyyy_MM");
+        Assert.Equal("41", Uss.WaitRow("realdata" + month, "设备名称 = 'ussdev1'")[5]);
+        Assert.NotNull(Uss.WaitRow("realdata_cu" + month, "变频器名称 = 'usscu'"));
+    }
+
+    [Fact]
+    public void MarkedParametersAreReadAndWrittenAtTheDrive()
+    {
+        Uss.Sql("INSERT INTO parametersetting (设备名称, 变频器名称, 参数号, 下标, 参数值, 读取, 写入) VALUES " +
+            "('ussdev1', 'ussinv1', 'r0002', '0', '', '1', ''), ('ussdev1', 'ussinv1', 'p1121', '0', '7.5', '', '1')");
+        Assert.NotNull(Uss.WaitRow("parametersetting", "参数号 = 'r0002' AND 读取 = '0' AND 参数值 = '41' AND 写入成功 = '1'"));
+        Assert.NotNull(Uss.WaitRow("parametersetting", "参数号 = 'p1121' AND 写入 = '0' AND 写入成功 = '1'"));
+        Assert.Equal("7.5", Uss.D1[(1121, 0)]);
+    }
+}
+
+/// <summary>The web's parameter page against the running USS thread (the core in this process, the web started).</summary>
+[Collection("web")]
+public class WebUssParameterTests
+{
+    readonly WebHostFixture web;
+    public WebUssParameterTests(WebHostFixture web) => this.web = web;
+
+    [Fact]
+    public async Task WebWritesAndReadsTheDriveParameter()
+    {
+        Uss.Start();
+        var c = web.NewClient();
+        const string ax = "axisName=ussdev2:ussinv2";
+        Assert.Equal("A new parameter successfully added!", await c.GetStringAsync($"ParameterSetting/createParameter?{ax}&parameter=P1082&index=0&parValue=1500&sysLan=1"));
+        string id = (await c.GetStringAsync($"ParameterSetting/readParameterInfoData?{ax}")).Split(';')[1];
+        Assert.Equal("Successfully updated!", await c.GetStringAsync($"ParameterSetting/updateParameter?Id={id}&{ax}&parameter=P1082&index=0&parValue=1400&sysLan=1"));
+        Assert.Equal("1400", Uss.D2[(1082, 0)]);
+        Uss.D2[(1082, 0)] = "1450"; // changed at the drive
+        Assert.Equal("P1082Successfully read!", await c.GetStringAsync($"ParameterSetting/readParameter?{ax}&sysLan=1"));
+        Assert.Equal($"1;{id};P1082;0;1450", await c.GetStringAsync($"ParameterSetting/readParameterInfoData?{ax}"));
+        Assert.Equal("Successfully deleted!", await c.GetStringAsync($"ParameterSetting/deleteParameter?Id={id}&sysLan=1"));
+    }
+}
