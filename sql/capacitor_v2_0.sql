@@ -11,6 +11,8 @@ CREATE TABLE asset (
   axis0_name VARCHAR(64), axis1_name VARCHAR(64), axis2_name VARCHAR(64), axis3_name VARCHAR(64), axis4_name VARCHAR(64), axis5_name VARCHAR(64),
   rect_name VARCHAR(64)
 );
+-- The web never inserts here, it updates rows 1..n: one row for each of the 10 control units a licence admits.
+INSERT INTO asset (number) VALUES (1), (2), (3), (4), (5), (6), (7), (8), (9), (10);
 -- Addresses of the control units (one row, ip_addresscol '1').
 CREATE TABLE ip_address (
   ip_addresscol VARCHAR(8) PRIMARY KEY, ip_control VARCHAR(8), cu_number VARCHAR(8), isvalid VARCHAR(8),

@@ -14,6 +14,8 @@ CREATE TABLE systemconfig (
   id INT AUTO_INCREMENT PRIMARY KEY,
   configname VARCHAR(64), configvalue VARCHAR(255), configtext VARCHAR(255)
 );
+-- Row 1, the system language (中文 or English): the web updates it and hides row 1 from its settings table.
+INSERT INTO systemconfig (id, configname, configvalue) VALUES (1, 'languageoption', '中文');
 -- Licence: SELECT * readers take [1] the key (decrypted by the core), [2] isvalidate, [3] lifedays,
 -- [5] the CMS flag (CMSOPC); the core writes the others by name, the web inserts (keystring, isvalidate).
 CREATE TABLE licensekey (
@@ -235,3 +237,20 @@ CREATE TABLE realdatatemp111 LIKE realdata;
 CREATE TABLE realdata_cutemp111 LIKE realdata_cu;
 CREATE TABLE faultrecordtemp111 LIKE faultrecord;
 CREATE TABLE eventrecordtemp111 LIKE eventrecord;
+CREATE TABLE realdata_almtemp111 LIKE realdata_alm;
+CREATE TABLE realdata_slmtemp111 LIKE realdata_slm;
+CREATE TABLE realdata_blmtemp111 LIKE realdata_blm;
+-- Daily KPI rows of the analysis (not in this repo): the core reads SELECT * [1] device, [2] drive, [3] the day,
+-- [61] (data58) and posts the values from [3] on; the web reads data29..data57, data59, data60, data75..data81.
+CREATE TABLE datarecord (
+  Id INT AUTO_INCREMENT PRIMARY KEY, 设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 日期 VARCHAR(16),
+  data1 VARCHAR(20), data2 VARCHAR(20), data3 VARCHAR(20), data4 VARCHAR(20), data5 VARCHAR(20), data6 VARCHAR(20), data7 VARCHAR(20), data8 VARCHAR(20), data9 VARCHAR(20),
+  data10 VARCHAR(20), data11 VARCHAR(20), data12 VARCHAR(20), data13 VARCHAR(20), data14 VARCHAR(20), data15 VARCHAR(20), data16 VARCHAR(20), data17 VARCHAR(20), data18 VARCHAR(20),
+  data19 VARCHAR(20), data20 VARCHAR(20), data21 VARCHAR(20), data22 VARCHAR(20), data23 VARCHAR(20), data24 VARCHAR(20), data25 VARCHAR(20), data26 VARCHAR(20), data27 VARCHAR(20),
+  data28 VARCHAR(20), data29 VARCHAR(20), data30 VARCHAR(20), data31 VARCHAR(20), data32 VARCHAR(20), data33 VARCHAR(20), data34 VARCHAR(20), data35 VARCHAR(20), data36 VARCHAR(20),
+  data37 VARCHAR(20), data38 VARCHAR(20), data39 VARCHAR(20), data40 VARCHAR(20), data41 VARCHAR(20), data42 VARCHAR(20), data43 VARCHAR(20), data44 VARCHAR(20), data45 VARCHAR(20),
+  data46 VARCHAR(20), data47 VARCHAR(20), data48 VARCHAR(20), data49 VARCHAR(20), data50 VARCHAR(20), data51 VARCHAR(20), data52 VARCHAR(20), data53 VARCHAR(20), data54 VARCHAR(20),
+  data55 VARCHAR(20), data56 VARCHAR(20), data57 VARCHAR(20), data58 VARCHAR(20), data59 VARCHAR(20), data60 VARCHAR(20), data61 VARCHAR(20), data62 VARCHAR(20), data63 VARCHAR(20),
+  data64 VARCHAR(20), data65 VARCHAR(20), data66 VARCHAR(20), data67 VARCHAR(20), data68 VARCHAR(20), data69 VARCHAR(20), data70 VARCHAR(20), data71 VARCHAR(20), data72 VARCHAR(20),
+  data73 VARCHAR(20), data74 VARCHAR(20), data75 VARCHAR(20), data76 VARCHAR(20), data77 VARCHAR(20), data78 VARCHAR(20), data79 VARCHAR(20), data80 VARCHAR(20), data81 VARCHAR(20)
+);

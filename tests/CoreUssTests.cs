@@ -24,14 +24,15 @@ static class Uss
         Core.LogPath = MethodLibrary.MethodLibLogpath = MySQL.Logpath = "/mnt/InverterEdge/20_log";
         Core.logger = new MethodLibrary.Logger(Core.LogPath);
         (MySQL.user, MySQL.SQLhost, MySQL.SQLpassword) = ("root", "datamysql", "YOUR_SQL_ROOT_PASSWORD");
-        foreach (var t in new[] { "inverterconfigfilter", "assetrecord", "inverterparameter", "inforecord", "faultrecord", "parametersetting" })
+        foreach (var t in new[] { "assetrecord", "inverterparameter", "inforecord", "faultrecord", "parametersetting" })
             Sql($"DELETE FROM {t} WHERE 设备名称 LIKE 'ussdev%'");
         (D1, D2) = (Drive(17101), Drive(17102));
         // the last fault seen before (7850, fault case 1): only the newer cases are read again
         MySQL.WriteInverterDataToMysql(Core.SQLname, "inforecord", new System.Collections.ArrayList { "ussdev1", "ussinv1", "-", "7850", "500", "8", "0", "0", "0", "0", "0", "0", "0" });
-        // ussdev9: no drive at its gateway address
+        // ussdev9: no drive at its gateway address. Rows are kept: every ~1000 passes the polling threads read row 0.
         foreach (var (dev, port, inv) in new[] { ("ussdev1", 17101, "ussinv1"), ("ussdev2", 17102, "ussinv2"), ("ussdev9", 17109, "ussinv9") })
-            Sql("INSERT INTO inverterconfigfilter (设备名称, 设备类型, IP地址, 控制单元名称, 逆变器1名称, UpdateFlag) VALUES (@p0, 'G120', @p1, 'usscu', @p2, '0')", dev, "127.0.0.1:" + port, inv);
+            Sql("INSERT INTO inverterconfigfilter (设备名称, 设备类型, IP地址, 控制单元名称, 逆变器1名称, UpdateFlag) SELECT @p0, 'G120', @p1, 'usscu', @p2, '0' " +
+                "FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM inverterconfigfilter WHERE 设备名称 = @p0)", dev, "127.0.0.1:" + port, inv);
         Core.CreatNewAllTableOneYear();
         DataTable config = MySQL.ReadDataFromSQL(Core.SQLname, Core.SQLInverterConfigKey), uss = config.Clone();
         foreach (DataRow r in config.Rows)
@@ -49,7 +50,7 @@ static class Uss
             (945, 0, "7860"), (949, 0, "1"), (948, 0, "1000"), (2130, 0, "9"), (2109, 0, "61000"), (2136, 0, "9"), // fault case 0, 1 min long
             (945, 8, "7850"), (948, 8, "500"), (2130, 8, "8"), (945, 16, "7840"), (948, 16, "500"), (2130, 16, "7"), // cases 1, 2
             (2114, 0, "5000"), (2114, 1, "10"),                                             // drive clock
-            (2, 0, "41"), (68, 0, "40"), (207, 0, "20"), (1082, 0, "1500") })
+            (2, 0, "41"), (898, 0, "1150"), (68, 0, "40"), (207, 0, "20"), (1082, 0, "1500") })
             d[(no, ix)] = v;
         return d;
     }

@@ -39,4 +39,19 @@ public class WebChartDataTests
         string curve = await c.GetStringAsync("ChartData/readRealData1?taskId=1&axisName=wtcd:ax1&axisType=MM&sysLan=1&realDataNum=2&Realdata1=1&Realdata2=4");
         Assert.Matches("^ID;Date;Time;Actual Speed Value\\(rpm\\);Actual Current Value\\(A\\)\r\n\\d+;2026/12/18;10:00:00;1500;12.5\r\n\\d+;2026/12/18;10:00:01;1490;13$", curve);
     }
+
+    [Fact]
+    public async Task TrendOfTheHealthKpisAndTraceSamples()
+    {
+        var c = web.NewClient();
+        Sql("DELETE FROM datarecord WHERE 设备名称='wtcd'");
+        Sql("INSERT INTO datarecord (设备名称, 变频器名称, 日期, data54, data55, data56, data57) VALUES ('wtcd', 'ax1', '2026/11/05', '0.876', '0.5', '0.6', '0.7'), ('wtcd', 'ax1', '2026/10/05', '1', '1', '1', '1')");
+        Assert.Equal("Date;Health Level;Utilization;Operation Quality;Operation Performance\r\n2026/11/05;0.88;0.5;0.6;0.7", await c.GetStringAsync("ChartData/readTrend?taskId=21&sysLan=1&" + Filter));
+        Assert.Equal("no Data", await c.GetStringAsync("ChartData/readTrend?taskId=99&sysLan=1&" + Filter));
+        Sql($"CREATE TABLE IF NOT EXISTS inverterfaultrecord{Month} LIKE inverterfaultrecord; DELETE FROM inverterfaultrecord{Month} WHERE 设备名称='wtcd'");
+        Sql($"INSERT INTO inverterfaultrecord{Month} (设备名称, 变频器名称, 日期, 时间, data1, data8) VALUES ('wtcd', 'ax1', '2026/12/01', '08:00:00', '1500', '3')");
+        string trace = await c.GetStringAsync($"ChartData/readTraceData?taskId=15&axisName=wtcd:ax1&YearMonth={Month}&tDay=&openId=0&endId=99999999&sysLan=1");
+        Assert.Matches("^Id;Device Name;Inverter Name;Date;Time;Setpoing_r62;Speed_r63;Vdc_r70;Torque\\*_r79;I_r68;Fault_r2131;Id_r75;Iq_r77\r\n\\d+;wtcd;ax1;2026/12/01;08:00:00;1500;;;;;;;3$", trace);
+        Assert.Equal("no Data", await c.GetStringAsync($"ChartData/readTraceData?taskId=15&axisName=wtcd:ax1&YearMonth=x;y&tDay=&openId=0&endId=9&sysLan=1"));
+    }
 }

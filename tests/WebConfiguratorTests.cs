@@ -46,6 +46,10 @@ public class WebConfiguratorTests
             ("op", ""), ("d", "wtdev"), ("a", "ax1"), ("n", "温度"), ("ai", "a"), ("cu", "CU1"), ("no", "1"), ("p", "r35"), ("i", "0"), ("t", "Float"), ("u", "°C"), ("b", "0"),
             ("paraTotal", "1"), ("sysLan", "1")));
         Assert.Contains("\"参数名称\":\"温度\",\"aidi\":\"a\",\"cu名称\":\"CU1\",\"逆变器号\":\"1\",\"参数号\":\"r35\"", await c.GetStringAsync("Configurator/loadUserDataConfig"));
+        // threshold page: drives other than control units, with their analog user-defined names
+        Sql("DELETE FROM assetrecord WHERE 设备名称='wtdev'; INSERT INTO assetrecord (设备名称, 变频器名称, 传动对象类型) VALUES ('wtdev', 'cu', 'S120CU'), ('wtdev', 'ax1', 'SERVO')");
+        Assert.Matches("(^|\n)\\d+;wtdev;ax1;SERVO;温度;(\r|$)", await c.GetStringAsync("Configurator/loadThresholdOnload"));
+        Assert.DoesNotContain(";wtdev;cu;", await c.GetStringAsync("Configurator/loadThresholdOnload"));
         Assert.Equal("Successfully configured user-defined parameters!", await Post(c, "Configurator/updateUserDefinedConfig", ("paraTotal", "0"), ("sysLan", "1")));
         Assert.Equal("no Data", await c.GetStringAsync("Configurator/loadUserDataConfig"));
     }
@@ -73,12 +77,12 @@ public class WebConfiguratorTests
     public async Task LanguageSettingsInspectionAndGaugeSelection()
     {
         var c = web.NewClient();
-        Sql("DELETE FROM systemconfig WHERE configname IN ('languageoption', 'wtset')");
-        Assert.Equal("System language setting error!", await Post(c, "Configurator/updateLanguage", ("systemLanguage", "en"), ("sysLanInt", "1")));
-        Sql("INSERT INTO systemconfig (configname, configvalue) VALUES ('languageoption', 'zh')");
-        Assert.Equal("Successfully set the system language!", await Post(c, "Configurator/updateLanguage", ("systemLanguage", "en"), ("sysLanInt", "1")));
-        Assert.Equal("en", await c.GetStringAsync("Configurator/loadLanguageOnload"));
-        Sql("DELETE FROM systemconfig WHERE configname='languageoption'");
+        Sql("DELETE FROM systemconfig WHERE configname='wtset'");
+        // the language row (row 1) is set and read back; the dashboard maps English to 1
+        Assert.Equal("Successfully set the system language!", await Post(c, "Configurator/updateLanguage", ("systemLanguage", "English"), ("sysLanInt", "1")));
+        Assert.Equal("English", await c.GetStringAsync("Configurator/loadLanguageOnload"));
+        Assert.Equal("1", await c.GetStringAsync("Dashboard/loadSystemLanguage"));
+        Assert.Equal("系统语言设置成功！", await Post(c, "Configurator/updateLanguage", ("systemLanguage", "中文"), ("sysLanInt", "0")));
         Assert.Equal("Successfully save the settings!", await Post(c, "Configurator/saveSetting", ("settingName", "wtset"), ("settingValue", "s3cret"), ("settingText", "password"), ("sysLan", "1")));
         string table = await c.GetStringAsync("Configurator/loadSettingTable?sysLan=1");
         var id = System.Text.RegularExpressions.Regex.Match(table, "\\[\"(\\d+)\",\"wtset\",\"\\*\\*\\*\",\"password\"\\]").Groups[1].Value;  // passwords are hidden
@@ -95,5 +99,22 @@ public class WebConfiguratorTests
             string rows = await c.GetStringAsync($"Configurator/load{name}ToSelect");
             Assert.Matches("\"variablename\":\"x1\".*\"isactive\":\"1\".*\"variablename\":\"x2\".*\"isactive\":\"0\"", rows);
         }
+    }
+
+    [Fact]
+    public async Task DataInterfaceActivatesOneProtocolAndNamesTheVariables()
+    {
+        var c = web.NewClient();
+        Sql("TRUNCATE protocoloptions; TRUNCATE protocolpost; INSERT IGNORE INTO inverterconfig (ID, 设备名称) VALUES (1, 'wtdev')");
+        Sql("INSERT INTO protocoloptions (protocol, isactive, cycle) VALUES ('POST', '1', '1h'), ('MQTT', '0', '')");
+        Sql("INSERT INTO protocolpost (recordname, variablename, devicetype, isactive) VALUES ('速度', 'v1', 'KPI', '0'), ('电流', 'v2', 'KPI', '1')");
+        Assert.Equal("Communication protocol configuration successful!<br>Successfully configured communication parameters!", await Post(c, "Configurator/updateProtocolData",
+            ("sysLan", "1"), ("paraTotal", "2"), ("select-protocol", "MQTT"), ("isActiveProtocol0", "1"), ("input-cycle", "10"), ("select-cycleUnit", "s"),
+            ("input-para1", "127.0.0.1"), ("input-para2", "1883"), ("recordTotal", "2"), ("variableName0", "speed"), ("variableCheck0", "1"), ("variableName1", "current"), ("variableCheck1", "0")));
+        string options = await c.GetStringAsync("Configurator/loadProtocolOptions?protocolName=MQTT");
+        Assert.Contains("\"protocol\":\"POST\",\"isactive\":\"0\",\"cycle\":\"1h\"", options);
+        Assert.Contains("\"protocol\":\"MQTT\",\"isactive\":\"1\",\"cycle\":\"10s\",\"parameter1\":\"127.0.0.1\",\"parameter2\":\"1883\",\"parameter3\":\"\"", options);
+        Assert.Matches("\"variablename\":\"speed\",\"devicetype\":\"KPI\",\"isactive\":\"1\".*\"variablename\":\"current\",\"devicetype\":\"KPI\",\"isactive\":\"0\"",
+            await c.GetStringAsync("Configurator/loadProtocolData?protocolName=MQTT"));
     }
 }

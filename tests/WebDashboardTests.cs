@@ -50,4 +50,32 @@ public class WebDashboardTests
         Assert.StartsWith($"{today};1\r\n{yesterday};2\r\n", week);
         Assert.Equal(7, week.Split("\r\n").Length);
     }
+
+    [Fact]
+    public async Task OverviewConfigurationAxisStatusFaultsKpisAndGauge()
+    {
+        var c = web.NewClient();
+        string now = DateTime.Now.ToString("yyyy/MM/dd"), yesterday = DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd");
+        Sql("DELETE FROM assetrecord WHERE 设备名称='wtov'; DELETE FROM inverterparameter WHERE 设备名称='wtov'; DELETE FROM realdatatemp111 WHERE 设备名称='wtov'; " +
+            "DELETE FROM realdata_almtemp111 WHERE 设备名称='wtov'; DELETE FROM datarecord WHERE 设备名称='wtov'; DELETE FROM motoredge_v1.asset WHERE 产线名称='wtov'");
+        Sql("INSERT INTO assetrecord (设备名称, 变频器名称, 设备类型, firmware版本, 传动对象类型, 控制单元名称, 整流单元名称, 装置订货号, 装置序列号) VALUES ('wtov', 'ax1', 'S120', 'V5.2', 'SERVO', 'CU1', 'ALM1', '6SL', 'XYZ-S3AB')");
+        Sql("INSERT INTO inverterparameter (设备名称, 变频器名称, data1, data10, data13, data14, data15, data16) VALUES ('wtov', 'ax1', '12', '50', '1500', '-1500', '7.5', '-7.5')");
+        Sql("INSERT INTO motoredge_v1.asset (产线名称, 设备名称, 机械类型) VALUES ('wtov', 'ax1', 'M'), ('wtov', 'ax1', 'G')");
+        // limits from the drive's parameters and, with DT, the machines configured on it
+        Assert.Contains(";wtov;ax1;S120;V5.2;SERVO;CU1;ALM1;6SL;XYZ-S3AB;50;1500;-1500;7.5;-7.5;M+G;12", await c.GetStringAsync("Dashboard/readConfiguration?isDT=1"));
+        Sql("DELETE FROM motoredge_v1.asset WHERE 产线名称='wtov'");
+        Sql($"CREATE TABLE IF NOT EXISTS eventrecord{Month} LIKE eventrecord; DELETE FROM eventrecord{Month} WHERE 设备名称='wtov'");
+        Sql($"INSERT INTO eventrecord{Month} (设备名称, 变频器名称, 日期, 时间, 事件类型) VALUES ('wtov', 'ax1', @p0, '00:00:01 1ms', '电流峰值超限')", now);
+        Sql("INSERT INTO realdatatemp111 (设备名称, 变频器名称, 状态字, 故障代码, 报警代码) VALUES ('wtov', 'ax1', '2', '0', 'A07910')");
+        Sql("INSERT INTO realdata_almtemp111 (设备名称, 变频器名称, 状态字, 故障代码, 报警代码) VALUES ('wtov', 'alm', '1', 'F30001', '0')");
+        (string, string)[] axes = { ("n", "2"), ("a0", "wtov^ax1^MM"), ("a1", "wtov^alm^ALM"), ("z", "") };
+        // status bits: running 2, alarm 4, fault 8, peak event within a day 16
+        Assert.Equal("1;22\r\n2;9", await Post(c, "Dashboard/readAxesStatus", axes));
+        Assert.Equal("1;ax1;0;A07910\r\n2;alm;F30001;0", await Post(c, "Dashboard/readAxesFaultInfo", axes.Take(3).Append(("sysLan", "1")).Append(("z", "")).ToArray()));
+        Assert.Equal("wtov^alm^F30001", await Post(c, "Dashboard/loadFaultyAxes", axes));
+        Sql("INSERT INTO datarecord (设备名称, 变频器名称, 日期, data54, data55, data56, data57) VALUES ('wtov', 'ax1', @p0, '0.8', '0.5', '0.6', '0.7'), ('wtov', 'ax1', @p0, '1', '0.7', '0.8', '0.9')", yesterday);
+        // the last health value and its change to the one before, in percent; none for a rectifier
+        Assert.Equal("1;25\r\n-;-", await Post(c, "Dashboard/readAxesKPI", axes));
+        Assert.Equal("0.9;0.6;0.7;0.8", await Post(c, "Dashboard/loadDashboardGauge", ("n", "1"), ("a0", "wtov^ax1^MM"), ("sysLan", "1"), ("z", "")));
+    }
 }

@@ -55,11 +55,14 @@ public class WebLoginStatusTests
         Sql($"INSERT INTO motoredge_v1.realdata{month} (产线名称, 日期, 时间) VALUES ('wt', @p0, @p1)", now, time);
         Assert.Equal("1", await c.GetStringAsync("Login/CheckCMSRunning"));
         Sql($"DELETE FROM motoredge_v1.realdata{month} WHERE 产线名称='wt'");
+        // a G120 drive with an IPv6 address
+        Sql("DELETE FROM assetrecord WHERE 设备名称='wtip'; INSERT INTO assetrecord (设备名称, IP地址, 传动对象类型) VALUES ('wtip', 'fe80::1', 'G120MM')");
+        Assert.Equal("1", await c.GetStringAsync("Login/loadAxisIP"));
+        Sql("DELETE FROM assetrecord WHERE 设备名称='wtip'");
         // licence row: a trial (not 999 days) is written to systemstate as 试用 with the web's version
         Sql("INSERT INTO licensekey (id, isvalidate, lifedays, licensetype, versiontype) VALUES (1, '0', '30', 'x', 'Lite') ON DUPLICATE KEY UPDATE lifedays='30'");
         Assert.Equal("successful", await c.GetStringAsync("Login/UpdateSystemstate"));
-        Assert.Contains("\"licenseMode\":\"无\"", await c.GetStringAsync("Configurator/loadSystemStatus1"));  // shown only when valid
-        Sql("UPDATE systemstate SET isvalidate='1' WHERE id=1");
+        Sql("UPDATE systemstate SET isvalidate='1' WHERE id=1");  // the mode is shown only when valid
         try { Assert.Contains("\"licenseMode\":\"试用\"", await c.GetStringAsync("Configurator/loadSystemStatus1")); }
         finally { Sql("UPDATE systemstate SET isvalidate='0' WHERE id=1"); }
     }

@@ -36,4 +36,16 @@ public class WebReportTests
         Assert.Contains("\"rows\":[[\"1\",\"wtrdev:ax1\",\"-\",\"-\",\"-\",\"-\",\"-\",\"-\",\"-\"]]", await Post(c, "Report/loadKPIInfo", Form("10")));
         Assert.StartsWith("no Data{", await Post(c, "Report/loadStatusOverview", Form("10")));
     }
+
+    [Fact]
+    public async Task BasicInfoListsTheChosenDrivesWithTheirManufacturingDate()
+    {
+        var c = web.NewClient();
+        Sql("DELETE FROM assetrecord WHERE 设备名称='wtrdev'");
+        Sql("INSERT INTO assetrecord (设备名称, 变频器名称, 设备类型, firmware版本, 传动对象类型, 装置订货号, 装置序列号) VALUES " +
+            "('wtrdev', 'cu', 'CU320', 'V5', 'S120CU', 'o0', 's0'), ('wtrdev', 'ax1', 'S120', 'V5.2', 'SERVO', '6SL3', 'XYZ-S3AB'), ('wtrdev', 'ax2', 'S120', 'V5.2', 'SERVO', '6SL4', 'NODATE')");
+        // control units are left out (their slot stays empty); the serial number's date code S3 is 2024/03
+        Assert.Contains("\"rows\":[[\"1\",\"ax1\",\"S120\",\"V5.2\",\"6SL3\",\"XYZ-S3AB\",\"2024/03\"],[\"2\",\"ax2\",\"S120\",\"V5.2\",\"6SL4\",\"NODATE\",\"-\"],null]",
+            await Post(c, "Report/loadBasicInfo", ("sysLan", "1"), ("allDevice", "wtrdev:ax1^wtrdev:ax2^wtrdev:cu")));
+    }
 }

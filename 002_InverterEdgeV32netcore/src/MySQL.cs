@@ -110,10 +110,10 @@ namespace InverterEdgeV32netcore
             return dt.Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToList();
         }
 
-        /// <summary>反引号括起的名字（去掉首尾空格，调用处有 "写入 " 这样的列名）</summary>
+        /// <summary>反引号括起的名字</summary>
         private static string Q(string name)
         {
-            return "`" + name.Trim().Replace("`", "``") + "`";
+            return "`" + name.Replace("`", "``") + "`";
         }
 
         /// <summary>SET `c0`=@p0, `c1`=@p1 …，取前count列</summary>

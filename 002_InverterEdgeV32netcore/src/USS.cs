@@ -494,7 +494,7 @@ namespace InverterEdgeV32netcore
             // The first 26 values are the stored columns; everything after them is the P500 list
             // appended by FixParameters. anotherdata[0] == "2" turns on the percentage scaling.
             ArrayList fixdatasql = fixdata.GetRange(0, 26);//需要写入的固定数据
-            ArrayList anotherdata = fixdata.GetRange(26, fixdata.Count - 26);//其他数据
+            ArrayList anotherdata = new ArrayList(fixdata.GetRange(26, fixdata.Count - 26));//其他数据
             //分发结构体
             DataToProtocolStruct datatoprotocols = new DataToProtocolStruct();
 
@@ -608,7 +608,7 @@ namespace InverterEdgeV32netcore
                     bool lastplc = false;//最近一次故障由PLC复位是false
                     bool lastnotchange = false;//最近30个故障历史没有更改
                     string lastr2, lastaction, lastAlarm, lastAlarmtime;
-                    DataRow[] result = dslastfault.Select("设备名称 = '" + faultdata[inverternum].DeviceName?.Replace("'", "''") + " ' and 变频器名称 = '" + faultdata[inverternum].InverterName?.Replace("'", "''") + "'");
+                    DataRow[] result = dslastfault.Select("设备名称 = '" + faultdata[inverternum].DeviceName?.Replace("'", "''") + "' and 变频器名称 = '" + faultdata[inverternum].InverterName?.Replace("'", "''") + "'");
                     if (result.Count() != 0)
                     {
                         lastr2 = result.First().ItemArray[4].ToString();

@@ -3,7 +3,8 @@
 // the real library; an in-memory server registry for runs and tests. A test sets up a server with
 // OpcUaClient.AddServer(url) and stores node values by node id text ("ns=2;s=General.CurrentSpeed");
 // ConnectServer to a URL with nothing set up fails as a real connect does, and a server removed
-// with RemoveServer drops its clients (Connected turns false, reads throw).
+// with RemoveServer drops its clients (Connected turns false, reads throw). A started program serves
+// the URLs listed in the environment variable OPCUA_SERVERS (modules with no nodes).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
