@@ -254,3 +254,16 @@ CREATE TABLE datarecord (
   data64 VARCHAR(20), data65 VARCHAR(20), data66 VARCHAR(20), data67 VARCHAR(20), data68 VARCHAR(20), data69 VARCHAR(20), data70 VARCHAR(20), data71 VARCHAR(20), data72 VARCHAR(20),
   data73 VARCHAR(20), data74 VARCHAR(20), data75 VARCHAR(20), data76 VARCHAR(20), data77 VARCHAR(20), data78 VARCHAR(20), data79 VARCHAR(20), data80 VARCHAR(20), data81 VARCHAR(20)
 );
+-- Event texts by event ID (Program.2.cs Eventr2, for the S7 and USS event rows): SELECT * reads [1] event ID,
+-- [3] level, [5]/[6] type, [7]/[8] text, [9]/[10] further texts; its rows come with the maker's data, not here.
+CREATE TABLE eventidinfo (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  事件ID VARCHAR(32), 事件名称 VARCHAR(128), 事件等级 VARCHAR(8), 事件分类 VARCHAR(64), 事件类型 VARCHAR(64), 事件类型_en VARCHAR(64),
+  事件描述 VARCHAR(512), 事件描述_en VARCHAR(512), 处理措施 VARCHAR(512), 处理措施_en VARCHAR(512)
+);
+-- Current trace samples (Program.2.cs RecordCurrentTraceData, BatchSQL): 4 head columns + 4 recorded signals.
+CREATE TABLE currentrecord (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 日期 VARCHAR(16), 时间 VARCHAR(32),
+  data1 VARCHAR(32), data2 VARCHAR(32), data3 VARCHAR(32), data4 VARCHAR(32)
+);

@@ -34,6 +34,8 @@ static class Uss
             Sql("INSERT INTO inverterconfigfilter (设备名称, 设备类型, IP地址, 控制单元名称, 逆变器1名称, UpdateFlag) SELECT @p0, 'G120', @p1, 'usscu', @p2, '0' " +
                 "FROM DUAL WHERE NOT EXISTS (SELECT 1 FROM inverterconfigfilter WHERE 设备名称 = @p0)", dev, "127.0.0.1:" + port, inv);
         Core.CreatNewAllTableOneYear();
+        foreach (var t in new[] { "realdata", "realdata_cu", "eventrecord" })
+            Sql($"DELETE FROM {t}{DateTime.Now:yyyy_MM} WHERE 设备名称 LIKE 'ussdev%'");
         DataTable config = MySQL.ReadDataFromSQL(Core.SQLname, Core.SQLInverterConfigKey), uss = config.Clone();
         foreach (DataRow r in config.Rows)
             if (r[0].ToString().StartsWith("ussdev")) uss.Rows.Add(r.ItemArray);
@@ -58,25 +60,24 @@ static class Uss
     public static void Sql(string sql, params object[] values) => WebHostFixture.Sql(sql, values);
 
     /// <summary>The rows (SELECT *) of table where where holds.</summary>
-    public static List<string[]> Rows(string table, string where, params object[] values)
+    public static List<string[]> Rows(string table, string where)
     {
         using var conn = new MySqlConnection(WebHostFixture.ConnStr);
         conn.Open();
         using var cmd = new MySqlCommand($"SELECT * FROM {table} WHERE {where}", conn);
-        for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("@p" + i, values[i]);
         using var r = cmd.ExecuteReader();
         var rows = new List<string[]>();
         while (r.Read()) rows.Add(Enumerable.Range(0, r.FieldCount).Select(i => r[i].ToString()).ToArray());
         return rows;
     }
 
-    public static string[] Row(string table, string where, params object[] values) => Rows(table, where, values).FirstOrDefault();
+    public static string[] Row(string table, string where) => Rows(table, where).FirstOrDefault();
 
     /// <summary>Waits up to 20 s for the row that the polling threads make.</summary>
-    public static string[] WaitRow(string table, string where, params object[] values)
+    public static string[] WaitRow(string table, string where)
     {
         for (int i = 0; i < 100; i++, Thread.Sleep(200))
-            if (Row(table, where, values) is string[] row) return row;
+            if (Row(table, where) is string[] row) return row;
         return null;
     }
 }
@@ -119,6 +120,8 @@ public class CoreUssTests
         string month = DateTime.Now.ToString("yyyy_MM");
         Assert.Equal("41", Uss.WaitRow("realdata" + month, "设备名称 = 'ussdev1'")[5]);
         Assert.NotNull(Uss.WaitRow("realdata_cu" + month, "变频器名称 = 'usscu'"));
+        // the drive is controlled (r0898 not 0): its state r0002 = 41 goes to the event table
+        Assert.StartsWith(" Switching on inhibited", Uss.WaitRow("eventrecord" + month, "设备名称 = 'ussdev1'")[12]);
     }
 
     [Fact]

@@ -89,7 +89,9 @@ namespace InverterEdgeV32netcore
                     {
                         var factory = new MqttClientFactory();
                         // A new client is created on every call and overwrites the shared static
-                        // one, so handlers and publishmessage act on the most recent client.
+                        // one (the previous is closed, or it would answer the new one's messages),
+                        // so handlers and publishmessage act on the most recent client.
+                        mqttClient?.Dispose();
                         mqttClient = factory.CreateMqttClient();
                         DataTable table = MySQL.ReadDataFromSQL(InverterEdgeV32.Program.SQLname, SQLprotocolSet);
                         // The broker settings are read from the second row, columns 4 to 7 of the
@@ -103,19 +105,18 @@ namespace InverterEdgeV32netcore
                             ClientPassword = table.Rows[1][7].ToString();
                             PublishTopic = data.MQTTtopic;
                         }
-                        // The broker address and credentials used for connecting are the literals
-                        // here, not the ServerIP, ServerPort and credentials loaded from the table
-                        // above.
+                        // The broker address and credentials are the ServerIP, ServerPort and
+                        // credentials loaded from the table above (the setting; was "203.0.113.10", "admin").
                         var options = new MqttClientOptionsBuilder()
-   .WithTcpServer("203.0.113.10", 1883) // Set the MQTT broker address and port
-                       .WithCredentials("admin", "<mqtt-password>") // Set the username and password for the server
+   .WithTcpServer(ServerIP, ServerPort) // Set the MQTT broker address and port
+                       .WithCredentials(ClientUsername, ClientPassword) // Set the username and password for the server
                        .Build();
                         mqttClient.ConnectedAsync += async e =>
                         {
                             InverterEdgeV32.Program.logger.WriteLog("Connected successfully to MQTT broker.");
                             //订阅topic后也就是主题后服务器才会返回数据
                             var subopins = new MqttClientSubscribeOptionsBuilder()
-            .WithTopicFilter("Realdata_ALM")
+            .WithTopicFilter("Realdata_ALM", noLocal: true) // not its own messages back: each answer would be answered again
             .Build();
                             await mqttClient.SubscribeAsync(subopins);
                             // Publishing happens only after a successful connect, so a failed

@@ -123,10 +123,9 @@ namespace InverterEdgeV32netcore
                                 logger.WriteLog("配置发生变化");
                                 if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
                                 {
-                                    // On Linux a second copy is started from the working directory
-                                    // and this process kills itself. The DLL must sit in
-                                    // Environment.CurrentDirectory for the restart to work.
-                                    Process.Start(Path.Combine(Environment.CurrentDirectory, "InverterEdgeNetCore.dll"));
+                                    // On Linux a second copy is started by dotnet from this program's
+                                    // folder and this process kills itself.
+                                    Process.Start("dotnet", Path.Combine(AppContext.BaseDirectory, "InverterEdgeNetCore.dll"));
                                     Process.GetCurrentProcess().Kill();
                                 }
                                 else

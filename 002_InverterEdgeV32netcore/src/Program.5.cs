@@ -36,6 +36,8 @@ namespace InverterEdgeV32netcore
                 {
                     //获取表里的基础数据
                     DataTable IT = MySQL.ReadDataFromSQL(SQLname, SQLInverterConfigKey);
+                    // USS rows (address host:port) go last, so IT row n is the S7 row of Deviceinfo[n] as Intialization numbered them.
+                    if (IT.Rows.Count > 0) IT = IT.AsEnumerable().OrderBy(r => r[2].ToString().Contains(":")).CopyToDataTable();
                     DataTable AST = MySQL.ReadDataFromSQL(SQLname, SQLAsset);
 
                     // The offline list is carried only on the first element, Deviceinfo[0][0]. Its

@@ -925,7 +925,7 @@ namespace InverterEdgeV32netcore
                             {
                                 // The process is killed right after the new one is started, which
                                 // ends every polling thread at once.
-                                Process.Start(Path.Combine(Environment.CurrentDirectory, "InverterEdgeNetCore.dll"));
+                                Process.Start("dotnet", Path.Combine(AppContext.BaseDirectory, "InverterEdgeNetCore.dll"));
                                 Process.GetCurrentProcess().Kill();
                             }
                             else
