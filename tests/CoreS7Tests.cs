@@ -193,7 +193,8 @@ public class CoreS7Tests
                 body = new StreamReader(t.Result.Request.InputStream).ReadToEnd();
                 t.Result.Response.Close();
             }
-            Assert.Contains("\"eqpId\":\"EDGE7\",\"s7dev1_s7mmstatus\":\"41\"}", body);
+            Assert.Contains("\"eqpId\":\"EDGE7\"", body);  // the USS tests' drives may post in the same body
+            Assert.Contains("\"s7dev1_s7mmstatus\":\"41\"", body);
             // MQTT instead: the line module's rows go to the topic Realdata_ALM, each once
             S7Rig.Sql("UPDATE protocoloptions SET isactive = IF(protocol = 'MQTT', '1', '0')");
             for (int i = 0; i < 100 && !got.Any(s => s.StartsWith("s7dev1,s7alm,")); i++) Thread.Sleep(200);

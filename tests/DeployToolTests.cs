@@ -71,12 +71,13 @@ public sealed class DeployToolTests : IDisposable
     [Fact]
     public void InstallsEverythingOnYes()
     {
-        // The MariaDB instance it sets up: root's password as setup.sh gives it, reached by the socket named in ~/.my.cnf.
+        // The MariaDB instance it sets up: root's password as setup.sh gives it, reached by the socket named in ~/.my.cnf;
+        // a tmpdir of its own, since a starting server deletes the temporary tables it finds there (the shared server's too).
         string data = Path.Combine(dir, "db"), sock = Path.Combine(dir, "s.sock"), init = Path.Combine(dir, "init.sql");
-        Run("mariadb-install-db", "", "--no-defaults", "--datadir=" + data, "--auth-root-authentication-method=normal", "--user=root", "--skip-test-db", "--innodb-log-file-size=4M");
+        Run("mariadb-install-db", "", "--no-defaults", "--datadir=" + data, "--auth-root-authentication-method=normal", "--user=root", "--skip-test-db", "--innodb-log-file-size=4M", "--tmpdir=" + dir);
         File.WriteAllText(init, "ALTER USER 'root'@'localhost' IDENTIFIED VIA mysql_native_password USING PASSWORD('YOUR_SQL_ROOT_PASSWORD');");
         File.WriteAllText(Path.Combine(home, ".my.cnf"), $"[client]\nsocket={sock}\n");
-        db = Process.Start(new ProcessStartInfo("mariadbd", ["--no-defaults", "--datadir=" + data, "--socket=" + sock, "--skip-networking", "--user=root",
+        db = Process.Start(new ProcessStartInfo("mariadbd", ["--no-defaults", "--datadir=" + data, "--socket=" + sock, "--skip-networking", "--user=root", "--tmpdir=" + dir,
             "--innodb-log-file-size=4M", "--init-file=" + init, "--log-error=" + Path.Combine(dir, "db.err")]));
         for (int i = 0; i < 100 && !File.Exists(sock); i++) Thread.Sleep(100);
         Thread.Sleep(200);

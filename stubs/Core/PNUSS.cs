@@ -10,6 +10,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 
 namespace InverterEdgeV32netcore
 {
@@ -59,6 +60,7 @@ namespace InverterEdgeV32netcore
             {
                 var d = Link;
                 if (d == null) return "F2";
+                Thread.Sleep(2);  // a request and its answer on the serial bus take time (about 2 ms at 115200 baud)
                 return no < 0 ? "0" : d.TryGetValue((no, index), out string v) ? v : "0";
             }
 
