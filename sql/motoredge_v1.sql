@@ -40,6 +40,9 @@ CREATE TABLE processdata (
   加速度频谱状态Channel3 VARCHAR(16), 包络频谱状态Channel3 VARCHAR(16), 速度频谱状态Channel3 VARCHAR(16), 加速度频谱状态Channel4 VARCHAR(16), 包络频谱状态Channel4 VARCHAR(16), 速度频谱状态Channel4 VARCHAR(16),
   机械类型 VARCHAR(32)
 );
+-- Rolling copies of the last rows that EventPublish keeps (<monthly name minus yyyy_MM>temp111).
+CREATE TABLE realdatatemp111 LIKE realdata;
+CREATE TABLE processdatatemp111 LIKE processdata;
 -- message (RealThread): one row per module alarm, its tab-separated words (date, time, code, text) after the prefix;
 -- MySQL.GetFieldNameOnly1 reads 信息日期/信息时间 of the last row.
 CREATE TABLE message (

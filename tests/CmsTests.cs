@@ -23,6 +23,7 @@ public class CmsModule : IDisposable
         CMSOPC.Logpath = "/mnt/CMS/20_log";
         (MySQL.SQLhost, MySQL.SQLpassword, CMSOPC.RealScantime, CMSOPC.ProScantime) = ("datamysql", CMSOPC.SQLpassword, 1000, 1000);
         InverterEdgeV32.Program.logger ??= new MethodLibrary.Logger(CMSOPC.Logpath);
+        InverterEdgeV32.Program.SQLname = CMSOPC.SQLnameInv;
         Sql("DELETE FROM asset WHERE 产线名称=@p0; INSERT INTO asset (产线名称, 设备名称, 模块IP, 通道1名称, 通道3名称, 机械类型) VALUES (@p0, 'cmsmotor', '127.0.0.1', 'DE', 'NDE', 'M')", Line);
         var s = OpcUaClient.AddServer(Url);
         s["ns=2;s=General.CurrentSpeed"] = 1480.5;
@@ -142,6 +143,7 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
         Assert.Equal(3, real.Length);
         DataRow r = real[0];
         Assert.Equal(("10.25", "32.25", "33.25", "-1.0", "M"), ((string)r["轴承指标Channel1"], (string)r["振动速度Channel3"], (string)r["加速度峰值Channel3"], (string)r["振动速度Channel2"], (string)r["机械类型"]));
+        Assert.NotEmpty(CmsModule.Sql("SELECT Id FROM realdatatemp111 WHERE 产线名称=@p0", CmsModule.Line).Rows);  // the rolling copy
         DataRow m = Assert.Single(CmsModule.Rows("message"));
         Assert.Equal(("2026/12/01", "08:15:00", "A201", "DKW alarm", "M"), ((string)m["信息日期"], (string)m["信息时间"], (string)m["信息代码"], (string)m["信息内容"], (string)m["机械类型"]));
     }

@@ -139,6 +139,7 @@ namespace CMS
             MySQL.Logpath = Logpath;//本项目的路径
             MySQL.SQLpassword = SQLpassword;
             InverterEdgeV32.Program.logger = new MethodLibrary.Logger(Logpath);//EventPublish（核心）出错时写日志
+            InverterEdgeV32.Program.SQLname = SQLnameInv;//EventPublish（核心）读核心库的上传设置
             //检查有无重复kill进程
             Process[] processes = Process.GetProcesses();
             // For each running process, the list of processes whose name contains CMS is read

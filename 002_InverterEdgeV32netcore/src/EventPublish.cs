@@ -275,7 +275,7 @@ namespace InverterEdgeV32netcore
                         SQLtablenametemp = msg.SQLTabelname;
                     }
                     SQLtablenametemp = SQLtablenametemp + "temp111";
-                    int count = MySQL.SQLCount(Program.SQLname, SQLtablenametemp);
+                    int count = MySQL.SQLCount(msg.SQLname, SQLtablenametemp);
                     // The rolling copy is capped at 3000 rows. Excess rows are deleted before the
                     // new row is added. Example: count 3005 deletes 5 rows and then writes 1.
                     if (count > limitnum)
