@@ -58,28 +58,6 @@ static class Uss
     }
 
     public static void Sql(string sql, params object[] values) => WebHostFixture.Sql(sql, values);
-
-    /// <summary>The rows (SELECT *) of table where where holds.</summary>
-    public static List<string[]> Rows(string table, string where)
-    {
-        using var conn = new MySqlConnection(WebHostFixture.ConnStr);
-        conn.Open();
-        using var cmd = new MySqlCommand($"SELECT * FROM {table} WHERE {where}", conn);
-        using var r = cmd.ExecuteReader();
-        var rows = new List<string[]>();
-        while (r.Read()) rows.Add(Enumerable.Range(0, r.FieldCount).Select(i => r[i].ToString()).ToArray());
-        return rows;
-    }
-
-    public static string[] Row(string table, string where) => Rows(table, where).FirstOrDefault();
-
-    /// <summary>Waits up to 20 s for the row that the polling threads make.</summary>
-    public static string[] WaitRow(string table, string where)
-    {
-        for (int i = 0; i < 100; i++, Thread.Sleep(200))
-            if (Row(table, where) is string[] row) return row;
-        return null;
-    }
 }
 
 [Collection("core")]
@@ -90,17 +68,17 @@ public class CoreUssTests
     [Fact]
     public void DrivesThatConnectGetAssetRows()
     {
-        string[] a = Uss.Row("assetrecord", "设备名称 = 'ussdev1'");
+        string[] a = S7Rig.Row("assetrecord", "设备名称 = 'ussdev1'");
         Assert.Equal(new[] { "ussinv1", "127.0.0.1", "usscu", "G120MM", "CU240E-2", "PM240 (SINAMICS G120/S120)", "异步电机" },
             new[] { a[2], a[4], a[5], a[7], a[8], a[12], a[15] });
-        Assert.Null(Uss.Row("assetrecord", "设备名称 = 'ussdev9'"));
+        Assert.Null(S7Rig.Row("assetrecord", "设备名称 = 'ussdev9'"));
     }
 
     [Fact]
     public void FixedParametersAreScaledToTheReferences()
     {
         // p1084 = 50 % of p2000 1500; "500" stands before the last three values
-        string[] p = Uss.Row("inverterparameter", "设备名称 = 'ussdev1'");
+        string[] p = S7Rig.Row("inverterparameter", "设备名称 = 'ussdev1'");
         Assert.Equal(new[] { "ussinv1", "750.00", "500" }, new[] { p[2], p[16], p[24] });
     }
 
@@ -108,8 +86,8 @@ public class CoreUssTests
     public void FaultHistoryIsRecorded()
     {
         // the stored last fault is brought up to date; case 2, older than the stored case 1, is not read again
-        Assert.Equal("7860", Assert.Single(Uss.Rows("inforecord", "设备名称 = 'ussdev1'"))[4]);
-        var f = Uss.Rows("faultrecord", "设备名称 = 'ussdev1'");
+        Assert.Equal("7860", Assert.Single(S7Rig.Rows("inforecord", "设备名称 = 'ussdev1'"))[4]);
+        var f = S7Rig.Rows("faultrecord", "设备名称 = 'ussdev1'");
         Assert.Equal(new[] { "7860", "1", "1.00" }, new[] { f[0][5], f[0][6], f[0][11] });
         Assert.Equal(new[] { "7860", "7850" }, f.Select(r => r[5]));
     }
@@ -118,10 +96,10 @@ public class CoreUssTests
     public void PollingWritesRealTimeRows()
     {
         string month = DateTime.Now.ToString("yyyy_MM");
-        Assert.Equal("41", Uss.WaitRow("realdata" + month, "设备名称 = 'ussdev1'")[5]);
-        Assert.NotNull(Uss.WaitRow("realdata_cu" + month, "变频器名称 = 'usscu'"));
+        Assert.Equal("41", S7Rig.WaitRow("realdata" + month, "设备名称 = 'ussdev1'")[5]);
+        Assert.NotNull(S7Rig.WaitRow("realdata_cu" + month, "变频器名称 = 'usscu'"));
         // the drive is controlled (r0898 not 0): its state r0002 = 41 goes to the event table
-        Assert.StartsWith(" Switching on inhibited", Uss.WaitRow("eventrecord" + month, "设备名称 = 'ussdev1'")[12]);
+        Assert.StartsWith(" Switching on inhibited", S7Rig.WaitRow("eventrecord" + month, "设备名称 = 'ussdev1'")[12]);
     }
 
     [Fact]
@@ -129,8 +107,8 @@ public class CoreUssTests
     {
         Uss.Sql("INSERT INTO parametersetting (设备名称, 变频器名称, 参数号, 下标, 参数值, 读取, 写入) VALUES " +
             "('ussdev1', 'ussinv1', 'r0002', '0', '', '1', ''), ('ussdev1', 'ussinv1', 'p1121', '0', '7.5', '', '1')");
-        Assert.NotNull(Uss.WaitRow("parametersetting", "参数号 = 'r0002' AND 读取 = '0' AND 参数值 = '41' AND 写入成功 = '1'"));
-        Assert.NotNull(Uss.WaitRow("parametersetting", "参数号 = 'p1121' AND 写入 = '0' AND 写入成功 = '1'"));
+        Assert.NotNull(S7Rig.WaitRow("parametersetting", "参数号 = 'r0002' AND 读取 = '0' AND 参数值 = '41' AND 写入成功 = '1'"));
+        Assert.NotNull(S7Rig.WaitRow("parametersetting", "参数号 = 'p1121' AND 写入 = '0' AND 写入成功 = '1'"));
         Assert.Equal("7.5", Uss.D1[(1121, 0)]);
     }
 }
