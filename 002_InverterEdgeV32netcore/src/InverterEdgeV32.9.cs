@@ -246,7 +246,7 @@ namespace InverterEdgeV32netcore
                                         {
                                             Trace2Active(DataToAux[i][0].trace2.TraceS7Client,
                                                 Convert.ToInt16(DataToAux[i][0].trace2.TraceInverterNo[Auxnumber2[i]]),
-                                                DataToAux[i][0].VectorName[Auxnumber2[i]].ToString(),
+                                                DataToAux[i][0].trace2.VectorType[Auxnumber2[i]].ToString(),
                                                 uservectorTrace2Speed[i]
                                                 );
                                             logger.WriteLog
