@@ -7,25 +7,36 @@ using OpcUaHelper;
 using Xunit;
 
 /// <summary>
-/// One CMS vibration module (asset row cmsline/cmsmotor, channels 1 and 3) served by the OPC UA stand-in, with
-/// the settings Main2 makes on Linux, the monthly tables it makes after the licence check and the workers
-/// Thread1 starts for it (RealThread, ProcessThread; background threads that never end). Dispose takes the
-/// module away, so the workers fall into their reconnect waits (5 min each) instead of writing on.
+/// Two CMS vibration modules (asset rows cmsline/cmsmotor and cmsline2/cmspump, channels 1 and 3) served by the OPC UA
+/// stand-in, with the settings Main2 makes on Linux, the monthly tables it makes after the licence check and the workers
+/// Thread1 starts for them (threads that never end). Dispose takes the modules away, so the workers fall into their
+/// reconnect waits (5 min each) instead of writing on.
 /// </summary>
 public class CmsModule : IDisposable
 {
-    public const string Line = "cmsline", Url = "opc.tcp://127.0.0.1:4840";
+    public const string Line = "cmsline", Url = "opc.tcp://127.0.0.1:4840", Line2 = "cmsline2", Url2 = "opc.tcp://127.0.0.12:4840";
     public static readonly string M = DateTime.Now.ToString("yyyy_MM");
     public readonly CMSOPC.ThreadStructData[] Modules;
 
     public CmsModule()
     {
         CMSOPC.Logpath = "/mnt/CMS/20_log";
-        (MySQL.SQLhost, MySQL.SQLpassword, CMSOPC.RealScantime, CMSOPC.ProScantime) = ("datamysql", CMSOPC.SQLpassword, 1000, 1000);
+        (MySQL.SQLhost, MySQL.SQLpassword, CMSOPC.RealScantime, CMSOPC.ProScantime, CMSOPC.Auxtime) = ("datamysql", CMSOPC.SQLpassword, 1000, 1000, 1000 * 60 * 60 * 12);
         InverterEdgeV32.Program.logger ??= new MethodLibrary.Logger(CMSOPC.Logpath);
         InverterEdgeV32.Program.SQLname = CMSOPC.SQLnameInv;
-        Sql("DELETE FROM asset WHERE 产线名称=@p0; INSERT INTO asset (产线名称, 设备名称, 模块IP, 通道1名称, 通道3名称, 机械类型) VALUES (@p0, 'cmsmotor', '127.0.0.1', 'DE', 'NDE', 'M')", Line);
-        var s = OpcUaClient.AddServer(Url);
+        Sql("DELETE FROM asset WHERE 产线名称 IN (@p0, @p1); DELETE FROM spetrigger WHERE 产线名称 IN (@p0, @p1); INSERT INTO asset (产线名称, 设备名称, 模块IP, 通道1名称, 通道3名称, 机械类型) VALUES (@p0, 'cmsmotor', '127.0.0.1', 'DE', 'NDE', 'M'), (@p1, 'cmspump', '127.0.0.12', 'DE', 'NDE', 'P')", Line, Line2);
+        foreach (string url in Urls()) OpcUaClient.AddServer(url);  // other tests' asset rows: modules with no nodes
+        foreach (string url in new[] { Url, Url2 }) Serve(OpcUaClient.AddServer(url));
+        Modules = CMSOPC.Intialization().Where(m => m.DeviceName is Line or Line2).ToArray();
+        Assert.True(Modules.Length == 2 && Modules.All(m => m.opcUaClient.Connected));
+        CMSOPC.CreatNewAllTableOneYear();
+        foreach (var t in new[] { "realdata", "processdata", "message", "velocity_channel3", "acceleration_channel1", "envelope_channel3" })
+            Sql($"DELETE FROM {t}{M} WHERE 产线名称 IN (@p0, @p1)", Line, Line2);
+        CMSOPC.Thread1(Modules);
+    }
+
+    static void Serve(System.Collections.Concurrent.ConcurrentDictionary<string, object> s)
+    {
         s["ns=2;s=General.CurrentSpeed"] = 1480.5;
         s["ns=2;s=General.Messages"] = new[] { "2026-12-01\t08:15:00\tA201\tDKW alarm" };
         foreach (int c in new[] { 1, 3 })
@@ -43,18 +54,9 @@ public class CmsModule : IDisposable
                 s[$"ns=2;s=Spectra.Channel{c}.{spe[i]}.Resolution"] = 2.5;
             }
         }
-        foreach (string url in Urls()) OpcUaClient.AddServer(url);  // other tests' asset rows: modules with no nodes
-        Modules = CMSOPC.Intialization().Where(m => m.DeviceName == Line).ToArray();
-        Assert.True(Modules[0].opcUaClient.Connected);
-        CMSOPC.CreatNewAllTableOneYear();
-        foreach (var t in new[] { "realdata", "processdata", "message", "velocity_channel3", "acceleration_channel1", "envelope_channel3" })
-            Sql($"DELETE FROM {t}{M} WHERE 产线名称=@p0", Line);
-        var worker = new CMSOPC.ThreadStruct();
-        foreach (ParameterizedThreadStart w in new ParameterizedThreadStart[] { worker.RealThread, worker.ProcessThread })
-            new Thread(w) { IsBackground = true }.Start(Modules);
     }
 
-    public void Dispose() => OpcUaClient.RemoveServer(Url);
+    public void Dispose() { OpcUaClient.RemoveServer(Url); OpcUaClient.RemoveServer(Url2); }
 
     public static IEnumerable<string> Urls() => Sql("SELECT DISTINCT 模块IP FROM asset").Select().Select(r => $"opc.tcp://{r[0]}:4840");
 
@@ -69,12 +71,12 @@ public class CmsModule : IDisposable
         return dt;
     }
 
-    /// <summary>Rows of table (this month) for cmsline, polled until there are at least n (15 s at most).</summary>
-    public static DataRow[] Rows(string table, int n = 1, string where = "1")
+    /// <summary>Rows of table (this month) for line, polled until there are at least n (15 s at most).</summary>
+    public static DataRow[] Rows(string table, int n = 1, string where = "1", string line = Line)
     {
         DataRow[] r = [];
         for (int i = 0; i < 150 && r.Length < n; i++, Thread.Sleep(100))
-            r = Sql($"SELECT * FROM {table}{M} WHERE 产线名称=@p0 AND {where} ORDER BY Id", Line).Select();
+            r = Sql($"SELECT * FROM {table}{M} WHERE 产线名称=@p0 AND {where} ORDER BY Id", line).Select();
         return r;
     }
 }
@@ -88,13 +90,15 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
         string root = AppContext.BaseDirectory, log = $"/mnt/CMS/20_log/Data_{DateTime.Now:yyyyMMdd}.txt", text = "";
         while (!File.Exists(Path.Combine(root, "Program.sln"))) root = Path.GetDirectoryName(root.TrimEnd('/'));
         long from = File.Exists(log) ? new FileInfo(log).Length : 0;
-        var psi = new ProcessStartInfo("dotnet", "001_CMS/bin/Debug/net10.0/CMS.dll") { WorkingDirectory = root };
+        // in its own PID namespace: it ends every other process whose name contains CMS
+        var psi = new ProcessStartInfo("unshare", "--pid --fork --kill-child --mount-proc dotnet 001_CMS/bin/Debug/net10.0/CMS.dll") { WorkingDirectory = root };
         psi.Environment["OPCUA_SERVERS"] = string.Join(" ", CmsModule.Urls());
         using var p = Process.Start(psi);
         try
         {
             for (int i = 0; i < 300 && !text.Contains("授权验证"); i++, Thread.Sleep(100))
             {
+                if (!File.Exists(log)) continue;  // CMS makes its log folder a moment after it starts
                 using var f = new FileStream(log, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite);
                 f.Position = from;
                 text = new StreamReader(f).ReadToEnd();
@@ -140,7 +144,12 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
     public void Job4_RealValuesEveryPassAndEachAlarmOnce()
     {
         DataRow[] real = CmsModule.Rows("realdata", 3);
-        Assert.Equal(3, real.Length);
+        // one worker of each kind: one row per module per pass (a pass takes over a second)
+        foreach (var (table, line) in new[] { ("realdata", CmsModule.Line), ("realdata", CmsModule.Line2), ("processdata", CmsModule.Line2) })
+        {
+            DataRow[] rows = CmsModule.Rows(table, 3, "1", line);
+            Assert.Equal(rows.Length, rows.Select(x => ((string)x["时间"])[..8]).Distinct().Count());
+        }
         DataRow r = real[0];
         Assert.Equal(("10.25", "32.25", "33.25", "-1.0", "M"), ((string)r["轴承指标Channel1"], (string)r["振动速度Channel3"], (string)r["加速度峰值Channel3"], (string)r["振动速度Channel2"], (string)r["机械类型"]));
         Assert.NotEmpty(CmsModule.Sql("SELECT Id FROM realdatatemp111 WHERE 产线名称=@p0", CmsModule.Line).Rows);  // the rolling copy
@@ -149,14 +158,18 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
     }
 
     [Fact]
-    public void Job5_TriggerRowStoresItsSpectrumAndIsDeleted()
+    public void Job5_TriggerRowsStoreTheirSpectraCountedAndAreDeleted()
     {
-        int id = Convert.ToInt32(CmsModule.Sql("INSERT INTO spetrigger (产线名称, 设备名称, 触发类型, 通道号) VALUES (@p0, 'cmsmotor', 'vRMS故障', '3'); SELECT LAST_INSERT_ID()", CmsModule.Line).Rows[0][0]);
-        DataRow[] r = CmsModule.Rows("velocity_channel3", 3, "功能号='2'");
-        Assert.Equal(new[] { "0.00", "2.50", "5.00" }, r.Select(x => (string)x["频率"]));
-        Assert.Equal(new[] { "3", "2", "0.5" }, r.Select(x => (string)x["幅值"]));
+        CmsModule.Sql("INSERT INTO spetrigger (产线名称, 设备名称, 触发类型, 通道号) VALUES (@p0, 'cmsmotor', 'vRMS故障', '3'), (@p0, 'cmsmotor', 'vRMS故障', '3'), (@p0, 'cmsmotor', 'vRMS故障', '3')", CmsModule.Line);
+        CmsModule.Rows("velocity_channel3", 9, "功能号='2'");
+        Thread.Sleep(2500);  // a second worker would store them again
+        DataRow[] r = CmsModule.Rows("velocity_channel3", 9, "功能号='2'");
+        Assert.Equal(new[] { "0.00", "2.50", "5.00" }, r.Take(3).Select(x => (string)x["频率"]));
+        Assert.Equal(new[] { "3", "2", "0.5" }, r.Take(3).Select(x => (string)x["幅值"]));
         Assert.All(r, x => Assert.Equal("M", x["机械类型"]));
-        Assert.Empty(CmsModule.Sql("SELECT Id FROM spetrigger WHERE Id=@p0", id).Rows);
+        // the day's trigger count, one spectrum each
+        Assert.Equal(new[] { "1", "1", "1", "2", "2", "2", "3", "3", "3" }, r.Select(x => (string)x["故障次数"]));
+        Assert.Empty(CmsModule.Sql("SELECT Id FROM spetrigger WHERE 产线名称=@p0", CmsModule.Line).Rows);
     }
 
     [Fact]

@@ -64,8 +64,8 @@ static class S7Rig
         S7Rig.Sql("DELETE FROM faultsolution WHERE 故障报警代码 = 'F7900'; DELETE FROM eventidinfo WHERE 事件ID = 'E0202'");
         S7Rig.Sql("INSERT INTO faultsolution (故障报警代码, 故障报警描述, 故障报警解决措施) VALUES ('F7900', 's7 motor blocked', 's7 check the load')");
         S7Rig.Sql("INSERT INTO eventidinfo (事件ID, 事件等级, 事件类型, 事件类型_en, 事件描述, 事件描述_en) VALUES ('E0202', '3', '状态', 'State', '运行-使能设定值', 'Operation - enable setpoint')");
-        // a USS row first: the S7 rows keep their own order
-        foreach (var (dev, ip, cu, lm, mm) in new[] { ("s7uss", "127.0.0.1:17999", "s7usscu", "", "s7ussinv"), ("s7dev1", Ip, "s7cu", "s7alm", "s7mm") })
+        // a USS row first: the S7 rows keep their own order; s7ghost has no drive at its address
+        foreach (var (dev, ip, cu, lm, mm) in new[] { ("s7uss", "127.0.0.1:17999", "s7usscu", "", "s7ussinv"), ("s7ghost", "127.0.0.59", "s7ghostcu", "", "s7ghostmm"), ("s7dev1", Ip, "s7cu", "s7alm", "s7mm") })
             S7Rig.Sql("INSERT INTO inverterconfigfilter (设备名称, 设备类型, IP地址, 控制单元名称, 整流单元名称, 逆变器1名称, 是否回馈, Trace1AxisName, Trace2AxisName, Trace2Speed, UpdateFlag, traceon, dataon) " +
                 "VALUES (@p0, @p1, @p2, @p3, @p4, @p5, '1', @p5, @p5, '1500', '0', 'false', 'true')", dev, dev == "s7uss" ? "G120" : "S120", ip, cu, lm, mm);
         D = S7Client.AddDevice(Ip);
@@ -132,6 +132,8 @@ public class CoreS7Tests
         Assert.Equal(new[] { "127.0.0.51", "s7cu", "s7alm", "S120CU", "CU320-2 DP" }, rows[0][4..9]);
         Assert.Equal(("S120MM", "没有电机"), (rows[1][7], rows[1][15]));
         Assert.Empty(S7Rig.Rows("assetrecord", "设备名称 = 's7uss'"));  // the USS row is not filled from the S7 drive
+        // the unreachable drive's placeholder: its name, drive, address and type
+        Assert.Equal(new[] { "s7ghost", "s7ghostmm", "127.0.0.59", "-", "S120" }, S7Rig.Row("assetrecord", "设备名称 = 's7ghost'") is var g ? new[] { g[1], g[2], g[4], g[7], g[8] } : null);
     }
 
     [Fact]

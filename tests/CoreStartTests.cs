@@ -26,7 +26,8 @@ public class CoreStartTests
         string log = $"/mnt/InverterEdge/20_log/Data_{DateTime.Now:yyyyMMdd}.txt";
         long start = File.Exists(log) ? new FileInfo(log).Length : 0;
         int id = Sql("INSERT INTO licensekey (keystring, isvalidate) VALUES (@k, '0'); SELECT LAST_INSERT_ID();", ("@k", "CoreStartTests-not-a-key"));
-        var p = Process.Start(new ProcessStartInfo("dotnet", $"002_InverterEdgeV32netcore/bin/{config}/net10.0/InverterEdgeNetCore.dll")
+        // in its own PID namespace: it ends every other process whose name contains InverterEdge
+        var p = Process.Start(new ProcessStartInfo("unshare", $"--pid --fork --kill-child --mount-proc dotnet 002_InverterEdgeV32netcore/bin/{config}/net10.0/InverterEdgeNetCore.dll")
             { WorkingDirectory = root });
         try
         {

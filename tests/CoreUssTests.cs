@@ -51,6 +51,7 @@ static class Uss
             (505, 0, "2"), (2000, 0, "1500"), (2002, 0, "10"), (1084, 0, "50"),            // p0505 = 2: limits in % of the references
             (945, 0, "7860"), (949, 0, "1"), (948, 0, "1000"), (2130, 0, "9"), (2109, 0, "61000"), (2136, 0, "9"), // fault case 0, 1 min long
             (945, 8, "7850"), (948, 8, "500"), (2130, 8, "8"), (945, 16, "7840"), (948, 16, "500"), (2130, 16, "7"), // cases 1, 2
+            (2111, 0, "1"), (2122, 0, "7960"), (2124, 0, "44"), (2123, 0, "3100000"), (2145, 0, "9"), // alarm 7960, value 44
             (2114, 0, "5000"), (2114, 1, "10"),                                             // drive clock
             (2, 0, "41"), (898, 0, "1150"), (68, 0, "40"), (207, 0, "20"), (1082, 0, "1500") })
             d[(no, ix)] = v;
@@ -85,11 +86,13 @@ public class CoreUssTests
     [Fact]
     public void FaultHistoryIsRecorded()
     {
-        // the stored last fault is brought up to date; case 2, older than the stored case 1, is not read again
+        // the stored last fault is brought up to date; the stored case 1 and the older case 2 are not read again
         Assert.Equal("7860", Assert.Single(S7Rig.Rows("inforecord", "设备名称 = 'ussdev1'"))[4]);
-        var f = S7Rig.Rows("faultrecord", "设备名称 = 'ussdev1'");
+        var f = S7Rig.Rows("faultrecord", "设备名称 = 'ussdev1' ORDER BY Id");
         Assert.Equal(new[] { "7860", "1", "1.00" }, new[] { f[0][5], f[0][6], f[0][11] });
-        Assert.Equal(new[] { "7860", "7850" }, f.Select(r => r[5]));
+        // then the new alarm, with its value
+        Assert.Equal(new[] { "7860", "7960" }, f.Select(r => r[5]));
+        Assert.Equal("44", f[1][6]);
     }
 
     [Fact]

@@ -97,6 +97,7 @@ public sealed class DeployToolTests : IDisposable
         Assert.Equal("false", (string)iis.Element("location").Descendants("httpLogging").Single().Attribute("enabled"));
         Assert.Contains("netsh advfirewall firewall add rule name=8023 dir=in action=allow protocol=tcp localport=8011,8066,8022", File.ReadAllText(Path.Combine(host, "cmd.log")));
         Assert.Contains($"Start-Process '{bundle}/02_InverterEdge/InverterEdge_V4.1.0.exe'", File.ReadAllText(Path.Combine(host, "Tasks/CheckAndStartInverterEdge.xml")));
+        Assert.Contains("-like '*AnalyzingMyDrive*'", File.ReadAllText(Path.Combine(host, "Tasks/CheckAndStartAnalyzingMyDrive.xml")));  // the program's own name
         Assert.Equal(3, Directory.GetFiles(Path.Combine(host, "Tasks")).Length);
         var ran = File.ReadAllLines(Path.Combine(host, "ran.log")).Select(l => Path.GetRelativePath(bundle, l)).ToList();
         Assert.Equal(["04_MySQL/redist.exe", "08_Other/IIS.bat", "08_Other/dotnet.exe", "04_MySQL/install.bat"], ran.Take(4));

@@ -269,10 +269,8 @@ namespace CMS
             ParameterizedThreadStart[] ThreadM = new ParameterizedThreadStart[4];
             try
             {
-                // Runs once per module, and each pass starts all four threads over the whole
-                // array, so with two modules two copies of each worker run and each copy polls
-                // both modules.
-                for (int i = 0; i < DataToThread.Count(); i++)
+                // Each of the four workers is started once; the real-time and process workers
+                // poll every module of the array.
                 {
                     ThreadM[0] = new ParameterizedThreadStart(ThreadMethod.RealThread);
                     Thread sonRealThread = new Thread(ThreadM[0]);

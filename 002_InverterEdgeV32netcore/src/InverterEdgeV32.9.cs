@@ -101,6 +101,8 @@ namespace InverterEdgeV32netcore
 
                             DataTable dt;
                             dt = MySQL.ReadDataFromSQL(SQLname, SQLInverterConfigKey);
+                            // USS rows (address host:port) are left out, as Intialization leaves them out, so row n is the S7 row of DataToAux[n].
+                            foreach (DataRow r in dt.Select().Where(r => r[2].ToString().Contains(":"))) dt.Rows.Remove(r);
                             if (DataToAux[0][0].OfflineNO.Count !=0)
                             {
                                 // Offline indices are removed from the highest position downward.

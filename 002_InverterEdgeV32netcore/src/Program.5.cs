@@ -57,11 +57,11 @@ namespace InverterEdgeV32netcore
                                 if (IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][4 + PGUNo].ToString() != "" && !IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][2].ToString().Contains(":"))
                                 {
                                     // The placeholder layout is device name, drive name, join
-                                    // date, columns 2..4 from IT, "-", the device name again, then
+                                    // date, columns 2..4 from IT, "-", the device type, then
                                     // 11 more "-" fields. That makes 19 fields in total, the same
                                     // count that the online paths send (18 fields plus the alarm
                                     // table).
-                                    ListofProtocol.Add(IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][1]);
+                                    ListofProtocol.Add(IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][0]);
                                     ListofProtocol.Add(IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][4 + PGUNo]);     //inverter_name
                                     // The join date is the local calendar day, not the UTC day, so
                                     // it matches the dates written by the online paths.

@@ -688,20 +688,16 @@ namespace InverterEdgeV32netcore
                     {
                         //最近一次故障为0
                         string[] lastfaultdata2 = faultdata[inverternum].USSpro.LastFault(faultdata[inverternum].InverterType);//最近一次故障
-                        int newfaultindex = 0;
+                        int newfaultindex = 64;
                         for (int i = 0; i < 7; i++)
                         {
                             // Finds where the stored last fault and its action code sit in the
-                            // drive's 7 slots; the read then covers entries up to that point, 8
-                            // values each (i * 8 + 8). With no match it reads all 64.
+                            // drive's 7 slots; the read then covers the newer entries before it, 8
+                            // values each (i * 8; none when it is still case 0). With no match it reads all 64.
                             if (lastfaultdata2[i] == lastr2 && lastaction == lastfaultdata2[i + 7])
                             {
-                                newfaultindex = i * 8 + 8;
+                                newfaultindex = i * 8;
                             }
-                        }
-                        if (newfaultindex == 0)
-                        {
-                            newfaultindex = 64;
                         }
                         string[] tempfault = faultdata[inverternum].USSpro.FaultToRecord(newfaultindex, faultdata[inverternum].InverterType);
                         // Each fault takes 8 values: number, value, times at i+2 to i+5, then two
@@ -762,7 +758,7 @@ namespace InverterEdgeV32netcore
                                     dtreal2.Add(temp5.Replace("_", "/"));
                                     dtreal2.Add($"{DateTime.Now.ToLocalTime():HH:mm:ss}" + " " + DateTime.Now.ToLocalTime().Millisecond + "ms");
                                     dtreal2.Add(temp22[n]);
-                                    dtreal2.Add(temp22[alarmrecord * 2 + n]);
+                                    dtreal2.Add(temp22[alarmrecord + n]);
                                     string[] cutimeday2 = faultdata[inverternum].USSpro.CUTime(faultdata[inverternum].InverterType);
                                     string[] ff = FaultTimeUSS(faultdata[inverternum].InverterType, temp22[alarmrecord * 3 + n], temp22[alarmrecord * 5 + n], temp22[alarmrecord * 2 + n], temp22[alarmrecord * 4 + n], cutimeday2, faultdata[inverternum].InverterType);
                                     dtreal2.Add(ff[0]);

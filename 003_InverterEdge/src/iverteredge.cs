@@ -1669,7 +1669,7 @@ namespace InverterEdge部署
                 // 添加任务
                 CreateInverterEdgeTask("InverterEdge", InverterEdgeStart);
                 CreateInverterEdgeTask("CMS", CMS);
-                CreateInverterEdgeTask("AnylyzingMyDrive", AnalyzingMyDrive);
+                CreateInverterEdgeTask("AnalyzingMyDrive", AnalyzingMyDrive);
 
                 // Reopens the IIS configuration after appcmd has created the site. If no site
                 // named inverteredge exists, Main returns here and none of the programs below is
