@@ -9,6 +9,8 @@ CREATE TABLE usermanagement (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   username VARCHAR(64), password VARCHAR(64), userrights VARCHAR(32), realname VARCHAR(64), phone VARCHAR(32)
 );
+-- The first administrator (README: log in with it, then change its password).
+INSERT INTO usermanagement (Id, username, password, userrights, realname, phone) VALUES (1, 'admin', 'admin', '管理员', 'admin', '-');
 -- Settings rows (configname, configvalue, configtext), e.g. languageoption, loginfree.
 CREATE TABLE systemconfig (
   id INT AUTO_INCREMENT PRIMARY KEY,
@@ -47,6 +49,8 @@ CREATE TABLE parametersetting (
   日期 VARCHAR(16), 时间 VARCHAR(16), 设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 参数号 VARCHAR(32), 下标 VARCHAR(16),
   参数值 VARCHAR(64), 读取 VARCHAR(8) DEFAULT '', 写入 VARCHAR(8) DEFAULT '', 写入成功 VARCHAR(8) DEFAULT '', 操作人 VARCHAR(64)
 );
+-- Row 1, the default parameter: the web never deletes it.
+INSERT INTO parametersetting (Id, 日期, 时间, 设备名称, 变频器名称, 参数号, 下标, 参数值) VALUES (1, '', '', '', '', '', '', '');
 -- Core start-up (CheckLisence): licence day counter; SELECT * reads [2] days used, [3] day; rows are
 -- written from column 1 on (name, days, day).
 CREATE TABLE licensekeyculifeday (
@@ -62,11 +66,72 @@ CREATE TABLE protocoloptions (
   parameter1 VARCHAR(255), parameter2 VARCHAR(255), parameter3 VARCHAR(255), parameter4 VARCHAR(255), parameter5 VARCHAR(255),
   parameter6 VARCHAR(255), parameter7 VARCHAR(255), parameter8 VARCHAR(255), parameter9 VARCHAR(255), parameter10 VARCHAR(255)
 );
+-- Row 1 POST (parameter1 the URL, parameter2 the device ID), row 2 MQTT (broker, port, user, password); both off.
+INSERT INTO protocoloptions (Id, protocol, isactive, cycle, parameter1, parameter2) VALUES (1, 'POST', '0', '10s', '', ''), (2, 'MQTT', '0', '10s', '127.0.0.1', '1883');
 -- Upload variables; SELECT * reads [3] variablename, [4] devicetype (KPI, MOMO, ALM, SLM), [5] isactive.
 CREATE TABLE protocolpost (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   recordname VARCHAR(128), recordname_en VARCHAR(128), variablename VARCHAR(128), devicetype VARCHAR(16), isactive VARCHAR(8)
 );
+-- One row per value column of realdata (MOMO), realdata_alm (ALM), realdata_blm (BLM) and realdata_slm (SLM), in
+-- column order, named as DataInterface names them; all uploaded. The upload counts rows by group in this order.
+INSERT INTO protocolpost (recordname, recordname_en, variablename, devicetype, isactive) VALUES
+  ('状态', 'Status', 'Status', 'MOMO', '1'),
+  ('故障代码', 'FaultCode', 'FaultCode', 'MOMO', '1'),
+  ('报警代码', 'AlarmCode', 'AlarmCode', 'MOMO', '1'),
+  ('控制字', 'ControlWord', 'ControlWord', 'MOMO', '1'),
+  ('状态字', 'StatusWord', 'StatusWord', 'MOMO', '1'),
+  ('直流母线电压', 'DCVoltage', 'DCVoltage', 'MOMO', '1'),
+  ('速度给定值', 'SpeedSetpoint', 'SpeedSetpoint', 'MOMO', '1'),
+  ('速度实际值', 'SpeedActual', 'SpeedActual', 'MOMO', '1'),
+  ('实际电流', 'CurrentActual', 'CurrentActual', 'MOMO', '1'),
+  ('转矩给定', 'TorqueSetpoint', 'TorqueSetpoint', 'MOMO', '1'),
+  ('转矩实际值', 'TorqueActual', 'TorqueActual', 'MOMO', '1'),
+  ('变频器进风口温度', 'AirIntakeTemp', 'AirIntakeTemp', 'MOMO', '1'),
+  ('电机温度', 'MotorTemp', 'MotorTemp', 'MOMO', '1'),
+  ('变频器温度', 'InverterTemp', 'InverterTemp', 'MOMO', '1'),
+  ('实际功率', 'ActualPower', 'ActualPower', 'MOMO', '1'),
+  ('实际励磁电流', 'FieldCurrent', 'FieldCurrent', 'MOMO', '1'),
+  ('实际转矩电流', 'TorqueCurrent', 'TorqueCurrent', 'MOMO', '1'),
+  ('实际运行时间', 'SystemRunTime', 'SystemRunTime', 'MOMO', '1'),
+  ('变频器散热器温度', 'InverterRadiatorTemp', 'InverterRadiatorTemp', 'MOMO', '1'),
+  ('变频器负荷率', 'InverterLoadRate', 'InverterLoadRate', 'MOMO', '1'),
+  ('电机负荷率', 'MotorLoadRate', 'MotorLoadRate', 'MOMO', '1'),
+  ('脉冲频率', 'PulseFrequency', 'PulseFrequency', 'MOMO', '1'),
+  ('电动能量消耗', 'MotorPower', 'MotorPower', 'MOMO', '1'),
+  ('回馈能量消耗', 'FeedbackPower', 'FeedbackPower', 'MOMO', '1'),
+  ('状态', 'Status', 'Status', 'ALM', '1'),
+  ('故障代码', 'FaultCode', 'FaultCode', 'ALM', '1'),
+  ('报警代码', 'AlarmCode', 'AlarmCode', 'ALM', '1'),
+  ('控制字', 'ControlWord', 'ControlWord', 'ALM', '1'),
+  ('状态字', 'StatusWord', 'StatusWord', 'ALM', '1'),
+  ('直流母线电压', 'DCVoltage', 'DCVoltage', 'ALM', '1'),
+  ('网侧频率', 'SideFrequency', 'SideFrequency', 'ALM', '1'),
+  ('实际电流', 'CurrentActual', 'CurrentActual', 'ALM', '1'),
+  ('实际功率', 'ActualPower', 'ActualPower', 'ALM', '1'),
+  ('整流状态字', 'IneedStatus', 'IneedStatus', 'ALM', '1'),
+  ('线电压UV', 'LineVotageUV', 'LineVotageUV', 'ALM', '1'),
+  ('线电压VW', 'LineVotageUW', 'LineVotageUW', 'ALM', '1'),
+  ('调制深度', 'ModulationDepth', 'ModulationDepth', 'ALM', '1'),
+  ('电压给定', 'VoltageSetpoint', 'VoltageSetpoint', 'ALM', '1'),
+  ('状态', 'Status', 'Status', 'BLM', '1'),
+  ('故障代码', 'FaultCode', 'FaultCode', 'BLM', '1'),
+  ('报警代码', 'AlarmCode', 'AlarmCode', 'BLM', '1'),
+  ('控制字', 'ControlWord', 'ControlWord', 'BLM', '1'),
+  ('状态字', 'StatusWord', 'StatusWord', 'BLM', '1'),
+  ('直流母线电压', 'DCVoltage', 'DCVoltage', 'BLM', '1'),
+  ('状态', 'Status', 'Status', 'SLM', '1'),
+  ('故障代码', 'FaultCode', 'FaultCode', 'SLM', '1'),
+  ('报警代码', 'AlarmCode', 'AlarmCode', 'SLM', '1'),
+  ('控制字', 'ControlWord', 'ControlWord', 'SLM', '1'),
+  ('状态字', 'StatusWord', 'StatusWord', 'SLM', '1'),
+  ('直流母线电压', 'DCVoltage', 'DCVoltage', 'SLM', '1'),
+  ('网侧频率', 'SideFrequency', 'SideFrequency', 'SLM', '1'),
+  ('实际电流', 'CurrentActual', 'CurrentActual', 'SLM', '1'),
+  ('实际功率', 'ActualPower', 'ActualPower', 'SLM', '1'),
+  ('整流状态字', 'IneedStatus', 'IneedStatus', 'SLM', '1'),
+  ('线电压UV', 'LineVotageUV', 'LineVotageUV', 'SLM', '1'),
+  ('线电压VW', 'LineVotageUW', 'LineVotageUW', 'SLM', '1');
 -- Web (004) only. User-defined data: the web inserts (null, then 11 values in form order); the core reads
 -- [1] 设备名称, [2] 变频器名称, [5] cu名称, [6] inverter no, [7] 参数号, [8] 下标, [9] 数据类型, [11] bit; threshold page reads 参数名称, aidi.
 CREATE TABLE userdataconfig (
@@ -103,6 +168,34 @@ CREATE TABLE gaugeboardconfig (
   variablename VARCHAR(128), minvalue VARCHAR(32), `maxvalue` VARCHAR(32), unit VARCHAR(16), recordcolumnname VARCHAR(64),
   devicetype VARCHAR(16), isactive VARCHAR(8)
 );
+-- One gauge per realdata column that the detail page names for each drive type (DetailInforController nameArr),
+-- off until switched on; limits named dataN are taken from the drive's fixed parameters (inverterparameter).
+INSERT INTO gaugeboardconfig (recordname, recordname_en, displayname, displayname_en, variablename, minvalue, `maxvalue`, unit, recordcolumnname, devicetype, isactive) VALUES
+  ('速度实际值', 'Actual Speed Value', '速度实际值', 'Actual Speed Value', '', 'data14', 'data13', 'rpm', '速度实际值', 'MOMO', '0'),
+  ('实际电流', 'Actual Current Value', '实际电流', 'Actual Current Value', '', '0', 'data10', 'A', '实际电流', 'MOMO', '0'),
+  ('电机负荷率', 'Motor Load Rate', '电机负荷率', 'Motor Load Rate', '', '0', '100', '%', '电机负荷率', 'MOMO', '0'),
+  ('直流母线电压', 'DC Link Voltage', '直流母线电压', 'DC Link Voltage', '', '0', '1000', 'V', '直流母线电压', 'MOMO', '0'),
+  ('变频器进风口温度', 'Ambient Temperature', '变频器进风口温度', 'Ambient Temperature', '', '0', '150', '℃', '变频器进风口温度', 'MOMO', '0'),
+  ('电机温度', 'Motor Temperature', '电机温度', 'Motor Temperature', '', '0', '150', '℃', '电机温度', 'MOMO', '0'),
+  ('变频器温度', 'Converter Temperature', '变频器温度', 'Converter Temperature', '', '0', '150', '℃', '变频器温度', 'MOMO', '0'),
+  ('变频器散热器温度', 'Heat Sink Temperature', '变频器散热器温度', 'Heat Sink Temperature', '', '0', '150', '℃', '变频器散热器温度', 'MOMO', '0'),
+  ('实际功率', 'Actual Power', '实际功率', 'Actual Power', '', 'data16', 'data15', 'kW', '实际功率', 'MOMO', '0'),
+  ('转矩实际值', 'Actual Torque Value', '转矩实际值', 'Actual Torque Value', '', 'data18', 'data17', 'Nm', '转矩实际值', 'MOMO', '0'),
+  ('实际励磁电流', 'Actual Excitation Current', '实际励磁电流', 'Actual Excitation Current', '', '0', 'data1', 'A', '实际励磁电流', 'MOMO', '0'),
+  ('实际转矩电流', 'Actual Torque Current', '实际转矩电流', 'Actual Torque Current', '', '0', 'data10', 'A', '实际转矩电流', 'MOMO', '0'),
+  ('电动能量消耗', 'Electric energy consumption', '电动能量消耗', 'Electric energy consumption', '', '0', '10000', 'kWh', '电动能量消耗', 'MOMO', '0'),
+  ('回馈能量消耗', 'Regenerative energy consumption', '回馈能量消耗', 'Regenerative energy consumption', '', '0', '10000', 'kWh', '回馈能量消耗', 'MOMO', '0'),
+  ('直流母线电压', 'DC Link Voltage', '直流母线电压', 'DC Link Voltage', '', '0', '1000', 'V', '直流母线电压', 'ALM', '0'),
+  ('实际电流', 'Actual Current Value', '实际电流', 'Actual Current Value', '', '0', 'data10', 'A', '实际电流', 'ALM', '0'),
+  ('实际功率', 'Actual Power', '实际功率', 'Actual Power', '', 'data16', 'data15', 'kW', '实际功率', 'ALM', '0'),
+  ('网侧频率', 'Line frequency', '网侧频率', 'Line frequency', '', '0', '100', 'Hz', '网侧频率', 'ALM', '0'),
+  ('调制深度', 'Modulation Depth', '调制深度', 'Modulation Depth', '', '0', '100', '%', '调制深度', 'ALM', '0'),
+  ('电压给定', 'DC Link Voltage setpoint', '电压给定', 'DC Link Voltage setpoint', '', '0', '1000', 'V', '电压给定', 'ALM', '0'),
+  ('直流母线电压', 'DC Link Voltage', '直流母线电压', 'DC Link Voltage', '', '0', '1000', 'V', '直流母线电压', 'SLM', '0'),
+  ('实际电流', 'Actual Current Value', '实际电流', 'Actual Current Value', '', '0', 'data10', 'A', '实际电流', 'SLM', '0'),
+  ('实际功率', 'Actual Power', '实际功率', 'Actual Power', '', 'data16', 'data15', 'kW', '实际功率', 'SLM', '0'),
+  ('网侧频率', 'Line frequency', '网侧频率', 'Line frequency', '', '0', '100', 'Hz', '网侧频率', 'SLM', '0'),
+  ('直流母线电压', 'DC link voltage', '直流母线电压', 'DC link voltage', '', '0', '1000', 'V', '直流母线电压', 'BLM', '0');
 -- Fault solutions (the core reads [1] code, [2] description, [4] measures; the web reads them by name).
 CREATE TABLE faultsolution (
   Id INT AUTO_INCREMENT PRIMARY KEY, 故障报警代码 VARCHAR(32), 故障报警描述 TEXT, 故障报警原因 TEXT, 故障报警解决措施 TEXT,

@@ -174,8 +174,9 @@ public class CoreS7Tests
         mqtt.ApplicationMessageReceivedAsync += e => { got.Enqueue(e.ApplicationMessage.ConvertPayloadToString()); return Task.CompletedTask; };
         mqtt.ConnectAsync(new MqttClientOptionsBuilder().WithTcpServer("127.0.0.1", 1883).Build()).Wait();
         mqtt.SubscribeAsync("Realdata_ALM").Wait();
-        S7Rig.Sql("TRUNCATE protocoloptions; TRUNCATE protocolpost; INSERT INTO protocolpost (recordname, variablename, devicetype, isactive) VALUES ('状态', 'status', 'MOMO', '1'), ('故障', 'fault', 'MOMO', '0')");
-        S7Rig.Sql("INSERT INTO protocoloptions (protocol, isactive, cycle, parameter1, parameter2, parameter3, parameter4) VALUES ('POST', '1', '1s', @p0, 'EDGE7', '', ''), ('MQTT', '0', '1s', '127.0.0.1', '1883', '', '')", url);
+        // the schema's rows: POST to this URL, every variable uploaded but the fault code
+        S7Rig.Sql("UPDATE protocoloptions SET isactive = IF(Id = 1, '1', '0'), cycle = '1s', parameter1 = IF(Id = 1, @p0, parameter1), parameter2 = IF(Id = 1, 'EDGE7', parameter2); " +
+            "UPDATE protocolpost SET isactive = '0' WHERE Id = 2", url);
         try
         {
             EventPublish.MQTTstart = false;  // an upload left waiting out another test's cycle
@@ -196,7 +197,7 @@ public class CoreS7Tests
                 t.Result.Response.Close();
             }
             Assert.Contains("\"eqpId\":\"EDGE7\"", body);  // the USS tests' drives may post in the same body
-            Assert.Contains("\"s7dev1_s7mmstatus\":\"41\"", body);
+            Assert.Contains("\"s7dev1_s7mmStatus\":\"41\",\"s7dev1_s7mmAlarmCode\":", body);
             // MQTT instead: the line module's rows go to the topic Realdata_ALM, each once
             S7Rig.Sql("UPDATE protocoloptions SET isactive = IF(protocol = 'MQTT', '1', '0')");
             for (int i = 0; i < 100 && !got.Any(s => s.StartsWith("s7dev1,s7alm,")); i++) Thread.Sleep(200);
@@ -207,7 +208,7 @@ public class CoreS7Tests
         }
         finally
         {
-            S7Rig.Sql("TRUNCATE protocoloptions");
+            S7Rig.Sql("UPDATE protocoloptions SET isactive = '0', cycle = '10s'; UPDATE protocolpost SET isactive = '1'");
             mqtt.DisconnectAsync().Wait();
         }
     }

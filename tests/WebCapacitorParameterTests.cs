@@ -34,7 +34,6 @@ public class WebCapacitorParameterTests
     {
         var c = web.NewClient();
         Sql("DELETE FROM parametersetting WHERE 设备名称='wtps'");
-        Sql("INSERT INTO parametersetting (设备名称, 变频器名称, 参数号) VALUES ('wtps', 'ax0', 'p0')");  // so that ours is not row 1
         Assert.Equal("-;-;-;-;-;-", await c.GetStringAsync("ParameterSetting/readParameterInfoData?axisName=wtps:ax1"));
         string create = "ParameterSetting/createParameter?axisName=wtps:ax1&parameter=p1082&index=0&parValue=1500&sysLan=1";
         Assert.Equal("A new parameter successfully added!", await c.GetStringAsync(create));

@@ -91,30 +91,36 @@ public class WebConfiguratorTests
         Assert.Contains($"[\"{id}\",\"wtset\",\"v2\",\"t\"]", await c.GetStringAsync("Configurator/loadSettingTable?sysLan=1"));
         Assert.Equal("The setting is deleted successfully!", await Post(c, "Configurator/deleteSetting", ("itemID", id), ("sysLan", "1")));
         Assert.DoesNotContain("wtset", await c.GetStringAsync("Configurator/loadSettingTable?sysLan=1"));
-        foreach (var (t, name, msg) in new[] { ("inspection", "Inspection", "inspection"), ("gaugeboard", "Gaugeboard", "gauge board") })
-        {   // rows 1..n take the names and check marks in form order
-            Sql($"TRUNCATE {t}config; INSERT INTO {t}config (recordname, variablename, isactive) VALUES ('r1', 'v1', '0'), ('r2', 'v2', '0')");
-            Assert.Equal($"Successfully configured {msg} parameters!", await Post(c, $"Configurator/update{name}Data", ("sysLan", "1"), ("recordTotal", "2"),
-                ($"{t}Name0", "x1"), ($"{t}Check0", "1"), ($"{t}Name1", "x2"), ($"{t}Check1", "0")));
-            string rows = await c.GetStringAsync($"Configurator/load{name}ToSelect");
-            Assert.Matches("\"variablename\":\"x1\".*\"isactive\":\"1\".*\"variablename\":\"x2\".*\"isactive\":\"0\"", rows);
-        }
+        // inspection rows 1..n take the names and check marks in form order (gauges: WebDetailInforTests)
+        Sql("TRUNCATE inspectionconfig; INSERT INTO inspectionconfig (recordname, variablename, isactive) VALUES ('r1', 'v1', '0'), ('r2', 'v2', '0')");
+        Assert.Equal("Successfully configured inspection parameters!", await Post(c, "Configurator/updateInspectionData", ("sysLan", "1"), ("recordTotal", "2"),
+            ("inspectionName0", "x1"), ("inspectionCheck0", "1"), ("inspectionName1", "x2"), ("inspectionCheck1", "0")));
+        Assert.Matches("\"variablename\":\"x1\".*\"isactive\":\"1\".*\"variablename\":\"x2\".*\"isactive\":\"0\"", await c.GetStringAsync("Configurator/loadInspectionToSelect"));
     }
 
     [Fact]
-    public async Task DataInterfaceActivatesOneProtocolAndNamesTheVariables()
+    public async Task UploadSettingsSwitchTheProtocolRowsTheCoreReads()
     {
         var c = web.NewClient();
-        Sql("TRUNCATE protocoloptions; TRUNCATE protocolpost; INSERT IGNORE INTO inverterconfig (ID, 设备名称) VALUES (1, 'wtdev')");
-        Sql("INSERT INTO protocoloptions (protocol, isactive, cycle) VALUES ('POST', '1', '1h'), ('MQTT', '0', '')");
-        Sql("INSERT INTO protocolpost (recordname, variablename, devicetype, isactive) VALUES ('速度', 'v1', 'KPI', '0'), ('电流', 'v2', 'KPI', '1')");
-        Assert.Equal("Communication protocol configuration successful!<br>Successfully configured communication parameters!", await Post(c, "Configurator/updateProtocolData",
-            ("sysLan", "1"), ("paraTotal", "2"), ("select-protocol", "MQTT"), ("isActiveProtocol0", "1"), ("input-cycle", "10"), ("select-cycleUnit", "s"),
-            ("input-para1", "127.0.0.1"), ("input-para2", "1883"), ("recordTotal", "2"), ("variableName0", "speed"), ("variableCheck0", "1"), ("variableName1", "current"), ("variableCheck1", "0")));
-        string options = await c.GetStringAsync("Configurator/loadProtocolOptions?protocolName=MQTT");
-        Assert.Contains("\"protocol\":\"POST\",\"isactive\":\"0\",\"cycle\":\"1h\"", options);
-        Assert.Contains("\"protocol\":\"MQTT\",\"isactive\":\"1\",\"cycle\":\"10s\",\"parameter1\":\"127.0.0.1\",\"parameter2\":\"1883\",\"parameter3\":\"\"", options);
-        Assert.Matches("\"variablename\":\"speed\",\"devicetype\":\"KPI\",\"isactive\":\"1\".*\"variablename\":\"current\",\"devicetype\":\"KPI\",\"isactive\":\"0\"",
-            await c.GetStringAsync("Configurator/loadProtocolData?protocolName=MQTT"));
+        Sql("INSERT IGNORE INTO inverterconfig (ID, 设备名称) VALUES (1, 'wtdev')");
+        // the page sends every variable row of the schema as loaded, each with its check mark
+        var vars = System.Text.Json.JsonDocument.Parse(await c.GetStringAsync("Configurator/loadProtocolData?protocolName=POST")).RootElement.EnumerateArray()
+            .Select(r => r.GetProperty("variablename").GetString()).ToList();
+        (string, string)[] Form(string protocol, string p1, string p2, string status) => [("sysLan", "1"), ("paraTotal", "2"), ("select-protocol", protocol),
+            ("isActiveProtocol0", "1"), ("input-cycle", "10"), ("select-cycleUnit", "s"), ("input-para1", p1), ("input-para2", p2), ("recordTotal", vars.Count.ToString()),
+            .. vars.SelectMany((v, i) => new[] { ($"variableName{i}", i == 0 ? status : v), ($"variableCheck{i}", i == 0 ? "0" : "1") })];
+        const string ok = "Communication protocol configuration successful!<br>Successfully configured communication parameters!";
+        try
+        {
+            Assert.Equal(ok, await Post(c, "Configurator/updateProtocolData", Form("POST", "http://127.0.0.1:18752/", "EDGE1", "state")));
+            var o = S7Rig.Rows("protocoloptions", "1");  // as the core reads them: row 0 POST, row 1 MQTT
+            Assert.Equal(new[] { "1", "10s", "http://127.0.0.1:18752/", "EDGE1", "0" }, new[] { o[0][2], o[0][3], o[0][4], o[0][5], o[1][2] });
+            Assert.Equal(new[] { "state", "MOMO", "0" }, S7Rig.Row("protocolpost", "Id = 1")[3..6]);
+            Assert.Equal(ok, await Post(c, "Configurator/updateProtocolData", Form("MQTT", "127.0.0.1", "1883", "Status")));
+            o = S7Rig.Rows("protocoloptions", "1");
+            Assert.Equal(new[] { "0", "1", "127.0.0.1", "1883" }, new[] { o[0][2], o[1][2], o[1][4], o[1][5] });
+            Assert.Equal(vars.Count, S7Rig.Rows("protocolpost", "isactive = '1'").Count + 1);
+        }
+        finally { Sql("UPDATE protocoloptions SET isactive = '0'; UPDATE protocolpost SET variablename = 'Status', isactive = '1' WHERE Id = 1"); }
     }
 }

@@ -59,23 +59,30 @@ public class WebDetailInforTests
     }
 
     [Fact]
-    public async Task GaugesTakeLimitsFromParametersAndValuesAndLabelsFromTheLastRow()
+    public async Task GaugesSwitchedOnShowWithLimitsFromParametersAndValuesAndLabelsFromTheLastRow()
     {
         var c = web.NewClient();
-        Sql("TRUNCATE gaugeboardconfig; DELETE FROM inverterparameter WHERE 设备名称='wtdg'; DELETE FROM realdatatemp111 WHERE 设备名称='wtdg'");
-        Sql("INSERT INTO gaugeboardconfig (recordname, displayname_en, variablename, minvalue, `maxvalue`, unit, recordcolumnname, devicetype, isactive) VALUES " +
-            "('速度', 'Speed', '0.5', 'data14', 'data13', 'rpm', '速度实际值', 'MOMO', '1'), ('电流', 'Current', 'i', '0', 'data10', 'A', '实际电流', 'MOMO', '1'), ('x', 'Off', 'o', '0', '1', '', '', 'MOMO', '0')");
-        // the first active gauge (its reserved-word column maxvalue read)
-        Assert.Equal("1;速度;0.5;data14;data13;rpm;MOMO;0;0;0", await c.GetStringAsync("DetailInfor/loadGaugeDataSelect?axisName=wtdg:ax1&axisType=ALM"));
-        Assert.Equal("1;速度;50;data14;data13;rpm;MOMO", await c.GetStringAsync("DetailInfor/loadGaugeDataSelect?axisName=wtdg:ax1&axisType=MM"));
-        Assert.Equal("Speed;-3000;3000;rpm;速度实际值\r\nCurrent;0;3000;A;实际电流", await c.GetStringAsync("DetailInfor/initInvGauge?axisName=wtdg:ax1&axisType=MM&sysLan=1"));
-        Sql("INSERT INTO inverterparameter (设备名称, 变频器名称, data10, data13, data14) VALUES ('wtdg', 'ax1', '50', '1500', '-1500')");
-        Assert.Equal("Speed;-1500;1500;rpm;速度实际值\r\nCurrent;0;50;A;实际电流", await c.GetStringAsync("DetailInfor/initInvGauge?axisName=wtdg:ax1&axisType=MM&sysLan=1"));
-        Assert.Equal("-;-;-;-;-;-", await c.GetStringAsync("DetailInfor/readLabelData?axisName=wtdg:ax1&axisType=MM"));
-        Sql("INSERT INTO realdatatemp111 (设备名称, 变频器名称, 速度实际值, 实际电流, 变频器负荷率, 电机负荷率, 实际运行时间, 变频器进风口温度, 故障代码, 报警代码) VALUES ('wtdg', 'ax1', '1490', '12.5', '45.678', '30', '100', '25', '0', 'A1')");
-        Assert.Equal("1490;12.5;-;-;-;-", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames=" + Uri.EscapeDataString("速度实际值,实际电流")));
-        Assert.Equal("No Data", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames="));
-        Assert.Equal("No Data", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames=" + Uri.EscapeDataString("1;drop")));
-        Assert.Equal("45.68%;30%;100h;25℃;无;A1", await c.GetStringAsync("DetailInfor/readLabelData?axisName=wtdg:ax1&axisType=MM"));
+        Sql("DELETE FROM inverterparameter WHERE 设备名称='wtdg'; DELETE FROM realdatatemp111 WHERE 设备名称='wtdg'");
+        // the configurator sends every gauge row of the schema as loaded: speed (value 0.5) and current switched on
+        var names = System.Text.Json.JsonDocument.Parse(await c.GetStringAsync("Configurator/loadGaugeboardToSelect")).RootElement.EnumerateArray()
+            .Select(r => r.GetProperty("variablename").GetString()).ToList();
+        try
+        {
+            Assert.Equal("Successfully configured gauge board parameters!", await Post(c, "Configurator/updateGaugeboardData", [("sysLan", "1"), ("recordTotal", names.Count.ToString()),
+                .. names.SelectMany((v, i) => new[] { ($"gaugeboardName{i}", i == 0 ? "0.5" : v), ($"gaugeboardCheck{i}", i < 2 ? "1" : "0") })]));
+            // the first active gauge (its reserved-word column maxvalue read)
+            Assert.Equal("1;速度实际值;0.5;data14;data13;rpm;MOMO;0;0;0", await c.GetStringAsync("DetailInfor/loadGaugeDataSelect?axisName=wtdg:ax1&axisType=ALM"));
+            Assert.Equal("1;速度实际值;50;data14;data13;rpm;MOMO", await c.GetStringAsync("DetailInfor/loadGaugeDataSelect?axisName=wtdg:ax1&axisType=MM"));
+            Assert.Equal("Actual Speed Value;-3000;3000;rpm;速度实际值\r\nActual Current Value;0;3000;A;实际电流", await c.GetStringAsync("DetailInfor/initInvGauge?axisName=wtdg:ax1&axisType=MM&sysLan=1"));
+            Sql("INSERT INTO inverterparameter (设备名称, 变频器名称, data10, data13, data14) VALUES ('wtdg', 'ax1', '50', '1500', '-1500')");
+            Assert.Equal("Actual Speed Value;-1500;1500;rpm;速度实际值\r\nActual Current Value;0;50;A;实际电流", await c.GetStringAsync("DetailInfor/initInvGauge?axisName=wtdg:ax1&axisType=MM&sysLan=1"));
+            Assert.Equal("-;-;-;-;-;-", await c.GetStringAsync("DetailInfor/readLabelData?axisName=wtdg:ax1&axisType=MM"));
+            Sql("INSERT INTO realdatatemp111 (设备名称, 变频器名称, 速度实际值, 实际电流, 变频器负荷率, 电机负荷率, 实际运行时间, 变频器进风口温度, 故障代码, 报警代码) VALUES ('wtdg', 'ax1', '1490', '12.5', '45.678', '30', '100', '25', '0', 'A1')");
+            Assert.Equal("1490;12.5;-;-;-;-", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames=" + Uri.EscapeDataString("速度实际值,实际电流")));
+            Assert.Equal("No Data", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames="));
+            Assert.Equal("No Data", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames=" + Uri.EscapeDataString("1;drop")));
+            Assert.Equal("45.68%;30%;100h;25℃;无;A1", await c.GetStringAsync("DetailInfor/readLabelData?axisName=wtdg:ax1&axisType=MM"));
+        }
+        finally { Sql("UPDATE gaugeboardconfig SET variablename = '', isactive = '0'"); }
     }
 }

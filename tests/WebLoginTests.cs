@@ -11,7 +11,7 @@ public class WebLoginTests
     {
         this.web = web;
         Sql("DELETE FROM usermanagement WHERE username LIKE 'webtest%'");
-        Sql("INSERT INTO usermanagement (username,password,userrights,realname,phone) VALUES ('webtest_adm','pw','管理员','Adm','110'),('webtest_op','pw','操作员','Op','120')");
+        Sql("INSERT INTO usermanagement (username,password,userrights,realname,phone) VALUES ('webtest_op','pw','操作员','Op','120')");
     }
 
     [Fact]
@@ -19,8 +19,9 @@ public class WebLoginTests
     {
         var c = web.NewClient();
         Assert.Equal("0", await c.GetStringAsync("Login/LoginValidation"));
-        Assert.Equal("2", await Post(c, "Login/UserLogin", ("username", "webtest_adm"), ("password", "pw"), ("sysLan", "1")));
-        Assert.Equal("webtest_adm;管理员;Adm;110;distributor;/Default.html", await c.GetStringAsync("Login/LoginValidation"));
+        // the administrator that the schema ships (README)
+        Assert.Equal("2", await Post(c, "Login/UserLogin", ("username", "admin"), ("password", "admin"), ("sysLan", "1")));
+        Assert.Equal("admin;管理员;admin;-;distributor;/Default.html", await c.GetStringAsync("Login/LoginValidation"));
         Assert.Equal("/Default.html", await c.GetStringAsync("Login/UserLogout"));
         Assert.Equal("0", await c.GetStringAsync("Login/LoginValidation"));
     }
