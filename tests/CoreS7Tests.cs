@@ -214,6 +214,33 @@ public class CoreS7Tests
     }
 
     [Fact]
+    public void SwitchedOffSlmVariableIsLeftOutOfTheSlmPost()
+    {
+        string url = "http://127.0.0.1:18752/";
+        using var http = new HttpListener();
+        http.Prefixes.Add(url);
+        http.Start();
+        // the schema's rows (KPI none, MOMO, ALM, BLM, then SLM) with the third SLM variable switched off
+        S7Rig.Sql("UPDATE protocolpost SET isactive = '0' WHERE devicetype = 'SLM' AND variablename = 'AlarmCode'");
+        try
+        {
+            var ctx = http.GetContextAsync();
+            var msg = new EventPublish.DataToProtocol { SQLTabelname = "realdata_slm" + S7Rig.Month, DeviceName = "s7dev1", InverterName = "s7slm", URL = url,
+                Datatopost = new[] { "1", "2026-12-18 10:00:00", "s7dev1", "s7slm", "0", "F30001", "A06500", "1151", "2865", "560.00", "50.00", "12.00", "7.00", "33", "400.00", "401.00" } };
+            var post = Task.Run(() => EventPublish.WriteToPost(msg));
+            Assert.True(ctx.Wait(TimeSpan.FromSeconds(15)), "no SLM row was posted");
+            string body = new StreamReader(ctx.Result.Request.InputStream).ReadToEnd();
+            ctx.Result.Response.Close();
+            post.Wait();
+            Assert.Contains("\"s7dev1_s7slmFaultCode\":\"F30001\",\"s7dev1_s7slmControlWord\":\"1151\"", body);
+            Assert.Contains("\"s7dev1_s7slmLineVotageUW\":\"401.00\"", body);
+            Assert.DoesNotContain("AlarmCode", body);
+            Assert.DoesNotContain("A06500", body);
+        }
+        finally { S7Rig.Sql("UPDATE protocolpost SET isactive = '1'"); }
+    }
+
+    [Fact]
     public void StatusChangesAreRecordedAsEvents()
     {
         S7Rig.Poll();

@@ -384,6 +384,7 @@ namespace InverterEdgeV32netcore
             int MOMOSelfaddress = 0;
             int ALMSelfaddress = 0;
             int SLMSelfaddress = 0;
+            int BLMSelfaddress = 0;
             int variableall = 0;
             Dictionary<string, string> urlvariables = new Dictionary<string, string>();//在前面定义类型
             try
@@ -410,6 +411,10 @@ namespace InverterEdgeV32netcore
                         if (SelfVariable.Rows[i][4].ToString() == "SLM")
                         {
                             SLMSelfaddress++;//实时数据变量数
+                        }
+                        if (SelfVariable.Rows[i][4].ToString() == "BLM")
+                        {
+                            BLMSelfaddress++;
                         }
                     }
                 }
@@ -518,9 +523,8 @@ namespace InverterEdgeV32netcore
                     int ss = 0;
                     for (int i = 0; i < selfaddarray.Count; i++)
                     {
-                        // BLM positions here are offset by the KPI, MOMO and ALM row counts. Rows
-                        // tagged BLM are never counted, so this rests on the BLM rows following
-                        // those three groups in the variable table.
+                        // BLM positions here are offset by the KPI, MOMO and ALM row counts. This
+                        // rests on the BLM rows following those three groups in the variable table.
                         postarray.RemoveAt(Convert.ToInt16(selfaddarray[i]) - KPISelfaddress - MOMOSelfaddress - ALMSelfaddress - ss);
                         ss++;
                     }
@@ -551,10 +555,9 @@ namespace InverterEdgeV32netcore
                     int ss = 0;
                     for (int i = 0; i < selfaddarray.Count; i++)
                     {
-                        // This subtracts SLMSelfaddress as well as the three groups before it, so
-                        // the result depends on the relative order of the SLM and BLM rows in the
-                        // variable table.
-                        postarray.RemoveAt(Convert.ToInt16(selfaddarray[i]) - KPISelfaddress - MOMOSelfaddress - ALMSelfaddress - SLMSelfaddress - ss);
+                        // SLM positions are offset by the KPI, MOMO, ALM and BLM row counts, the
+                        // groups before the SLM rows in the variable table.
+                        postarray.RemoveAt(Convert.ToInt16(selfaddarray[i]) - KPISelfaddress - MOMOSelfaddress - ALMSelfaddress - BLMSelfaddress - ss);
                         ss++;
                     }
                 }
