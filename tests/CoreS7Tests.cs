@@ -193,7 +193,7 @@ public class CoreS7Tests
             {
                 var t = http.GetContextAsync();
                 if (!t.Wait(TimeSpan.FromSeconds(20))) break;
-                body = new StreamReader(t.Result.Request.InputStream).ReadToEnd();
+                body = WebUtility.UrlDecode(new StreamReader(t.Result.Request.InputStream).ReadToEnd());
                 t.Result.Response.Close();
             }
             Assert.Contains("\"eqpId\":\"EDGE7\"", body);  // the USS tests' drives may post in the same body
@@ -214,6 +214,15 @@ public class CoreS7Tests
     }
 
     [Fact]
+    public void UploadWithoutAServerAddressIsKeptForTheResend()
+    {
+        var dic = new Dictionary<string, string> { { "timestamp", "t" }, { "plc", "{}" } };
+        EventPublish.Post(null, dic);
+        Assert.Contains(dic, EventPublish.offlinedata.Cast<object>());
+        EventPublish.offlinedata.Remove(dic);
+    }
+
+    [Fact]
     public void SwitchedOffSlmVariableIsLeftOutOfTheSlmPost()
     {
         string url = "http://127.0.0.1:18752/";
@@ -229,7 +238,7 @@ public class CoreS7Tests
                 Datatopost = new[] { "1", "2026-12-18 10:00:00", "s7dev1", "s7slm", "0", "F30001", "A06500", "1151", "2865", "560.00", "50.00", "12.00", "7.00", "33", "400.00", "401.00" } };
             var post = Task.Run(() => EventPublish.WriteToPost(msg));
             Assert.True(ctx.Wait(TimeSpan.FromSeconds(15)), "no SLM row was posted");
-            string body = new StreamReader(ctx.Result.Request.InputStream).ReadToEnd();
+            string body = WebUtility.UrlDecode(new StreamReader(ctx.Result.Request.InputStream).ReadToEnd());
             ctx.Result.Response.Close();
             post.Wait();
             Assert.Contains("\"s7dev1_s7slmFaultCode\":\"F30001\",\"s7dev1_s7slmControlWord\":\"1151\"", body);

@@ -76,7 +76,7 @@ namespace InverterEdgeV32netcore
         }
         public static bool MQTTstart = false;
         public static bool OfflineExist = false;
-        public static ArrayList offlinedata = new ArrayList();
+        public static ArrayList offlinedata = ArrayList.Synchronized(new ArrayList());
         public static bool Online = false;
         /// <summary>
         /// 接收对接程序处理后的obj等
@@ -104,11 +104,14 @@ namespace InverterEdgeV32netcore
                 WriteToMySQL(msg);//存MYSQL数据库
                 MethodAsyncSQL(msg);//写入临时表
                 // Uploads run only when no earlier upload is still in flight. The offline resend
-                // is started alongside them on the same condition.
+                // is started alongside them on the same condition, unless one is already running.
                 if (MQTTstart == false)
                 {
                     MethodAsync(msg);//发送post
-                    MethodOffline(msg);//离线数据补发
+                    if (OfflineExist == false)
+                    {
+                        MethodOffline(msg);//离线数据补发
+                    }
                 }
                 // A second resend path starts once a post has succeeded (Online) and queued items
                 // remain. OfflineExist keeps it from overlapping a resend already running.
@@ -628,9 +631,11 @@ namespace InverterEdgeV32netcore
             {
                 Program.logger.WriteLog("发送有误," + string.Join(",", selfaddarray.ToArray()) + e.ToString() + "," + data.SQLTabelname + "，变量内容，" + string.Join(",", (string[])postvariable.ToArray(typeof(string))) + e.ToString());
                 // When the send throws, whatever urlvariables held at that point is queued. If the
-                // failure happened before a payload was built, that is the empty dictionary from
-                // the start of the method.
-                offlinedata.Add(urlvariables);//离线数据
+                // failure happened before a payload was built, nothing is queued.
+                if (urlvariables.Count > 0)
+                {
+                    offlinedata.Add(urlvariables);//离线数据
+                }
                 postvariable.Clear();
                 selfaddarray.Clear();
             }
@@ -709,9 +714,8 @@ namespace InverterEdgeV32netcore
                     // 在参数之间加入&符号
                     if (i > 0)
                         builder.Append("&");
-                    // Keys and values are written without URL encoding, so a value containing & or
-                    // = would change the form fields.
-                    builder.AppendFormat("{0}={1}", item.Key, item.Value);
+                    // Keys and values are URL encoded, so &, =, + or % inside a value keep their meaning.
+                    builder.AppendFormat("{0}={1}", WebUtility.UrlEncode(item.Key), WebUtility.UrlEncode(item.Value));
                     i++;
                 }
                 byte[] data = Encoding.UTF8.GetBytes(builder.ToString());  // 对请求字符串进行编码
@@ -724,7 +728,7 @@ namespace InverterEdgeV32netcore
                 System.Net.ServicePointManager.DefaultConnectionLimit = 200;
                 try
                 {
-                    _ = (HttpWebResponse)req.GetResponse();
+                    ((HttpWebResponse)req.GetResponse()).Dispose();
                     // Online reflects only the most recent response. Any WebException, including
                     // an HTTP error status, marks the server offline and queues this payload.
                     Online = true;
@@ -741,7 +745,9 @@ namespace InverterEdgeV32netcore
             catch (Exception ex)
             {
                 // Errors outside GetResponse, such as a bad URL or a failed connect while writing
-                // the body, are only logged and the payload is not queued.
+                // the body, are logged, the server is marked offline and the payload is queued.
+                Online = false;
+                offlinedata.Add(dic);
                 Program.logger.WriteLog("写post出错," + dic + " 出错原因：" + ex.ToString());
             }
             return result;
