@@ -159,6 +159,7 @@ namespace InverterEdgeV32netcore
                     };
                     //启动进程
                     process.Start();
+                    process.BeginErrorReadLine();
                     //向cmd窗口发送输入信息
                     process.StandardInput.WriteLine(command);
                     //执行exit命令，关闭cmd窗口，否则会一直处于执行后停留在cmd窗口页面的状态
@@ -166,9 +167,8 @@ namespace InverterEdgeV32netcore
                     //获取cmd窗口的输出信息
                     process.StandardOutput.ReadToEnd();
                     // The output stream is read to the end before Close, so this call blocks until
-                    // cmd exits after the "exit" line. Standard error is redirected but never
-                    // read, so a command that writes a lot to stderr can fill that pipe and stall
-                    // before exit.
+                    // cmd exits after the "exit" line. Standard error is redirected and drained in
+                    // the background, so its pipe does not fill while standard output is read.
                     process.Close();
 
                 }
