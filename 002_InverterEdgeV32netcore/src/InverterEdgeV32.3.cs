@@ -527,6 +527,7 @@ namespace InverterEdgeV32netcore
                                     {
                                         if (Fault_Read[1][i1].ParameterValue != "0")
                                         {
+                                            FaultInfoData.Clear();
                                             FaultInfoData.Add(Fault[i][j].DeviceName);
                                             FaultInfoData.Add(Fault[i][j].VectorName);
                                             // Date and time are written as separate fields, with
@@ -840,6 +841,8 @@ namespace InverterEdgeV32netcore
                                                     SendData_LastFaultData.SQLname = SQLname;
                                                     SendData_LastFaultData.SQLTableName = SQLLastFaultSheetName;
                                                     SendData_LastFaultData.DatatoMySQL = LastFaultData;
+                                                    SendData_LastFaultData.DeviceName = Fault[i][j].DeviceName;
+                                                    SendData_LastFaultData.InverterName = Fault[i][j].VectorName;
                                                     SendData_LastFaultData.Update = true;
                                                     EventPublish.DataToProtocols(SendData_LastFaultData);
                                                     LastFaultData.Clear();
