@@ -160,6 +160,16 @@ public class CoreS7Tests
         Core.FaultAlarmRecord(S7Rig.Found);
         Assert.Equal("7870", S7Rig.Row("inforecord", "设备名称 = 's7dev1'")[4]);
         Assert.Equal(new[] { "s7mm", "F7870", "2" }, S7Rig.Row("faultrecord", "设备名称 = 's7dev1'") is var r ? new[] { r[2], r[5], r[6] } : null);
+        // a fault that came 100 days before the drive's clock (r3102: ms 0, day 20000)
+        S7Rig.D.Set(3102, 1025, 20000);
+        try
+        {
+            Assert.StartsWith(DateTime.Now.AddDays(-100).ToString("yyyy/MM/dd"), Core.FaultTime(S7Rig.Found[0][0].Client, "S120", "19900", "19900", "0", "0")[0]);
+        }
+        finally
+        {
+            S7Rig.D.Set(3102, 1025, 0);
+        }
     }
 
     [Fact]

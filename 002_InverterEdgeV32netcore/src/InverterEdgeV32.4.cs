@@ -209,17 +209,17 @@ namespace InverterEdgeV32netcore
                     }
 
 
-                    // Day difference times 86400000 plus the millisecond difference, all in uint.
+                    // Day difference times 86400000 plus the millisecond difference, in long.
                     // Example: drive clock day 20000 ms 3600000, fault came day 19999 ms 0, gives
                     // 86400000 + 3600000 = 90000000 ms elapsed. If the come time is later than the
-                    // drive clock the subtraction wraps around instead of going negative.
-                    uint returntimems = (Convert.ToUInt32(arytime[1]) - Convert.ToUInt32(cometimeday)) * 86400000 + Convert.ToUInt32(arytime[0]) - Convert.ToUInt32(comtimems);
+                    // drive clock the span goes negative.
+                    long returntimems = ((long)Convert.ToUInt32(arytime[1]) - Convert.ToUInt32(cometimeday)) * 86400000 + Convert.ToUInt32(arytime[0]) - Convert.ToUInt32(comtimems);
                     // The elapsed milliseconds are split into whole days, hours, minutes and
                     // seconds; 90000000 ms gives 1 day, 1 hour, 0 minutes, 0 seconds.
-                    uint returntimeday = returntimems / 86400000;
-                    uint returntimehour = (returntimems % 86400000) / 3600000;
-                    uint returntimeminute = (returntimems % 86400000 % 3600000) / 60000;
-                    uint returntimesecond = (returntimems % 86400000 % 3600000 % 60000) / 1000;
+                    long returntimeday = returntimems / 86400000;
+                    long returntimehour = (returntimems % 86400000) / 3600000;
+                    long returntimeminute = (returntimems % 86400000 % 3600000) / 60000;
+                    long returntimesecond = (returntimems % 86400000 % 3600000 % 60000) / 1000;
                     // The fault time is the PC's current time minus the elapsed span, so it is
                     // only right when the drive clock and the PC clock agree; milliseconds below
                     // one second are dropped.
@@ -235,7 +235,7 @@ namespace InverterEdgeV32netcore
 
                     // Same calculation for the go time, measured against the same clock reading in
                     // arytime.
-                    returntimems = (Convert.ToUInt32(arytime[1]) - Convert.ToUInt32(gotimeday)) * 86400000 + Convert.ToUInt32(arytime[0]) - Convert.ToUInt32(gotimems);
+                    returntimems = ((long)Convert.ToUInt32(arytime[1]) - Convert.ToUInt32(gotimeday)) * 86400000 + Convert.ToUInt32(arytime[0]) - Convert.ToUInt32(gotimems);
                     returntimeday = returntimems / 86400000;
                     returntimehour = (returntimems % 86400000) / 3600000;
                     returntimeminute = (returntimems % 86400000 % 3600000) / 60000;
@@ -260,7 +260,7 @@ namespace InverterEdgeV32netcore
                     if (50 > iCometimeday - igotimeday && iCometimeday - igotimeday >= 0)
                     {
 
-                        returntimems = (Convert.ToUInt32(gotimeday) - Convert.ToUInt32(cometimeday)) * 86400000 + Convert.ToUInt32(gotimems) - Convert.ToUInt32(comtimems);
+                        returntimems = ((long)Convert.ToUInt32(gotimeday) - Convert.ToUInt32(cometimeday)) * 86400000 + Convert.ToUInt32(gotimems) - Convert.ToUInt32(comtimems);
                         // Duration in minutes with two decimals; come at ms 0 and go at ms 90000
                         // on the same day gives "1.50".
                         lastFaultTime[2] = (((Convert.ToDouble(returntimems)) / 60000)).ToString("0.00");
@@ -286,7 +286,7 @@ namespace InverterEdgeV32netcore
             {
                 string message = "同步时间";
 
-                DateTime Jan1st1970 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+                DateTime Jan1st1970 = new DateTime(1970, 1, 1);
                 DateTime MyPCTime = DateTime.Now.ToLocalTime();
                 // Whole days since 1970-01-01 local time and milliseconds since local midnight,
                 // the day/ms pair the drive stores in 3101.
