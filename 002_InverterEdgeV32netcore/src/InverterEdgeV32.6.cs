@@ -1045,9 +1045,9 @@ namespace InverterEdgeV32netcore
                         _motordata[0] = "无法识别到电机类型" + motordata[0];
                         break;
                 }
-                // As written, any input[1] other than "2" gives "第三方电机", and "2" gives
-                // "西门子电机，没有录入".
-                if (motordata[1] != "2")
+                // Any input[1] other than "1" or "2" gives "第三方电机", "1" gives the model name,
+                // and "2" gives "西门子电机，没有录入".
+                if (motordata[1] != "2" && motordata[1] != "1")
                 {
                     _motordata[1] = "第三方电机";
                 }
