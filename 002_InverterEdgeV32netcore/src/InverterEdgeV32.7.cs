@@ -514,9 +514,11 @@ namespace InverterEdgeV32netcore
                     Directory.CreateDirectory(MySQL.GetMySqlInstallPath(SQLname) + SQLDataPath + @"\" + SQLBackupPath + @"\");
                 }
                 string Backuppath = MySQL.GetMySqlInstallPath(SQLname) + SQLDataPath + @"\" + SQLBackupPath + @"\" + filename + ".sql";
-                stringBuilder.AppendFormat("mysqldump --quick --host=localhost --default-character-set=gbk --lock-tables --verbose  --force --port=3306 --user=root --password=" + MySQL.SQLpassword + " " + SQLname + " -r \"{0}\"", Backuppath);
+                Environment.SetEnvironmentVariable("MYSQL_PWD", MySQL.SQLpassword);
+                stringBuilder.AppendFormat("mysqldump --quick --host=localhost --default-character-set=gbk --lock-tables --verbose  --force --port=3306 --user=root " + SQLname + " -r \"{0}\"", Backuppath);
                 var cmd1 = stringBuilder.ToString();
                 Cmd.StartCmd(MySQL.GetMySqlInstallPath(SQLname) + @"bin", cmd1);
+                Environment.SetEnvironmentVariable("MYSQL_PWD", null);
 
             }
 
@@ -1066,8 +1068,9 @@ namespace InverterEdgeV32netcore
                     DataInterface.SendRequest("http://monitor.example:55/ver1/public/monitor", jsonString);
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    logger.WriteLog("推送监控数据错误，" + ex.ToString());
                 }
             }
         }
