@@ -332,14 +332,14 @@ namespace InverterEdgeV32netcore
                         int month = Convert.ToInt32(currentDate_aux2.Substring(5, 2)) + 1;
                         string temp = "0";
                         // Months 1 to 11 give the next month of the same year. December yields the
-                        // same year prefix with "01".
+                        // next year's prefix with "01".
                         if (month <= 12)
                         {
                             temp = currentDate_aux2.Substring(0, 5) + month.ToString("00");
                         }
                         else
                         {
-                            temp = currentDate_aux2.Substring(0, 5) + "01";
+                            temp = time3.AddYears(1).ToString("yyyy_") + "01";
                         }
 
                         // Only the real-data table name is checked. If it is missing, every listed
