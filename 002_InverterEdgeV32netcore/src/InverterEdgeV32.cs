@@ -17,7 +17,8 @@ namespace InverterEdgeV32netcore
 			/// <summary>
 			/// Builds one row of drive units per configured address: parameter[i] holds the units
 			/// on address i, and each unit carries its client, names, type and the list of values
-			/// to read. Returns an empty outer array when no address is usable.
+			/// to read. Returns an empty outer array when no address is configured, and null rows
+			/// when none of the configured addresses answers.
 			/// </summary>
 			public static ThreadParameterStruct[][] Intialization()
 			{
@@ -764,6 +765,10 @@ namespace InverterEdgeV32netcore
 														}
 														parameter[i][j].HostIP = Inverter.VectorInfo[i, 2].ToString();
 														parameter[i][j].DeviceName = dt.Rows[i][0].ToString().Trim();
+														if (j == k - 1)
+														{
+															numberofsinamic[i] = k - UnrecognisedNumber;
+														}
 													}
 													parameter[i][0].invaidNO = viable;
 													r1 = 0;
@@ -1010,7 +1015,7 @@ namespace InverterEdgeV32netcore
 							string[] deviceName2 = new string[dt.Rows.Count];
 							string[] traceon1 = new string[dt.Rows.Count];
 
-							for (int q = 0; q < dt.Rows.Count; q++)
+							for (int q = 0; q < CUnumber; q++)
 							{
 								deviceName1[q] = dt.Rows[q][12].ToString();
 								deviceName2[q] = dt.Rows[q][13].ToString();
@@ -1318,9 +1323,11 @@ namespace InverterEdgeV32netcore
 				}
 				else
 				{
-					// parameterF is still CUnumber long here, which is 0, so indexing [0] throws
-					// IndexOutOfRange and nothing in this method catches it.
-					parameterF[0][0].NoAxis = true;
+					// parameterF is still CUnumber long here, which is 0, so there is no row to mark.
+					if (parameterF.Length > 0)
+					{
+						parameterF[0][0].NoAxis = true;
+					}
 					logger.WriteLog("非simoition没有对象");
 				}
 
