@@ -125,7 +125,7 @@ namespace InverterEdgeV32netcore
                     double expectedRelativeSeconds = config.BaseRelativeSeconds + elapsedSeconds;
 
                     // 计算漂移率
-                    double driftRate = (currentRelativeDays * 86400 + currentRelativeSeconds - expectedRelativeSeconds) / elapsedSeconds;
+                    double driftRate = ((currentRelativeDays - config.BaseRelativeDays) * 86400 + currentRelativeSeconds - expectedRelativeSeconds) / elapsedSeconds;
 
                     // 记录校准
                     var record = new CalibrationRecord
@@ -526,7 +526,7 @@ namespace InverterEdgeV32netcore
             string log = "读参数" + ClientName.ToString();
             Results.log = log;
 
-            int result, S7Result;
+            int result, S7Result, batchErr = 0;
             bool sendresult;
             string[] Response = new string[Paramters.Count()];
             byte[][] Buffer = new byte[Paramters.Count()][];   //定义与寄存器数目相等的缓冲区
@@ -535,8 +535,14 @@ namespace InverterEdgeV32netcore
             
             try
             {
+                ClientName.s7multivar.Clear();
                 for (int j = 0; j < Buffer.Count(); j++)
                 {
+                    if (j > 0 && j % 20 == 0)
+                    {
+                        batchErr |= ClientName.s7multivar.Read() | ClientName.s7multivar.Results[0];
+                        ClientName.s7multivar.Clear();
+                    }
                     Buffer[j] = new byte[4];
                    
                     ParameterNumber = Convert.ToInt32(Paramters[j].ParameterNo);
@@ -548,7 +554,7 @@ namespace InverterEdgeV32netcore
                 }
                 S7Result = ClientName.s7multivar.Read();
                 string errstringvector1 = ClientName.client.ErrorText(ClientName.s7multivar.Results[0]);
-                int ss = ClientName.s7multivar.Results[0];
+                int ss = ClientName.s7multivar.Results[0] | batchErr;
 
                 if (errstringvector1 == "OK" && ss == 0)
                 {
@@ -659,6 +665,8 @@ namespace InverterEdgeV32netcore
             catch (Exception e)
             {
                 InverterEdgeV32.Program.logger.WriteLog("读参数错误" + e.ToString() + "," + ClientName.client?.ToString());
+                Results.Readresult = Response;
+                Results.result = 1;
             }
 
 
@@ -680,6 +688,7 @@ namespace InverterEdgeV32netcore
                 for (int j = 0; j < Paramters.Count(); j++)
                 {
                     responses[j] = new string[indexnumber];
+                    Response = new string[indexnumber];
                     int datas = ClientName.client.ReadDrvArea(1, Convert.ToInt32(Paramters[j].ParameterNo), 0, indexnumber, S7Consts.S7WLReal, readvalues);
                     if (datas == 0)
                     {
@@ -867,6 +876,7 @@ namespace InverterEdgeV32netcore
 
             try
             {
+                ClientName.s7multivar.Clear();
                 for (int create = 0; create < Paramters.Count(); create++)
                 {
                     writevalue[create] = new byte[4];
@@ -877,7 +887,7 @@ namespace InverterEdgeV32netcore
 
                     if (Paramters[createlist].ParameterDataType == "u16")
                     {
-                        writeresult = BitConverter.GetBytes(Convert.ToInt16(Paramters[createlist].ParameterValue));
+                        writeresult = BitConverter.GetBytes(Convert.ToUInt16(Paramters[createlist].ParameterValue));
                         writevalue[createlist][0] = writeresult[0];
                         writevalue[createlist][1] = writeresult[1];
                         writevalue[createlist][2] = 0;
@@ -979,16 +989,16 @@ namespace InverterEdgeV32netcore
                 case "i32":
                 case "u32":
                     writevalue = new byte[8];
-                    S7.SetDIntAt(writevalue, 0, (short)Convert.ToInt32(Paramter.ParameterValue));
+                    S7.SetDIntAt(writevalue, 0, unchecked((int)Convert.ToInt64(Paramter.ParameterValue)));
                     break;
                 case "float":
                     writevalue = new byte[16];
-                    S7.SetRealAt(writevalue, 0, Convert.ToInt32(Paramter.ParameterValue));
+                    S7.SetRealAt(writevalue, 0, Convert.ToSingle(Paramter.ParameterValue));
                     break;
                 default: break;
             }
 
-            if (ClientName.client.DBWrite(Convert.ToInt16(Paramter.ParameterNo), (int)Paramter.InverterNo * 1024 + Paramter.ParameterIndex, 2, writevalue) == 0)
+            if (ClientName.client.DBWrite(Convert.ToInt16(Paramter.ParameterNo), (int)Paramter.InverterNo * 1024 + Paramter.ParameterIndex, (Paramter.ParameterDataType == "i32" || Paramter.ParameterDataType == "u32" || Paramter.ParameterDataType == "float") ? 4 : 2, writevalue) == 0)
             {
                 Results.success = true;
             }
@@ -1570,6 +1580,7 @@ namespace InverterEdgeV32netcore
             {
                 InverterEdgeV32.Program.logger.WriteLog("trace设置错误：" + ex.ToString());
             }
+            TraceS7client.client.Disconnect();
 
 
 
@@ -1844,6 +1855,7 @@ namespace InverterEdgeV32netcore
             {
                 InverterEdgeV32.Program.logger.WriteLog("采样时间设置错误，最大采样时间=" + (maxdatas).ToString() + "设置的时间是：" + Traceparamters.RecordTime);
             }
+            TraceS7client.client.Disconnect();
 
 
 
@@ -1900,8 +1912,9 @@ namespace InverterEdgeV32netcore
                
                 p.StandardInput.AutoFlush = true;
 
+                var errorsTask = p.StandardError.ReadToEndAsync();
                 string output = p.StandardOutput.ReadToEnd();
-                string errors = p.StandardError.ReadToEnd();
+                string errors = errorsTask.Result;
                 InverterEdgeV32.Program.logger.WriteLog(errors);
 
   

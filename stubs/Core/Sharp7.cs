@@ -131,8 +131,8 @@ namespace Sharp7
         }
     }
 
-    /// <summary>Collects items with Add, then reads or writes them all in one go; each Read or Write
-    /// empties the list. Items and results are kept per calling thread, so threads that share one
+    /// <summary>Collects up to 20 items with Add, then reads or writes them all in one go; the items
+    /// stay until Clear. Items and results are kept per calling thread, so threads that share one
     /// client (the core's worker and timer threads do) don't mix their requests.</summary>
     public class S7MultiVar
     {
@@ -147,7 +147,7 @@ namespace Sharp7
         public bool Add<T>(int area, int wordLen, int dbNumber, int start, int amount, ref T[] buffer) where T : struct
         {
             int size = S7Client.ElementSize(wordLen) * amount;
-            if (area != S7Consts.S7AreaDB || size == 0 || Buffer.ByteLength(buffer) < size) return false;
+            if (area != S7Consts.S7AreaDB || size == 0 || Buffer.ByteLength(buffer) < size || items.Value.Count >= 20) return false;
             items.Value.Add((dbNumber, start, size, buffer));
             return true;
         }
@@ -155,6 +155,8 @@ namespace Sharp7
         public int Read() => Run(false);
 
         public int Write() => Run(true);
+
+        public void Clear() => items.Value.Clear();
 
         int Run(bool write)
         {
@@ -173,7 +175,6 @@ namespace Sharp7
                 }
                 else Buffer.BlockCopy(d.Get(item.Db, item.Start, item.Size), 0, item.Buffer, 0, item.Size);
             }
-            list.Clear();
             return d == null ? S7Client.ErrNotConnected : 0;
         }
     }
