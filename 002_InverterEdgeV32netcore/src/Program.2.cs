@@ -112,7 +112,13 @@ namespace InverterEdgeV32netcore
                     {
                         // With no speed given, the threshold is 1% of the actual motor speed read
                         // from parameter 311. A reading of 1500 gives "15". If the read fails,
-                        // Readresult[0] may not parse and float.Parse throws.
+                        // recording is switched back on and nothing else is written.
+                        if (!result1Trace.success)
+                        {
+                            WriteParametertrace[0].ParameterValue = "1";
+                            MethodLibrary.WriteInverterParameterwithIndexbyS7(TraceS7client, WriteParametertrace);
+                            return;
+                        }
                         TraceSpeed = (float.Parse(result1Trace.Readresult[0]) * k).ToString();//默认1.0%速度点
                     }
                     else
@@ -174,6 +180,13 @@ namespace InverterEdgeV32netcore
                         ReadParameterTrace1[j].ParameterIndex = i;
                     }
                     result1Trace = MethodLibrary.ReadInverterParameterwithIndexbyS7(InverterS7client, ReadParameterTrace1);
+                    // The unused slots of the eight always read as empty, so a failed read shows
+                    // in the first value.
+                    if (result1Trace.Readresult[0] == null)
+                    {
+                        logger.WriteLog("读取Trace数据有误" + result1Trace.log);
+                        return;
+                    }
                     // Only the first four read results are stored, however many record parameters
                     // are configured. The read must therefore return at least four values.
                     for (int o = 0; o < 4; o++)
