@@ -27,7 +27,7 @@ namespace InverterEdgeV32netcore
                 // The date is read once per call, so every row from one event carries the same
                 // date even if midnight passes while rows are built. The time column, by contrast,
                 // is read again for each row.
-                Date = DateTime.Now.ToString("yyyy/MM/dd");
+                Date = DateTime.Now.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                 // "yyyy/MM/dd" keeps its first 7 characters and swaps the slash, so 2024/03/15
                 // becomes "2024_03". Each month therefore gets its own table, named by
                 // SQLEventDataSheetName followed by that suffix.
@@ -37,7 +37,8 @@ namespace InverterEdgeV32netcore
                 data.Add(Date);
                 // The milliseconds are not zero-padded, so 7 ms is written "7ms" and not "007ms".
                 // This text therefore does not sort correctly as a string.
-                data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                DateTime rowTime = DateTime.Now.ToLocalTime();
+                data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                 dataToProtocolMySQL.DeviceName = r2EventToSQL.Devicename.ToString();
                 dataToProtocolMySQL.InverterName = r2EventToSQL.Vectorname.ToString();
                 dataToProtocolMySQL.SQLname = SQLname;
