@@ -183,9 +183,9 @@ namespace InverterEdgeV32netcore
                                     datatoMySQLforMM.Add(parameterStructsMM[MMfixparameters.Length/2 - 1].ParameterValue);
                                     datatoMySQLforMM.Add(client_result.Readresult[0]);
                                     bool check = false;
-                                    // Every matching row triggers its own update publish. A drive
+                                    // The first matching row triggers the update publish. A drive
                                     // with no matching row falls through to the insert below.
-                                    for (int j3 = 0; j3 < dataTable.Rows.Count; j3++)
+                                    for (int j3 = 0; j3 < dataTable.Rows.Count && !check; j3++)
                                     {
                                         if (dataTable.Rows[j3][1].ToString() == Fixparameters[i][j].DeviceName && dataTable.Rows[j3][2].ToString() == Fixparameters[i][j].VectorName)
                                         {
@@ -351,16 +351,13 @@ namespace InverterEdgeV32netcore
                                 }
                                 if (Fixparameters[i][j].VectorType == "SM150MM")
                                 {
-                                    // Unlike the other families, the entries here are taken from
-                                    // the SL150MM table, while the count comes from
-                                    // SM150MMfixparameters. Both tables must have at least that
-                                    // many rows.
+                                    // The entries and the count both come from the SM150MM table.
                                     MethodLibrary.ParameterStruct[] parameterStructsSM = new MethodLibrary.ParameterStruct[SM150MMfixparameters.Length/2];
                                     for (int i5 = 0; i5 < SM150MMfixparameters.Length/2; i5++)
                                     {
-                                        parameterStructsSM[i5].ParameterDataType = SL150MMfixparameters[i5, 1];
+                                        parameterStructsSM[i5].ParameterDataType = SM150MMfixparameters[i5, 1];
                                         parameterStructsSM[i5].ParameterIndex = 0;
-                                        parameterStructsSM[i5].ParameterNo = SL150MMfixparameters[i5, 0];
+                                        parameterStructsSM[i5].ParameterNo = SM150MMfixparameters[i5, 0];
                                         parameterStructsSM[i5].InverterNo = Fixparameters[i][j].parameters[0].InverterNo;
                                     }
                                     MethodLibrary.ReadWriteResult client_resultSM = MethodLibrary.ReadInverterParameterwithIndexbyS7(Fixparameters[i][j].Client, parameterStructsSM);
@@ -583,13 +580,14 @@ namespace InverterEdgeV32netcore
                 // it.
                 string path = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "bin";
                 startInfo.WorkingDirectory = path;
+                startInfo.FileName = System.IO.Path.Combine(path, "AnalyzingMyDrive_V3.0.exe");
                 try
                 {
                     Process.Start(startInfo).WaitForExit();
                 }
                 catch (System.ComponentModel.Win32Exception e)
                 {
-                    string msg = "系统找不到指定的文件。/r{0}" + e.ToString();
+                    string msg = string.Format("系统找不到指定的文件。\r\n{0}", e.ToString());
                     logger.WriteLog(msg);
                 }
 
