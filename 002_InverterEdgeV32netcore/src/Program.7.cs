@@ -228,9 +228,9 @@ namespace InverterEdgeV32netcore
                                                         }
                                                         else
                                                         {
-                                                            string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                            string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                             string faultoperation1 = parameterReading2.Readresult[i];
-                                                            string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                            string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                             string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                             dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -255,6 +255,11 @@ namespace InverterEdgeV32netcore
 
                                                 mc1.r2Data.DataToSQL = dataToMySQL1;
                                                 mc1.r2Data.VectorType = threadParameters1[j].VectorType;
+                                                // G120's status change is recorded by its MM section.
+                                                if (threadParameters1[j].VectorType != "G120")
+                                                {
+                                                    mc1.MyValue = ar[4].ToString();
+                                                }
 
                                                 // Wraps the whole section array as the single
                                                 // element of a jagged array, so the fault handler
@@ -281,7 +286,7 @@ namespace InverterEdgeV32netcore
                                                 // 4700 index 0 and pause for Delay ms. The trace
                                                 // state check in the else branch is skipped for that
                                                 // cycle.
-                                                if (ar[6].ToString() == "2050" || ar[6].ToString() == "2070")
+                                                if (ar[6].ToString() == "A2050" || ar[6].ToString() == "A2070")
                                                 {
                                                     MethodLibrary.ParameterStruct[] tp4 = new MethodLibrary.ParameterStruct[1];
 
@@ -495,9 +500,9 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                        string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                        string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                         string faultoperation1 = parameterReading2.Readresult[i];
-                                                        string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                        string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                         string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                         dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -595,9 +600,9 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                        string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                        string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                         string faultoperation1 = parameterReading2.Readresult[i];
-                                                        string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                        string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                         string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                         dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -711,9 +716,9 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                        string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                        string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                         string faultoperation1 = parameterReading2.Readresult[i];
-                                                        string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                        string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                         string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                         dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -830,9 +835,9 @@ namespace InverterEdgeV32netcore
                                                         }
                                                         else
                                                         {
-                                                            string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                            string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                             string faultoperation1 = parameterReading2.Readresult[i];
-                                                            string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                            string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                             string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                             dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -879,13 +884,15 @@ namespace InverterEdgeV32netcore
                                             data1.DeviceName = ar[0].ToString();
                                             data1.InverterName = ar[1].ToString();
                                             Vdc = ar[9].ToString();
-                                            // This topic stays set on data1 for every later
-                                            // section read in the same cycle.
+                                            // This topic applies to the ALM row only. The previous
+                                            // topic is restored after publishing.
+                                            var previousTopic = data1.MQTTtopic;
                                             data1.MQTTtopic = "Realdata_ALM";
                                             if (ar[7].ToString() != "0")
                                             {
                                                 EventPublish.DataToProtocols(data1);
                                             }
+                                            data1.MQTTtopic = previousTopic;
                                             ar.Clear();
                                         }
                                         catch (Exception e)
@@ -1026,9 +1033,9 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                        string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                        string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                         string faultoperation1 = parameterReading2.Readresult[i];
-                                                        string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                        string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                         string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                         dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -1246,9 +1253,9 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                        string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                        string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                         string faultoperation1 = parameterReading2.Readresult[i];
-                                                        string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                        string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                         string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                         dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
@@ -1486,9 +1493,9 @@ namespace InverterEdgeV32netcore
                                                     }
                                                     else
                                                     {
-                                                        string faultoperation = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 2);
+                                                        string faultoperation = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 2);
                                                         string faultoperation1 = parameterReading2.Readresult[i];
-                                                        string faultoperation2 = Convert.ToString(int.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
+                                                        string faultoperation2 = Convert.ToString(long.Parse(parameterReading2.Readresult[i]), 16).ToUpper();
                                                         string value = "F" + parameterReading1.Readresult[i] + "-" + faultoperation + "/" + faultoperation1 + "/" + faultoperation2;
 
                                                         dataToMySQL1[5] = dataToMySQL1[5] + value + ":";
