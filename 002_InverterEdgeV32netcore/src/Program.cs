@@ -178,9 +178,9 @@ namespace InverterEdgeV32netcore
                                
                                 CreatNewAllTableOneYear();
                                 MySQL.UpdateLifeDays(SQLname, SQLInverterConfig, "UpdateFlag", "id", "0");
-                                // configok is set before the rest of startup, so a later
-                                // exception, a lost database or having no S7 device ends the loop
-                                // instead of retrying.
+                                // configok is set before the rest of startup, so having no S7
+                                // device ends the loop, while a later exception or a lost
+                                // database sets it back to false and the loop retries.
                                 configok = true;
                                 // Clone copies only the columns, so both tables start empty with
                                 // the config table's schema and are filled row by row below.
@@ -268,14 +268,14 @@ namespace InverterEdgeV32netcore
                                         {
                                             // Reads DataToThread[0][0], so this log line depends
                                             // on the first entry having at least one element.
+                                            configok = false;
                                             logger.WriteLog("数据库状态：" + conneted.ToString() + "simotion状态：" + Havesimotion.ToString() + "没有可以连接的CU：" + DataToThread[0][0].NoAxis.ToString() + DateTime.Now.ToString());
                                         }
 
                                     }
                                     else
                                     {
-                                        // Resetting configok here is the only path after a found
-                                        // configuration that makes the loop retry.
+                                        // Resetting configok here makes the loop retry.
                                         configok = false;
                                         logger.WriteLog("配置页面中，系统状态设置中未激活数据采集" + DateTime.Now.ToString());
                                     }
@@ -289,9 +289,10 @@ namespace InverterEdgeV32netcore
                     }
                     catch (Exception e)
                     {
-                        // Every failure inside a pass lands here with its stack trace. Whether the
-                        // loop repeats depends on how far configok had been set.
+                        // Every failure inside a pass lands here with its stack trace, and the
+                        // loop repeats.
                         logger.WriteLog($"主程序报错：{e.StackTrace + e.Message + DateTime.Now}");
+                        configok = false;
                     }
                 }
             }
