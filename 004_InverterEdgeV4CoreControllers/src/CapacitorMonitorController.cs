@@ -175,6 +175,10 @@ namespace InverterEdgeV4Core.Controllers
                 string errordata = ex.Message;
                 all_data_sb.Append(errordata);
             }
+            finally
+            {
+                MSconn.Dispose();
+            }
 
             return all_data_sb.ToString();
         }
@@ -371,10 +375,9 @@ namespace InverterEdgeV4Core.Controllers
                                     // These dates are inlined rather than parameterized. They come
                                     // from DateTime formatting, not raw input.
                                     selectYear_sb.Append("'");
-                                    // The "yyyy/MM/dd" format uses the culture's date separator.
-                                    // It yields '/' only where the current culture's separator is
-                                    // '/'.
-                                    selectYear_sb.Append(tmpStruTime.AddDays(j1).ToString("yyyy/MM/dd"));
+                                    // The separators are quoted in the format, so the text always
+                                    // uses '/' whatever the current culture's separator is.
+                                    selectYear_sb.Append(tmpStruTime.AddDays(j1).ToString("yyyy'/'MM'/'dd"));
                                     selectYear_sb.Append("'");
 
                                     // A comma goes after every date except the last day of the
@@ -455,6 +458,10 @@ namespace InverterEdgeV4Core.Controllers
             {
                 string errordata = ex.Message;
                 checkRes_sb.Append(errordata);
+            }
+            finally
+            {
+                MSconn.Dispose();
             }
 
             return checkRes_sb.ToString();
