@@ -213,6 +213,10 @@ namespace InverterEdgeV4Core.Controllers
                 string errMsg = e.Message;
                 sbReadReal.Append(errMsg);
             }
+            finally
+            {
+                conn.Close();
+            }
             return sbReadReal.ToString();
         }
         /// <summary>
@@ -693,6 +697,10 @@ namespace InverterEdgeV4Core.Controllers
                 // Every error is reported as "noNewData!" without the message.
                 stString.Append("noNewData!");
             }
+            finally
+            {
+                conn.Close();
+            }
             return stString.ToString();
         }
 
@@ -884,6 +892,10 @@ namespace InverterEdgeV4Core.Controllers
             {
                 string errMsg = e.Message;
                 stString.Append(errMsg);
+            }
+            finally
+            {
+                conn.Close();
             }
             return stString.ToString();
         }
