@@ -90,6 +90,7 @@ public class WebConfiguratorTests
         Assert.Equal("Successfully update the settings!", await Post(c, "Configurator/updateSetting", ("settingName", "wtset"), ("settingValue", "v2"), ("settingText", "t"), ("cid", id), ("sysLan", "1")));
         Assert.Contains($"[\"{id}\",\"wtset\",\"v2\",\"t\"]", await c.GetStringAsync("Configurator/loadSettingTable?sysLan=1"));
         Assert.Equal("The setting is deleted successfully!", await Post(c, "Configurator/deleteSetting", ("itemID", id), ("sysLan", "1")));
+        Assert.Equal("Failed to delete the setting!", await Post(c, "Configurator/deleteSetting", ("itemID", id), ("sysLan", "1")));
         Assert.DoesNotContain("wtset", await c.GetStringAsync("Configurator/loadSettingTable?sysLan=1"));
         // inspection rows 1..n take the names and check marks in form order (gauges: WebDetailInforTests)
         Sql("TRUNCATE inspectionconfig; INSERT INTO inspectionconfig (recordname, variablename, isactive) VALUES ('r1', 'v1', '0'), ('r2', 'v2', '0')");

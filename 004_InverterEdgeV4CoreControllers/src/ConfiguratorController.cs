@@ -65,6 +65,10 @@ namespace InverterEdgeV4Core.Controllers
                 string result = e.Message;
                 sb.Append(result);
             }
+            finally
+            {
+                conn.Dispose();
+            }
             return sb.ToString();
         }
 
@@ -265,6 +269,11 @@ namespace InverterEdgeV4Core.Controllers
                 errorNo++;
                 string myError = e.Message;
                 result.Append(myError);
+            }
+            finally
+            {
+                conn.Dispose();
+                conn_cap.Dispose();
             }
 
             if (isDT == "1")
@@ -2702,7 +2711,7 @@ namespace InverterEdgeV4Core.Controllers
                 int returnValue = myCommand.ExecuteNonQuery();
                 conn.Close();
                 myCommand.Dispose();
-                if (returnValue >= 0){
+                if (returnValue > 0){
                     return stringArr[0, sysLan];
                 }
                 else{
