@@ -89,6 +89,7 @@ namespace InverterEdgeV4Core.Controllers
             catch (Exception ex)
             {
                 string getMessage = ex.Message;
+                conn.Close();
                 sb.Clear().Append(getMessage);
             }
             return sb.ToString();
@@ -459,7 +460,8 @@ namespace InverterEdgeV4Core.Controllers
             catch (Exception ex)
             {
                 string getMessage = ex.Message;
-                sb.Append(getMessage);
+                conn.Close();
+                sb.Clear().Append(getMessage);
             }
             return sb.ToString();
         }
@@ -609,7 +611,7 @@ namespace InverterEdgeV4Core.Controllers
                             curAmps = Math.Round(curAmps, 3);
                             data *= 100;
                             data = Math.Round(data, 0);
-                            sb.Append(curAmps.ToString()).Append(";").Append(data.ToString());
+                            sb.Append(curAmps.ToString()).Append(";").Append(preAmps == 0 ? "-" : data.ToString());
                                              
                         }
                     }
@@ -1266,6 +1268,8 @@ namespace InverterEdgeV4Core.Controllers
                 dataAdapter.SelectCommand.Parameters.AddWithValue("@deviceName", deviceName);
                 DataSet dataSet = new DataSet();
                 dataAdapter.Fill(dataSet);
+                conn.Close();
+                dataAdapter.Dispose();
                 int colCnt = dataSet.Tables[0].Columns.Count;
                 int rowCnt = dataSet.Tables[0].Rows.Count;
                 if (rowCnt == 0)
@@ -1557,7 +1561,7 @@ namespace InverterEdgeV4Core.Controllers
                         fualtTypes[i] = dataSet.Tables[0].Rows[i][0].ToString();
                     }
                     
-                    string[] distinctFualtTypes = fualtTypes.Distinct().ToArray();   //去重后的故障类型数组
+                    string[] distinctFualtTypes = fualtTypes.GroupBy(s => s).OrderByDescending(g => g.Count()).Select(g => g.Key).ToArray();   //去重后的故障类型数组
                     if(distinctFualtTypes.Length > 10)
                     {
                         distinctFualtTypes = distinctFualtTypes.Take(10).ToArray();
@@ -1669,7 +1673,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
                     for (i = 0; i < rowCnt; i++)
                     {
-                        if (dataSet.Tables[0].Rows[i][2].ToString().Substring(0, 1) != "A")   //报警不算
+                        if (!dataSet.Tables[0].Rows[i][2].ToString().StartsWith("A"))   //报警不算
                         {
                             for (j = 0; j < 7; j++)
                             {
