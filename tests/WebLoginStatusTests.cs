@@ -10,7 +10,7 @@ public class WebLoginStatusTests
     public WebLoginStatusTests(WebHostFixture web)
     {
         this.web = web;
-        Sql("DELETE FROM usermanagement WHERE username='wtsso'; DELETE FROM systemconfig WHERE configname='SSO白名单' AND configvalue='wtsrc'");
+        Sql("DELETE FROM usermanagement WHERE username='wtsso'; DELETE FROM systemconfig WHERE configname='SSO白名单' AND configvalue='wtsrc' OR configname='SSO验证URL' AND configtext='wtsrc'");
         Sql("INSERT INTO usermanagement (username,password,userrights,realname,phone) VALUES ('wtsso','pw','操作员','Sso','130')");
         Sql("INSERT INTO systemconfig (configname, configvalue) VALUES ('SSO白名单', 'wtsrc')");
     }
@@ -29,7 +29,10 @@ public class WebLoginStatusTests
         Assert.Equal("4", await Sso(Token("wtsso", "other")));
         Assert.Equal("5", await Sso(Token("wtsso", "wtsrc", 301_000)));
         Assert.Equal("0", await c.GetStringAsync("Login/LoginValidation"));
-        Assert.Equal("2", await Sso(Token("wtsso", "wtsrc")));  // in, but no valid licence
+        Assert.Equal("6", await Sso(Token("wtsso", "wtsrc")));  // the source has no verification address
+        Assert.Equal("0", await c.GetStringAsync("Login/LoginValidation"));
+        Sql("INSERT INTO systemconfig (configname, configvalue, configtext) VALUES ('SSO验证URL', @p0, 'wtsrc')", Url + "Login/verify");
+        Assert.Equal("2", await Sso(Token("wtsso", "wtsrc")));  // the source confirms the token; in, but no valid licence
         Assert.Equal("wtsso;操作员;Sso;130;distributor;/Default.html", await c.GetStringAsync("Login/LoginValidation"));
     }
 

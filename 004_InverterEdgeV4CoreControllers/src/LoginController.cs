@@ -90,6 +90,10 @@ namespace InverterEdgeV4Core.Controllers
             {
                 return EE.Message;
             }
+            finally
+            {
+                myConnection.Close();
+            }
 
             if (username != null && password != null && userrights != null && realname != null && phone != null)
             {
@@ -264,7 +268,7 @@ namespace InverterEdgeV4Core.Controllers
                     source_post_valid = true;
                     string url = myDataSet.Tables[0].Rows[0][1].ToString();
 
-                    string url_new = url + "?sso_token=" + sso_token;
+                    string url_new = url + "?sso_token=" + Uri.EscapeDataString(sso_token);
                     ret_post_ret_source = HttpGetInfo(url_new);
 
                     sourceResp sourceRespObj = JsonConvert.DeserializeObject<sourceResp>(ret_post_ret_source);
@@ -285,7 +289,7 @@ namespace InverterEdgeV4Core.Controllers
             }
 
 
-            if (source_valid & valid & user_valid)
+            if (source_valid & valid & user_valid & source_post_valid & ret_post_source)
             {
                 if (ssObj.licenseDays == "0" || ssObj.licenseStatus != "1" || ssObj.configStatus != "1")
                 {
@@ -593,7 +597,7 @@ namespace InverterEdgeV4Core.Controllers
 
             if (runState == "0")
             {
-                strsql = "SELECT Id FROM realdata" + currYearMonth + " ORDER BY Id DESC LIMIT 1";
+                strsql = "SELECT Id FROM datelist ORDER BY Id DESC LIMIT 1";
                 string Id1;
                 string Id2;
                 string Id3;
@@ -1216,7 +1220,7 @@ namespace InverterEdgeV4Core.Controllers
             string loginfree = "false";
 
             string connetStr = WebConStr.GetConnStr();
-            string sqlstr = "SELECT configname,configvalue FROM systemconfig ORDER BY id DESC LIMIT 1";
+            string sqlstr = "SELECT configname,configvalue FROM systemconfig WHERE configname='loginfree' ORDER BY id DESC LIMIT 1";
             MySqlConnection myConnection = new MySqlConnection(connetStr);
 
             try
