@@ -42,6 +42,7 @@ public class WebCapacitorParameterTests
         Assert.Equal(new[] { "1", "p1082", "0", "1500" }, new[] { row[0], row[2], row[3], row[4] });
         Assert.Equal("Successfully read!", await c.GetStringAsync("ParameterSetting/readParameter1?axisName=wtps:ax1&sysLan=1"));
         Assert.Equal("Unable to delete default parameter!", await c.GetStringAsync("ParameterSetting/deleteParameter?Id=1&sysLan=1"));
+        Assert.Equal("Unable to delete default parameter!", await c.GetStringAsync("ParameterSetting/deleteParameter?Id=01&sysLan=1"));
         Assert.Equal("Successfully deleted!", await c.GetStringAsync($"ParameterSetting/deleteParameter?Id={row[1]}&sysLan=1"));
         Assert.Equal("No such parameter id!", await c.GetStringAsync($"ParameterSetting/deleteParameter?Id={row[1]}&sysLan=1"));
     }

@@ -25,7 +25,7 @@ namespace InverterEdgeV4Core.Controllers
             string sql = "SELECT Id,参数号,下标,参数值 FROM parametersetting WHERE 设备名称=@devName AND 变频器名称=@axName ORDER BY Id";
 
             string conStr = WebConStr.GetConnStr();
-            MySqlConnection myConnection = new MySqlConnection(conStr);
+            using MySqlConnection myConnection = new MySqlConnection(conStr);
             try
             {
                 myConnection.Open();
@@ -93,7 +93,7 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder sb = new StringBuilder();
             string sql = "SELECT * FROM parametersetting WHERE 设备名称=@devName AND 变频器名称=@axName AND 参数号=@parameter";
             string conStr = WebConStr.GetConnStr();
-            MySqlConnection myConnection = new MySqlConnection(conStr);
+            using MySqlConnection myConnection = new MySqlConnection(conStr);
             try
             {
                 myConnection.Open();
@@ -154,7 +154,7 @@ namespace InverterEdgeV4Core.Controllers
 
             string sql1 = "SELECT * FROM parametersetting WHERE 设备名称=@devName AND 变频器名称=@axName";
             string conStr = WebConStr.GetConnStr();
-            MySqlConnection myConnection = new MySqlConnection(conStr);
+            using MySqlConnection myConnection = new MySqlConnection(conStr);
             try
             {
                 myConnection.Open();
@@ -208,7 +208,7 @@ namespace InverterEdgeV4Core.Controllers
 
             string sql2 = "UPDATE parametersetting SET 读取='1' WHERE 设备名称=@devName AND 变频器名称=@axName";
             string conStr = WebConStr.GetConnStr();
-            MySqlConnection myConnection = new MySqlConnection(conStr);
+            using MySqlConnection myConnection = new MySqlConnection(conStr);
             try
             {
                 myConnection.Open();
@@ -246,7 +246,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
                     else
                     {
-                        sb.Append(nameArr.titles[9, sysLan]);
+                        sb.Append(nameArr.titles[8, sysLan]);
                     }
 
 
@@ -274,7 +274,7 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder sb = new StringBuilder();
             string sql = "SELECT * FROM parametersetting WHERE 设备名称=@devName AND 变频器名称=@axName AND 参数号=@parameter AND Id<>@Id";
             string conStr = WebConStr.GetConnStr();
-            MySqlConnection myConnection = new MySqlConnection(conStr);
+            using MySqlConnection myConnection = new MySqlConnection(conStr);
             try
             {
                 myConnection.Open();
@@ -359,7 +359,7 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder sb = new StringBuilder();
             string sql = "SELECT * FROM parametersetting WHERE Id=@Id";
             string conStr = WebConStr.GetConnStr();
-            MySqlConnection myConnection = new MySqlConnection(conStr);
+            using MySqlConnection myConnection = new MySqlConnection(conStr);
             try
             {
                 myConnection.Open();
@@ -371,7 +371,11 @@ namespace InverterEdgeV4Core.Controllers
 
                 int nRow = ds.Tables[0].Rows.Count;
 
-                if (nRow == 1)
+                if (nRow == 1 && ds.Tables[0].Rows[0]["Id"].ToString() == "1")
+                {
+                    sb.Append(nameArr.titles[4, sysLan]);
+                }
+                else if (nRow == 1)
                 {
                     string sql2 = "DELETE FROM parametersetting WHERE Id = @Id";
                     myConnection.Open();
