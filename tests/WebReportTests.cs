@@ -35,6 +35,7 @@ public class WebReportTests
         // no report for the month: dashes
         Assert.Contains("\"rows\":[[\"1\",\"wtrdev:ax1\",\"-\",\"-\",\"-\",\"-\",\"-\",\"-\",\"-\"]]", await Post(c, "Report/loadKPIInfo", Form("10")));
         Assert.StartsWith("no Data{", await Post(c, "Report/loadStatusOverview", Form("10")));
+        Assert.Contains("\"rows\":[[\"1\",\"wtrdev:ax1\",\"-\"]]", await Post(c, "Report/loadSuggestions", Form("10")));
     }
 
     [Fact]

@@ -263,6 +263,7 @@ namespace InverterEdgeV4Core.Controllers
 
                 }
                 catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                finally { mycn.Close(); }
             }
             var jsonResult = new Dictionary<String, Object>
                         {
@@ -1002,7 +1003,8 @@ namespace InverterEdgeV4Core.Controllers
             //状态综述及解读表格
             String overviews = loadStatusOverviewInt(tYear, tMonth, allDevice, sysLan);
             // The overview JSON is read back through kpiStatus. Any text appended before the JSON
-            // (an error message or "no Data") would stop Deserialize from parsing it.
+            // (an error message or "no Data") is skipped so that only the JSON is parsed.
+            overviews = overviews.Substring(overviews.LastIndexOf("{\"titles\""));
             kpiStatus kpis = JsonSerializer.Deserialize<kpiStatus>(overviews);
             String[][] status = kpis.rows;
 
@@ -1013,6 +1015,12 @@ namespace InverterEdgeV4Core.Controllers
                 contents[i][0] = (i + 1).ToString();
                 // status rows are read by the same index as devicesSelected. This relies on the
                 // overview keeping one row per selected device in the same order.
+                if (status[i] == null)
+                {
+                    contents[i][1] = devicesSelected[i];
+                    contents[i][2] = "-";
+                    continue;
+                }
                 contents[i][1] = status[i][1];
                 StringBuilder inParaText = new StringBuilder("");
                 for (int j = 0; j < 4; j++)
@@ -1021,8 +1029,8 @@ namespace InverterEdgeV4Core.Controllers
                     String tmpPara = status[i][j + 2];
                     // Cells from loadStatusOverviewInt have the form "<trend>^<percent>%". For
                     // example "u^88%" gives "88%" after the split and "88" after the last
-                    // character is removed. A cell with no '^' has no element [1].
-                    String text = tmpPara.Split('^')[1];
+                    // character is removed. A cell with no '^' is read as "-".
+                    String text = tmpPara.Contains('^') ? tmpPara.Split('^')[1] : "-%";
                     text = text.Substring(0,text.Length-1);
                    // Only whole-number percents are parsed. Anything else writes "-" for this KPI
                    // and skips the table lookup.
