@@ -462,9 +462,10 @@ namespace InverterEdge部署
                     cmdProcess.StandardInput.AutoFlush = true;
 
                     // 读取命令行输出
+                    var errors = cmdProcess.StandardError.ReadToEndAsync();
                     string output = cmdProcess.StandardOutput.ReadToEnd();
 
-                    Console.WriteLine(cmdProcess.StandardError.ReadToEnd());
+                    Console.WriteLine(errors.Result);
                     // 等待进程执行完成
                     cmdProcess.WaitForExit();
 
@@ -785,10 +786,11 @@ namespace InverterEdge部署
                 cmdProcess.StandardInput.AutoFlush = true;
 
                 // 读取命令行输出
+                var errors = cmdProcess.StandardError.ReadToEndAsync();
                 string output = cmdProcess.StandardOutput.ReadToEnd();
 
                 // 打印输入输出结果错误信息
-                Console.WriteLine(cmdProcess.StandardError.ReadToEnd());
+                Console.WriteLine(errors.Result);
 
                 // 等待进程执行完成
                 cmdProcess.WaitForExit();
@@ -1097,10 +1099,11 @@ namespace InverterEdge部署
                     cmdProcess.StandardInput.AutoFlush = true;
 
                     // 读取命令行输出
+                    var errors = cmdProcess.StandardError.ReadToEndAsync();
                     string output = cmdProcess.StandardOutput.ReadToEnd();
 
                     // 打印输入输出结果错误信息
-                    Console.WriteLine(cmdProcess.StandardError.ReadToEnd());
+                    Console.WriteLine(errors.Result);
 
                     // 等待进程执行完成
                     cmdProcess.WaitForExit();
@@ -1608,6 +1611,7 @@ namespace InverterEdge部署
                 // appcmd runs inside cmd the same way CMD does, with '&exit' appended so that
                 // ReadToEnd returns; its output is read and then discarded.
                 process_web.Start();
+                process_web.BeginErrorReadLine();
 
                 // 将命令输入到cmd.exe中
                 process_web.StandardInput.WriteLine(cmd1 + " " + arguments + "&exit");
@@ -1647,6 +1651,7 @@ namespace InverterEdge部署
                 // 启动进程
                 Process process = new Process { StartInfo = startInfo };
                 process.Start();
+                process.BeginErrorReadLine();
 
                 // 将命令输入到cmd.exe中
                 process.StandardInput.WriteLine(cmd + "&exit");
@@ -1970,10 +1975,11 @@ namespace InverterEdge部署
                 cmdProcess.StandardInput.AutoFlush = true;
 
                 // 读取命令行输出
+                var errors = cmdProcess.StandardError.ReadToEndAsync();
                 string output = cmdProcess.StandardOutput.ReadToEnd();
 
                 // 打印输入输出结果错误信息
-                Console.WriteLine(cmdProcess.StandardError.ReadToEnd());
+                Console.WriteLine(errors.Result);
 
                 // 等待进程执行完成
                 cmdProcess.WaitForExit();
