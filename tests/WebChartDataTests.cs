@@ -18,7 +18,7 @@ public class WebChartDataTests
         Sql("INSERT INTO faultrecord (设备名称, 变频器名称, 日期, 时间, data1, data2, data7) VALUES ('wtcd', 'ax1', '2026/11/02', '08:00:00', 'F1', '5', '2.5'), " +
             "('wtcd', 'ax1', '2026/11/02', '09:00:00', 'F1', '6', '1'), ('wtcd', 'ax1', '2026/11/03', '10:00:00', 'F2', '7', '4'), ('wtcd', 'ax1', '2026/10/30', '10:00:00', 'F3', '8', '9')");
         // per code (newest first): count, summed duration, code
-        Assert.Equal("1;4;F2\r\n2;3.5;F1", await c.GetStringAsync("ChartData/readFaultAllData?" + Filter));
+        Assert.Equal("2;3.5;F1\r\n1;4;F2", await c.GetStringAsync("ChartData/readFaultAllData?" + Filter));
         // per day and code: summed duration
         Assert.Equal("timeStmp;F1;F2\r\n2026/11/02;3.5;0\r\n2026/11/03;0;4", await c.GetStringAsync("ChartData/readFaultByDay?" + Filter));
         string table = await c.GetStringAsync("ChartData/readFaultTable?" + Filter);

@@ -1132,10 +1132,9 @@ namespace InverterEdgeV4Core.Controllers
                     {
                         ids[i] = msds.Tables[0].Rows[i][0].ToString();
                     }
-                    // Distinct keeps the first occurrence, and the rows arrive newest first. The
-                    // ten codes kept are therefore the ten most recently seen distinct codes among
-                    // the last 1000 fault rows, not the ten most frequent.
-                    string[] ids2 = ids.Distinct().ToArray();
+                    // The codes are ordered by how often they occur, ties newest first, so the ten
+                    // codes kept are the ten most frequent among the last 1000 fault rows.
+                    string[] ids2 = ids.GroupBy(s => s).OrderByDescending(g => g.Count()).Select(g => g.Key).ToArray();
                     int length = ids2.Length > 10 ? 10 : ids2.Length;
                     string[,] sts = new string[length,3];
                     for(int i = 0; i < length; i++)
