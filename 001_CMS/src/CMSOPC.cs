@@ -811,7 +811,8 @@ namespace CMS
                                     string DateYYYYMM = date.Substring(0, 7).Replace("/", "_");//2022-11获取“年-月”
                                     // Time text is HH:mm:ss, a space, then the millisecond count
                                     // without padding, so 7 ms ends in "7ms".
-                                    string timeYYYYMM = string.Format("{0:HH:mm:ss}", DateTime.Now) + " " + DateTime.Now.Millisecond + "ms";
+                                    DateTime rowTime = DateTime.Now;
+                                    string timeYYYYMM = string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms";
 
 
                                     Messages.Add(date);
@@ -1103,7 +1104,8 @@ namespace CMS
                                 //时间
                                 string date = DateTime.Now.ToString("yyyy/MM/dd");
                                 string DateYYYYMM = date.Substring(0, 7).Replace("/", "_");//2022-11获取“年-月”
-                                string timeYYYYMM = string.Format("{0:HH:mm:ss}", DateTime.Now) + " " + DateTime.Now.Millisecond + "ms";
+                                DateTime rowTime = DateTime.Now;
+                                string timeYYYYMM = string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms";
                                 Messages.Add(date);
                                 Messages.Add(timeYYYYMM);
 
@@ -1484,7 +1486,8 @@ namespace CMS
                 //时间
                 string date = DateTime.Now.ToString("yyyy/MM/dd");
                 string DateYYYYMM = date.Substring(0, 7).Replace("/", "_");//2022-11获取“年-月”
-                string timeYYYYMM = string.Format("{0:HH:mm:ss}", DateTime.Now) + " " + DateTime.Now.Millisecond + "ms";
+                DateTime rowTime = DateTime.Now;
+                string timeYYYYMM = string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms";
 
                 //  读取时
                 List<NodeId> nodeIds = new List<NodeId>();//搜集所有Nodeid

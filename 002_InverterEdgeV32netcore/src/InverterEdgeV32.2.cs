@@ -551,7 +551,8 @@ namespace InverterEdgeV32netcore
                         alist.Add(InverterName);
 
                         alist.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
-                        alist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                        DateTime rowTime = DateTime.Now.ToLocalTime();
+                        alist.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                         // Fixed at 8 entries. inverterTrace1RecordParameterNo must have at most 8
                         // items, and Readresult must return 8 values, or the loop below throws.
                         MethodLibrary.ParameterStruct[] tempwrite = new MethodLibrary.ParameterStruct[8];
@@ -656,7 +657,8 @@ namespace InverterEdgeV32netcore
                         alist.Add(InverterName);
 
                         alist.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
-                        alist.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                        DateTime rowTime = DateTime.Now.ToLocalTime();
+                        alist.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
 
                         for (int j = 0; j < 8; j++)
                         {

@@ -534,7 +534,8 @@ namespace InverterEdgeV32netcore
                                             // the milliseconds appended unpadded to the time, for
                                             // example 14:05:09 37ms.
                                             FaultInfoData.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
-                                            FaultInfoData.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                            DateTime rowTime = DateTime.Now.ToLocalTime();
+                                            FaultInfoData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                             // The code is stored with an F prefix, so code 12
                                             // becomes F12; alarm rows use an A prefix in the same
                                             // position.
@@ -674,7 +675,8 @@ namespace InverterEdgeV32netcore
                                             // 6, the entry's code and rows 3 and 7, stored column
                                             // 10, the extra value or "0", and two "0" fillers: 13
                                             // values in all.
-                                            LastFaultData.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                            DateTime rowTime = DateTime.Now.ToLocalTime();
+                                            LastFaultData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                             LastFaultData.Add(DataRow_LastFaultDatarow2[0].ItemArray[4].ToString());
                                             LastFaultData.Add(DataRow_LastFaultDatarow2[0].ItemArray[5].ToString());
                                             LastFaultData.Add(DataRow_LastFaultDatarow2[0].ItemArray[6].ToString());
@@ -724,7 +726,8 @@ namespace InverterEdgeV32netcore
                                                 AlarmInfoData.Add(Fault[i][j].DeviceName);
                                                 AlarmInfoData.Add(Fault[i][j].VectorName);
                                                 AlarmInfoData.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
-                                                AlarmInfoData.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                                DateTime rowTime = DateTime.Now.ToLocalTime();
+                                                AlarmInfoData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                                 AlarmInfoData.Add("A" + Data.Readresult[1]);
                                                 AlarmInfoData.Add(Data.Readresult[2]);
                                                 string[] FaultTimeData = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, Data.Readresult[7], Data.Readresult[8], Data.Readresult[3], Data.Readresult[4]);
@@ -785,7 +788,8 @@ namespace InverterEdgeV32netcore
                                                     AlarmInfoData.Add(Fault[i][j].DeviceName);
                                                     AlarmInfoData.Add(Fault[i][j].VectorName);
                                                     AlarmInfoData.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
-                                                    AlarmInfoData.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                                    DateTime rowTime = DateTime.Now.ToLocalTime();
+                                                    AlarmInfoData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                                     AlarmInfoData.Add("A" + Data.Readresult[1]);
                                                     AlarmInfoData.Add(Data.Readresult[2]);
                                                     string[] FaultTimeData = FaultTime(Fault[i][0].Client, Fault[i][0].VectorType, Data.Readresult[7], Data.Readresult[8], Data.Readresult[3], Data.Readresult[4]);
@@ -819,7 +823,8 @@ namespace InverterEdgeV32netcore
                                                     LastFaultData = new ArrayList();
                                                     LastFaultData.Add(Fault[i][j].DeviceName);
                                                     LastFaultData.Add(Fault[i][j].VectorName);
-                                                    LastFaultData.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                                    DateTime rowTime = DateTime.Now.ToLocalTime();
+                                                    LastFaultData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                                     LastFaultData.Add(DataRow_LastFaultDatarow2[0].ItemArray[4].ToString());
                                                     LastFaultData.Add(DataRow_LastFaultDatarow2[0].ItemArray[5].ToString());
                                                     LastFaultData.Add(DataRow_LastFaultDatarow2[0].ItemArray[6].ToString());

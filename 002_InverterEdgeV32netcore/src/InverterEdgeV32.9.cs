@@ -639,7 +639,8 @@ namespace InverterEdgeV32netcore
                         time1 = time1.ToLocalTime();
                         currentDate = time1.ToString("yyyy/MM/dd");
                         databox2.Add(currentDate);
-                        databox2.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                        DateTime rowTime = DateTime.Now.ToLocalTime();
+                        databox2.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                         for (int i1 = 0; i1 < userDefinedStruct.UserCU.Count(); i1++)
                         {
 

@@ -164,7 +164,8 @@ namespace InverterEdgeV32netcore
                     RecordCurrentTrace.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));//记录日期
                     // The timestamp is taken when the row is built, not from the trace itself, so
                     // it shows read time rather than sample time.
-                    RecordCurrentTrace.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + (DateTime.Now.ToLocalTime()).Millisecond + "ms");//记录时间
+                    DateTime rowTime = DateTime.Now.ToLocalTime();
+                    RecordCurrentTrace.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms");//记录时间
 
                     // The read array has a fixed size of 8, so the record parameter list must not
                     // have more than 8 entries. Any unused slots keep their default values.
@@ -635,7 +636,8 @@ namespace InverterEdgeV32netcore
                             AuxTEvent.Add(EventToSQLAux[i][j].VectorName);
                             SQLCurrentRecordAux = DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd");//记录日期
                             AuxTEvent.Add(SQLCurrentRecordAux);//记录日期
-                            AuxTEvent.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + (DateTime.Now.ToLocalTime()).Millisecond + "ms");//记录时间
+                            DateTime rowTime = DateTime.Now.ToLocalTime();
+                            AuxTEvent.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms");//记录时间
                             MethodLibrary.ParameterStruct[] ReadParameter = new MethodLibrary.ParameterStruct[3];
                             MethodLibrary.ReadWriteResult ReadResult = new MethodLibrary.ReadWriteResult();
 

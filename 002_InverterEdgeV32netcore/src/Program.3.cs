@@ -114,7 +114,8 @@ namespace InverterEdgeV32netcore
                                     data.Add(r2EventToSQL.Devicename);
                                     data.Add(r2EventToSQL.Vectorname);
                                     data.Add(Date);
-                                    data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    rowTime = DateTime.Now.ToLocalTime();
+                                    data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                     data.Add(Eventvalue[4]);
                                     data.Add(Eventvalue[5]);
                                     data.Add(Eventvalue[2]);
@@ -209,7 +210,8 @@ namespace InverterEdgeV32netcore
                                     data.Add(r2EventToSQL.Devicename);
                                     data.Add(r2EventToSQL.Vectorname);
                                     data.Add(Date);
-                                    data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    rowTime = DateTime.Now.ToLocalTime();
+                                    data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                     data.Add(Eventvalue[4]);
                                     data.Add(Eventvalue[5]);
                                     data.Add(Eventvalue[2]);
@@ -227,7 +229,8 @@ namespace InverterEdgeV32netcore
                                 data.Add(r2EventToSQL.Devicename);
                                 data.Add(r2EventToSQL.Vectorname);
                                 data.Add(Date);
-                                data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                rowTime = DateTime.Now.ToLocalTime();
+                                data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                 string[] AlarmEventvalue = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
                                 //保存到Mysql
                                 if (time == -1)
@@ -329,7 +332,8 @@ namespace InverterEdgeV32netcore
                                     data.Add(r2EventToSQL.Devicename);
                                     data.Add(r2EventToSQL.Vectorname);
                                     data.Add(Date);
-                                    data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    rowTime = DateTime.Now.ToLocalTime();
+                                    data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                     data.Add(Eventvalue[4]);
                                     data.Add(Eventvalue[5]);
                                     data.Add(Eventvalue[2]);
@@ -415,7 +419,8 @@ namespace InverterEdgeV32netcore
                                     data.Add(r2EventToSQL.Devicename);
                                     data.Add(r2EventToSQL.Vectorname);
                                     data.Add(Date);
-                                    data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                    rowTime = DateTime.Now.ToLocalTime();
+                                    data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                     data.Add(Eventvalue[4]);
                                     data.Add(Eventvalue[5]);
                                     data.Add(Eventvalue[2]);
@@ -431,7 +436,8 @@ namespace InverterEdgeV32netcore
                                 data.Add(r2EventToSQL.Devicename);
                                 data.Add(r2EventToSQL.Vectorname);
                                 data.Add(Date);
-                                data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                rowTime = DateTime.Now.ToLocalTime();
+                                data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                 string[] AlarmEventvalue = EventAlarm(Regex.Replace(r2EventToSQL.Alarmcode, @"\D", ""));
                                 //保存到Mysql
                                 
@@ -471,7 +477,8 @@ namespace InverterEdgeV32netcore
                                 data.Add(r2EventToSQL.Devicename);
                                 data.Add(r2EventToSQL.Vectorname);
                                 data.Add(Date);
-                                data.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                rowTime = DateTime.Now.ToLocalTime();
+                                data.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                 data.Add("报警");
                                 data.Add("Alarm");
                                 data.Add("0");

@@ -919,7 +919,8 @@ namespace InverterEdgeV32netcore
                                             ar.Add(threadParameters1[j].VectorName);
                                             ar.Add(format.Replace("_", "/"));
 
-                                            ar.Add(string.Format("{0:HH:mm:ss}", DateTime.Now.ToLocalTime()) + " " + DateTime.Now.ToLocalTime().Millisecond.ToString() + "ms");
+                                            DateTime rowTime = DateTime.Now.ToLocalTime();
+                                            ar.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
 
                                         }
                                         parameterStruct = new MethodLibrary.ParameterStruct[15];

@@ -712,7 +712,8 @@ namespace InverterEdgeV32netcore
                                 string temp5 = DateTime.Now.ToLocalTime().ToString("yyyy_MM_dd");
                                 temp5.Substring(0, 7);
                                 dtset.Add(temp5.Replace("_", "/"));
-                                dtset.Add($"{DateTime.Now.ToLocalTime():HH:mm:ss}" + " " + DateTime.Now.ToLocalTime().Millisecond + "ms");
+                                DateTime rowTime = DateTime.Now.ToLocalTime();
+                                dtset.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
 
                                 dtset.Add(tempfault[i]);
                                 dtset.Add(tempfault[i + 1]);
@@ -756,7 +757,8 @@ namespace InverterEdgeV32netcore
                                     string temp5 = DateTime.Now.ToLocalTime().ToString("yyyy_MM_dd");
                                     temp5.Substring(0, 7);
                                     dtreal2.Add(temp5.Replace("_", "/"));
-                                    dtreal2.Add($"{DateTime.Now.ToLocalTime():HH:mm:ss}" + " " + DateTime.Now.ToLocalTime().Millisecond + "ms");
+                                    DateTime rowTime = DateTime.Now.ToLocalTime();
+                                    dtreal2.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
                                     dtreal2.Add(temp22[n]);
                                     dtreal2.Add(temp22[alarmrecord + n]);
                                     string[] cutimeday2 = faultdata[inverternum].USSpro.CUTime(faultdata[inverternum].InverterType);
@@ -1049,7 +1051,8 @@ namespace InverterEdgeV32netcore
                             string temp5 = DateTime.Now.ToLocalTime().ToString("yyyy_MM_dd");
                             temp5.Substring(0, 7);
                             dtreal.Add(temp5.Replace("_", "/"));
-                            dtreal.Add($"{DateTime.Now.ToLocalTime():HH:mm:ss}" + " " + DateTime.Now.ToLocalTime().Millisecond + "ms");
+                            DateTime rowTime = DateTime.Now.ToLocalTime();
+                            dtreal.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
                             string[] datareal = usscs[i].USSpro.RealTimeData(usscs[i].InverterType);
                             if (usscs[i].InverterType == "DCM")
                             {
@@ -1228,7 +1231,8 @@ namespace InverterEdgeV32netcore
                                 dtreal2.Add(usscs[i].DeviceName);
                                 dtreal2.Add(usscs[i].CUName);
                                 dtreal2.Add(temp5.Replace("_", "/"));
-                                dtreal2.Add($"{DateTime.Now.ToLocalTime():HH:mm:ss}" + " " + DateTime.Now.ToLocalTime().Millisecond + "ms");
+                                rowTime = DateTime.Now.ToLocalTime();
+                                dtreal2.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
                                 string[] CUread = usscs[i].USSpro.CUData(usscs[i].InverterType);
                                 for (int k = 0; k < CUread.Length; k++)
                                 {
