@@ -317,7 +317,7 @@ namespace CMS
             // Name of the realdata table six months back: for a current month of 8 it is month 2
             // of the same year, and for month 3 AddMonths rolls back to month 9 of the previous
             // year.
-            string OldestTable = SQLRealdata + DateTime.Now.AddMonths(-StayMonthNumber).ToString("yyyy/MM/dd").Substring(0, 7).Replace("/", "_");
+            string OldestTable = SQLRealdata + DateTime.Now.AddMonths(-StayMonthNumber).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 7).Replace("/", "_");
             // Pruning starts only when that realdata table exists, and this single check gates
             // every family, so the families are pruned together or not at all.
             if (MySQL.GetAllTableName(SQLnameCMS, OldestTable).ContainSheetName)
@@ -343,7 +343,7 @@ namespace CMS
             List<string> TableNames = new List<string>();
             for (int i = 0; i < MonthNumber; i++)
             {
-                TableNames.Add(SheetName + DateTime.Now.AddMonths(i).ToString("yyyy/MM/dd").Substring(0, 7).Replace("/", "_"));
+                TableNames.Add(SheetName + DateTime.Now.AddMonths(i).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 7).Replace("/", "_"));
             }
             for (int i = 0; i < MonthNumber; i++)
             {
@@ -373,7 +373,7 @@ namespace CMS
             List<string> TableNames = new List<string>();
             for (int i = 0; i < 12; i++)
             {
-                TableNames.Add(SheetName + DateTime.Now.AddMonths(i).ToString("yyyy/MM/dd").Substring(0, 7).Replace("/", "_"));
+                TableNames.Add(SheetName + DateTime.Now.AddMonths(i).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 7).Replace("/", "_"));
             }
             for (int i = 0; i < 12; i++)
             {
@@ -392,7 +392,7 @@ namespace CMS
             List<string> HistoryTables = new List<string>();
             // The boundary table is built the same way as in CreatNewAllTableOneYear; it and every
             // later table are kept.
-            string StayTable = SheetName + DateTime.Now.AddMonths(-StayMonthNumber).ToString("yyyy/MM/dd").Substring(0, 7).Replace("/", "_");
+            string StayTable = SheetName + DateTime.Now.AddMonths(-StayMonthNumber).ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 7).Replace("/", "_");
             MySQL.GetTableData tableData = MySQL.GetAllTableName(SQLnameCMS, StayTable);
             if (tableData.ContainSheetName)
             {
@@ -401,7 +401,7 @@ namespace CMS
                     // Keeps the names that contain the base name followed by the first two
                     // characters of the current date text, e.g. processdata20, so only this
                     // family's monthly tables pass the filter.
-                    if (tableData.TableNames[i].Contains(SheetName + DateTime.Now.ToString("yyyy/MM/dd").Substring(0, 2).Replace("/", "_")))
+                    if (tableData.TableNames[i].Contains(SheetName + DateTime.Now.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture).Substring(0, 2).Replace("/", "_")))
                     {
                         HistoryTables.Add(tableData.TableNames[i]);
                     }
@@ -804,7 +804,7 @@ namespace CMS
                                     Messages.Add(DataToThread[i].DeviceName);
                                     Messages.Add(DataToThread[i].MotorName);
                                     //时间
-                                    string date = DateTime.Now.ToString("yyyy/MM/dd");
+                                    string date = DateTime.Now.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
 
                                     // Month suffix for the target table: the first seven
                                     // characters of the date with / replaced by _, giving yyyy_MM.
@@ -1102,7 +1102,7 @@ namespace CMS
                                 Messages.Add(DataToThread[i].DeviceName);
                                 Messages.Add(DataToThread[i].MotorName);
                                 //时间
-                                string date = DateTime.Now.ToString("yyyy/MM/dd");
+                                string date = DateTime.Now.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                                 string DateYYYYMM = date.Substring(0, 7).Replace("/", "_");//2022-11获取“年-月”
                                 DateTime rowTime = DateTime.Now;
                                 string timeYYYYMM = string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms";
@@ -1484,7 +1484,7 @@ namespace CMS
             public void Paint(ThreadStructData device, string Paintname, string SQLTable, int channel, int number, int faulttimes)
             {
                 //时间
-                string date = DateTime.Now.ToString("yyyy/MM/dd");
+                string date = DateTime.Now.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                 string DateYYYYMM = date.Substring(0, 7).Replace("/", "_");//2022-11获取“年-月”
                 DateTime rowTime = DateTime.Now;
                 string timeYYYYMM = string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms";

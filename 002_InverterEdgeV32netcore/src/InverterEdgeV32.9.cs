@@ -637,7 +637,7 @@ namespace InverterEdgeV32netcore
                         string currentDate;
                         DateTime time1 = DateTime.Now;
                         time1 = time1.ToLocalTime();
-                        currentDate = time1.ToString("yyyy/MM/dd");
+                        currentDate = time1.ToString("yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                         databox2.Add(currentDate);
                         DateTime rowTime = DateTime.Now.ToLocalTime();
                         databox2.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
