@@ -1166,7 +1166,7 @@ namespace CMS
                                                             // skips the remaining alarms but still lets the
                                                             // realdata row below be written.
                                                             DateTime temtime = DateTime.ParseExact(words[0], "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-                                                            words[0] = temtime.ToString("yyyy/MM/dd");
+                                                            words[0] = temtime.ToString("yyyy'/'MM'/'dd");
                                                         }
                                                         Messages2.Add(words[k]);
                                                     }

@@ -550,7 +550,7 @@ namespace InverterEdgeV32netcore
                         alist.Add(DeviceName);
                         alist.Add(InverterName);
 
-                        alist.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
+                        alist.Add(DateTime.Now.ToLocalTime().ToString("yyyy'/'MM'/'dd"));
                         DateTime rowTime = DateTime.Now.ToLocalTime();
                         alist.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                         // Fixed at 8 entries. inverterTrace1RecordParameterNo must have at most 8
@@ -656,7 +656,7 @@ namespace InverterEdgeV32netcore
                         alist.Add(DeviceName);
                         alist.Add(InverterName);
 
-                        alist.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
+                        alist.Add(DateTime.Now.ToLocalTime().ToString("yyyy'/'MM'/'dd"));
                         DateTime rowTime = DateTime.Now.ToLocalTime();
                         alist.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
 

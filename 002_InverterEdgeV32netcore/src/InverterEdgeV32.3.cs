@@ -178,7 +178,7 @@ namespace InverterEdgeV32netcore
                                 LastFaultData.Add(Fault[i][j].VectorName);
                                 // The timestamp at index 2 holds date and time, unlike the
                                 // time-only stamp the alarm pass writes in the same position.
-                                LastFaultData.Add(string.Format("{0:yyyy/MM/dd HH:mm:ss}", DateTime.Now.ToLocalTime()));
+                                LastFaultData.Add(string.Format("{0:yyyy'/'MM'/'dd HH:mm:ss}", DateTime.Now.ToLocalTime()));
                                 for (int i1 = 0; i1 < 8; i1++)
                                 {
                                     // Copies summary values 0 to 7 into indexes 3 to 10, so
@@ -533,7 +533,7 @@ namespace InverterEdgeV32netcore
                                             // Date and time are written as separate fields, with
                                             // the milliseconds appended unpadded to the time, for
                                             // example 14:05:09 37ms.
-                                            FaultInfoData.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                            FaultInfoData.Add(string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime()));
                                             DateTime rowTime = DateTime.Now.ToLocalTime();
                                             FaultInfoData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                             // The code is stored with an F prefix, so code 12
@@ -725,7 +725,7 @@ namespace InverterEdgeV32netcore
                                                 // the outer handler.
                                                 AlarmInfoData.Add(Fault[i][j].DeviceName);
                                                 AlarmInfoData.Add(Fault[i][j].VectorName);
-                                                AlarmInfoData.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                                AlarmInfoData.Add(string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime()));
                                                 DateTime rowTime = DateTime.Now.ToLocalTime();
                                                 AlarmInfoData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                                 AlarmInfoData.Add("A" + Data.Readresult[1]);
@@ -787,7 +787,7 @@ namespace InverterEdgeV32netcore
                                                 {
                                                     AlarmInfoData.Add(Fault[i][j].DeviceName);
                                                     AlarmInfoData.Add(Fault[i][j].VectorName);
-                                                    AlarmInfoData.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                                    AlarmInfoData.Add(string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime()));
                                                     DateTime rowTime = DateTime.Now.ToLocalTime();
                                                     AlarmInfoData.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond.ToString() + "ms");
                                                     AlarmInfoData.Add("A" + Data.Readresult[1]);

@@ -231,7 +231,7 @@ namespace InverterEdgeV32netcore
                     DateTime dt2;
                     dt2 = dt.AddSeconds(0 - (long)returntimesecond);
 
-                    lastFaultTime[0] = dt2.ToString("yyyy/MM/dd HH:mm:ss");
+                    lastFaultTime[0] = dt2.ToString("yyyy'/'MM'/'dd HH:mm:ss");
 
                     // Same calculation for the go time, measured against the same clock reading in
                     // arytime.
@@ -247,7 +247,7 @@ namespace InverterEdgeV32netcore
                     dt = dt.AddMinutes(0 - (long)returntimeminute);
                     dt2 = dt.AddSeconds(0 - (long)returntimesecond);
 
-                    lastFaultTime[1] = dt2.ToString("yyyy/MM/dd HH:mm:ss");
+                    lastFaultTime[1] = dt2.ToString("yyyy'/'MM'/'dd HH:mm:ss");
 
 
 

@@ -926,7 +926,7 @@ namespace InverterEdgeV32netcore
                 int ItemCount1 = 0;//数据项统计
                 string URL = "";
                 string day;
-                day = DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd").Substring(8, 2);
+                day = DateTime.Now.ToLocalTime().ToString("yyyy'/'MM'/'dd").Substring(8, 2);
                 if (Convert.ToInt32(DateTime.Now.ToLocalTime().ToString("HH:ss:G").Substring(0, 2)) > 3)
                 {
 

@@ -274,7 +274,7 @@ namespace InverterEdgeV32netcore
         /// <summary>表中有数据的日期：最早的和不晚于今天的最后一天（日期列为 yyyy/MM/dd）</summary>
         public static MySQLReturnDate SQLDataExistDay(string db, string table)
         {
-            DataTable dt = Query(db, "SELECT MIN(日期), MAX(日期) FROM " + Q(table) + " WHERE 日期 <= @p0", DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));
+            DataTable dt = Query(db, "SELECT MIN(日期), MAX(日期) FROM " + Q(table) + " WHERE 日期 <= @p0", DateTime.Now.ToLocalTime().ToString("yyyy'/'MM'/'dd"));
             return new MySQLReturnDate { FirstDay = dt.Rows[0][0].ToString(), LastDay = dt.Rows[0][1].ToString() };
         }
 

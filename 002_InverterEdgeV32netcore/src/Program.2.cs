@@ -161,7 +161,7 @@ namespace InverterEdgeV32netcore
                 {
                     RecordCurrentTrace.Add(DeviceName);//设备名称
                     RecordCurrentTrace.Add(InverterName);//变频器名称
-                    RecordCurrentTrace.Add(DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd"));//记录日期
+                    RecordCurrentTrace.Add(DateTime.Now.ToLocalTime().ToString("yyyy'/'MM'/'dd"));//记录日期
                     // The timestamp is taken when the row is built, not from the trace itself, so
                     // it shows read time rather than sample time.
                     DateTime rowTime = DateTime.Now.ToLocalTime();
@@ -634,7 +634,7 @@ namespace InverterEdgeV32netcore
                             // shown.
                             AuxTEvent.Add(EventToSQLAux[i][j].DeviceName);
                             AuxTEvent.Add(EventToSQLAux[i][j].VectorName);
-                            SQLCurrentRecordAux = DateTime.Now.ToLocalTime().ToString("yyyy/MM/dd");//记录日期
+                            SQLCurrentRecordAux = DateTime.Now.ToLocalTime().ToString("yyyy'/'MM'/'dd");//记录日期
                             AuxTEvent.Add(SQLCurrentRecordAux);//记录日期
                             DateTime rowTime = DateTime.Now.ToLocalTime();
                             AuxTEvent.Add(string.Format("{0:HH:mm:ss}", rowTime) + " " + rowTime.Millisecond + "ms");//记录时间

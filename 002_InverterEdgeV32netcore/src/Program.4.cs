@@ -66,7 +66,7 @@ namespace InverterEdgeV32netcore
                                 datatoMySQLforMM.Add(Fixparameters[i][j].VectorName);
                                 // In a custom format string, "/" is the culture's date separator,
                                 // so the stored date text follows the machine's culture.
-                                datatoMySQLforMM.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));
+                                datatoMySQLforMM.Add(string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime()));
                                 // These families share the MM table layout and the same
                                 // record-building path. SL150MM, SM150MM, GH150MM and DCM each
                                 // build their record differently further down.

@@ -68,7 +68,7 @@ namespace InverterEdgeV32netcore
                                     DateTime utcNow = DateTime.UtcNow;
                                     TimeZoneInfo localTimeZone = TimeZoneInfo.Local;
                                     DateTime localTime = TimeZoneInfo.ConvertTimeFromUtc(utcNow, localTimeZone);
-                                    ListofProtocol.Add(localTime.ToString("yyyy/MM/dd"));   //inverter_joindate
+                                    ListofProtocol.Add(localTime.ToString("yyyy'/'MM'/'dd"));   //inverter_joindate
                                     ListofProtocol.Add(IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][2]);
                                     ListofProtocol.Add(IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][3]);
                                     ListofProtocol.Add(IT.Rows[(int)Deviceinfo[0][0].OfflineNO[DCMNo]][4]);
@@ -221,7 +221,7 @@ namespace InverterEdgeV32netcore
                             case "g120":
                                 DataList.Add(IT.Rows[IterNo][0].ToString().Trim()); //编号
                                 DataList.Add(IT.Rows[IterNo][5].ToString().Trim()); //设备名称
-                                DataList.Add(string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime()));  //加入数据 日期yyyy/MM/dd
+                                DataList.Add(string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime()));  //加入数据 日期yyyy/MM/dd
                                 DataList.Add(IT.Rows[IterNo][2].ToString().Trim());  //连接变频器1名称
                                 DataList.Add(IT.Rows[IterNo][3].ToString().Trim());  //连接IP
                                 DataList.Add("-");  //命令数据标识符
@@ -332,7 +332,7 @@ namespace InverterEdgeV32netcore
                                 // "-" before sending, but the DCM path sends them as they are.
                                 string[] Assetother = new string[MySQLTableName.Count];
                                 Assetother[0] = IT.Rows[IterNo][0].ToString().Trim();
-                                Assetother[2] = string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                                Assetother[2] = string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime());
                                 Assetother[3] = IT.Rows[IterNo][2].ToString().Trim();
                                 Assetother[4] = IT.Rows[IterNo][3].ToString().Trim();
                                 Assetother[5] = IT.Rows[IterNo][4].ToString().Trim();
@@ -541,7 +541,7 @@ namespace InverterEdgeV32netcore
                                 Assetother = new string[MySQLTableName.Count];
                                 Assetother[0] = IT.Rows[IterNo][0].ToString().Trim();
                                 Assetother[1] = IT.Rows[IterNo][5].ToString().Trim();
-                                Assetother[2] = string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                                Assetother[2] = string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime());
                                 Assetother[3] = IT.Rows[IterNo][2].ToString().Trim();
                                 Assetother[4] = IT.Rows[IterNo][3].ToString().Trim();
                                 Assetother[5] = "-";
@@ -683,7 +683,7 @@ namespace InverterEdgeV32netcore
                             default:
                                 Assetother = new string[MySQLTableName.Count];
                                 Assetother[0] = IT.Rows[IterNo][0].ToString().Trim();
-                                Assetother[2] = string.Format("{0:yyyy/MM/dd}", DateTime.Now.ToLocalTime());
+                                Assetother[2] = string.Format("{0:yyyy'/'MM'/'dd}", DateTime.Now.ToLocalTime());
                                 Assetother[3] = IT.Rows[IterNo][2].ToString().Trim();
                                 Assetother[4] = IT.Rows[IterNo][3].ToString().Trim();
                                 Assetother[5] = IT.Rows[IterNo][4].ToString().Trim();

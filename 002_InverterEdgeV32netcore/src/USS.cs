@@ -633,7 +633,7 @@ namespace InverterEdgeV32netcore
                         {
                             insertdata.Add(faultdata[inverternum].DeviceName);
                             insertdata.Add(faultdata[inverternum].InverterName);
-                            insertdata.Add($"{DateTime.Now.ToLocalTime():yyyy/MM/dd HH:mm:ss}");
+                            insertdata.Add($"{DateTime.Now.ToLocalTime():yyyy'/'MM'/'dd HH:mm:ss}");
                             for (int i = 0; i < 8; i++)
                             {
                                 insertdata.Add(lastfaultdata[i]);

@@ -1095,7 +1095,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         ymsstr.Append("'");
-                        ymsstr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+                        ymsstr.Append(dt.AddDays(j).ToString("yyyy'/'MM'/'dd"));
                         ymsstr.Append("'");
                         // A comma goes after every day except the seventh day of the last week.
                         if(j != 6 || i != wks.Length - 1)
@@ -1268,7 +1268,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         ymsstr.Append("'");
-                        ymsstr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+                        ymsstr.Append(dt.AddDays(j).ToString("yyyy'/'MM'/'dd"));
                         ymsstr.Append("'");
                         if (j != 6 || i != wks.Length - 1)
                         {
@@ -1465,7 +1465,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         ymsstr.Append("'");
-                        ymsstr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+                        ymsstr.Append(dt.AddDays(j).ToString("yyyy'/'MM'/'dd"));
                         ymsstr.Append("'");
                         if (j != 6 || i != wks.Length - 1)
                         {
@@ -1652,7 +1652,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         ymsstr.Append("'");
-                        ymsstr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+                        ymsstr.Append(dt.AddDays(j).ToString("yyyy'/'MM'/'dd"));
                         ymsstr.Append("'");
                         if (j != 6 || i != wks.Length - 1)
                         {
@@ -1877,7 +1877,7 @@ namespace InverterEdgeV4Core.Controllers
                     for (int j = 0; j < 7; j++)
                     {
                         ymsstr.Append("'");
-                        ymsstr.Append(dt.AddDays(j).ToString("yyyy/MM/dd"));
+                        ymsstr.Append(dt.AddDays(j).ToString("yyyy'/'MM'/'dd"));
                         ymsstr.Append("'");
                         if (j != 6 || i != wks.Length - 1)
                         {

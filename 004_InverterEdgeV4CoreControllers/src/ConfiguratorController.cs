@@ -2063,7 +2063,7 @@ namespace InverterEdgeV4Core.Controllers
                     {   
                         string deviceName = allInfo[j, 0].Split(':')[0];
                         string axisName = allInfo[j, 0].Split(':')[1];
-                        string dateStr = DateTime.Now.ToString("yyyy/MM/dd");
+                        string dateStr = DateTime.Now.ToString("yyyy'/'MM'/'dd");
                         myStr.Append("(null," + addValue(thresholdValues, deviceName) + "," + addValue(thresholdValues, axisName) + "," + addValue(thresholdValues, dateStr) + ",");
                         for (k = 1; k < 4; k++)
                         {
@@ -2146,7 +2146,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
             }
             DateTime now = DateTime.Now;
-            string date = now.ToString("yyyy/MM/dd");
+            string date = now.ToString("yyyy'/'MM'/'dd");
             string time = now.ToString("HH:mm:ss fff 'ms'");
 
             List<int> deviceIds = this.HttpContext.Request.Form.Keys
@@ -2348,7 +2348,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] colArr = new string[2] { "amdfunctionName", "amdfunctionCheck" };
             string[] allInfo = new string[12];
             DateTime now = DateTime.Now;
-            string date = now.ToString("yyyy/MM/dd");
+            string date = now.ToString("yyyy'/'MM'/'dd");
             string time = now.ToString("HH:mm:ss fff 'ms'");
             allInfo[0] = date;
             allInfo[1] = time;
@@ -2406,7 +2406,7 @@ namespace InverterEdgeV4Core.Controllers
             int sysLan = int.Parse(this.HttpContext.Request.Form["sysLan"].ToString());
             string[] allInfo = new string[11];
             DateTime now = DateTime.Now;
-            string date = now.ToString("yyyy/MM/dd");
+            string date = now.ToString("yyyy'/'MM'/'dd");
             string time = now.ToString("HH:mm:ss fff 'ms'");
             allInfo[0] = date;
             allInfo[1] = time;

@@ -647,8 +647,8 @@ namespace InverterEdgeV4Core.Controllers
             int j;
             int whatMonth = 0;
             DateTime nowTime = DateTime.Now; //现在的时间
-            string currentYearMonth = nowTime.ToString("yyyy/MM");
-            string preYearMonth = nowTime.AddMonths(-1).ToString("yyyy/MM");
+            string currentYearMonth = nowTime.ToString("yyyy'/'MM");
+            string preYearMonth = nowTime.AddMonths(-1).ToString("yyyy'/'MM");
             try
             {
                 for (i = 0; i < length; i++)
@@ -1186,7 +1186,7 @@ namespace InverterEdgeV4Core.Controllers
             string yesDate;
             DateTime nowDate = DateTime.Now;
             DateTime yesNowDate = nowDate.AddDays(-1);
-            yesDate = yesNowDate.ToString("yyyy/MM/dd");
+            yesDate = yesNowDate.ToString("yyyy'/'MM'/'dd");
             
             try
             {
@@ -1243,7 +1243,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[7];
             for (int i = 0; i < 7; i++)
             {
-                timeArr[i] = nowTime.AddDays(-1 - i).ToString("yyyy/MM/dd");
+                timeArr[i] = nowTime.AddDays(-1 - i).ToString("yyyy'/'MM'/'dd");
             }
           
 
@@ -1528,7 +1528,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[6];
             for (int i = 0; i < 6; i++)
             {
-                timeArr[i] = nowTime.AddMonths(0 - i).ToString("yyyy/MM");
+                timeArr[i] = nowTime.AddMonths(0 - i).ToString("yyyy'/'MM");
             }
 
             string sqlCommand = "SELECT data1, data7 FROM faultrecord WHERE SUBSTR(日期,1,7) " +
@@ -1629,7 +1629,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[7];
             for (int i = 0; i < 7; i++)
             {
-                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy/MM/dd");
+                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy'/'MM'/'dd");
             }
 
             string sqlCommand = "SELECT 日期, data7, data1 FROM faultrecord WHERE 日期 " +
@@ -1721,7 +1721,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[7];
             for (int i = 0; i < 7; i++)
             {
-                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy/MM/dd");
+                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy'/'MM'/'dd");
             }
 
             string sqlCommand = "SELECT 日期, data75, data79 FROM datarecord WHERE 日期 " +
@@ -1812,7 +1812,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[7];
             for (int i = 0; i < 7; i++)
             {
-                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy/MM/dd");
+                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy'/'MM'/'dd");
             }
 
             string sqlCommand = "SELECT 日期, data75, data79 FROM datarecord WHERE 日期 " +
@@ -2082,7 +2082,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[6];
             for (int i = 0; i < 6; i++)
             {
-                timeArr[i] = nowTime.AddMonths(0 - i).ToString("yyyy/MM");
+                timeArr[i] = nowTime.AddMonths(0 - i).ToString("yyyy'/'MM");
             }
 
             string sqlCommand = "SELECT data1, count(1) as cnt FROM faultrecord WHERE SUBSTR(日期,1,7) " +
@@ -2142,7 +2142,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[7];
             for (int i = 0; i < 7; i++)
             {
-                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy/MM/dd");
+                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy'/'MM'/'dd");
             }
 
 
@@ -2228,7 +2228,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[7];
             for (int i = 0; i < 7; i++)
             {
-                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy/MM/dd");
+                timeArr[i] = nowTime.AddDays(0 - i).ToString("yyyy'/'MM'/'dd");
             }
 
             string sqlCommand = "SELECT 日期, count(1) as cnt FROM faultrecord WHERE SUBSTR(日期,1,10) " +
@@ -2308,7 +2308,7 @@ namespace InverterEdgeV4Core.Controllers
             string[] timeArr = new string[6];
             for (int i = 0; i < 6; i++)
             {
-                timeArr[i] = nowTime.AddMonths(0 - i).ToString("yyyy/MM");
+                timeArr[i] = nowTime.AddMonths(0 - i).ToString("yyyy'/'MM");
             }
 
             DateTime nowTime1 = DateTime.Now; //现在的时间

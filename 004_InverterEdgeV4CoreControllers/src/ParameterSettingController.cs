@@ -87,7 +87,7 @@ namespace InverterEdgeV4Core.Controllers
             string axName = vs[1];
 
             DateTime dt1 = DateTime.Now;
-            string date1 = dt1.ToString("yyyy/MM/dd");
+            string date1 = dt1.ToString("yyyy'/'MM'/'dd");
             string time1 = dt1.ToString("HH:mm:ss.fff");
 
             StringBuilder sb = new StringBuilder();
