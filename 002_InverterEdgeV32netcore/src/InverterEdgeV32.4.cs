@@ -225,11 +225,11 @@ namespace InverterEdgeV32netcore
                     // one second are dropped.
                     DateTime dt = DateTime.Now;
                     dt = dt.ToLocalTime();
-                    dt = dt.AddDays(0 - (long)returntimeday);
-                    dt = dt.AddHours(0 - (long)returntimehour);
-                    dt = dt.AddMinutes(0 - (long)returntimeminute);
+                    dt = dt.AddDays(0 - returntimeday);
+                    dt = dt.AddHours(0 - returntimehour);
+                    dt = dt.AddMinutes(0 - returntimeminute);
                     DateTime dt2;
-                    dt2 = dt.AddSeconds(0 - (long)returntimesecond);
+                    dt2 = dt.AddSeconds(0 - returntimesecond);
 
                     lastFaultTime[0] = dt2.ToString("yyyy'/'MM'/'dd HH:mm:ss");
 
@@ -242,10 +242,10 @@ namespace InverterEdgeV32netcore
                     returntimesecond = (returntimems % 86400000 % 3600000 % 60000) / 1000;
                     dt = DateTime.Now;
                     dt = dt.ToLocalTime();
-                    dt = dt.AddDays(0 - (long)returntimeday);
-                    dt = dt.AddHours(0 - (long)returntimehour);
-                    dt = dt.AddMinutes(0 - (long)returntimeminute);
-                    dt2 = dt.AddSeconds(0 - (long)returntimesecond);
+                    dt = dt.AddDays(0 - returntimeday);
+                    dt = dt.AddHours(0 - returntimehour);
+                    dt = dt.AddMinutes(0 - returntimeminute);
+                    dt2 = dt.AddSeconds(0 - returntimesecond);
 
                     lastFaultTime[1] = dt2.ToString("yyyy'/'MM'/'dd HH:mm:ss");
 

@@ -818,23 +818,23 @@ namespace InverterEdgeV32netcore
                 {
                     string[] cutime1 = cutime;
                     //发生故障的时间用日期和时间差0.25ms计算故障发生时间
-                    long[] temp5uint = new long[4];
+                    long[] elapsed = new long[4];
                     // Age in milliseconds is the device clock minus the event time: days times
                     // 86,400,000 plus the ms difference. For example, a clock of day 10 at 5000 ms
                     // and an event at day 9 at 1000 ms give 86,404,000 ms, about 1 day 0 h 0 min 4
                     // s before now.
                     long temp1 = ((long)Convert.ToUInt32(cutime1[1]) - Convert.ToUInt32(cometimeday)) * 24 * 3600 * 1000 + Convert.ToUInt32(cutime1[0]) - Convert.ToUInt32(comtimems);
-                    temp5uint[0] = temp1 / (1000 * 3600 * 24);
-                    temp5uint[1] = (temp1 % (1000 * 3600 * 24)) / (1000 * 3600);
-                    temp5uint[2] = ((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) / (1000 * 60);
-                    temp5uint[3] = (((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) % (1000 * 60)) / 1000;
-                    timearry[0] = DateTime.Now.ToLocalTime().AddDays(-temp5uint[0]).AddHours(-temp5uint[1]).AddMinutes(-temp5uint[2]).AddSeconds(-temp5uint[3]).ToString();
+                    elapsed[0] = temp1 / (1000 * 3600 * 24);
+                    elapsed[1] = (temp1 % (1000 * 3600 * 24)) / (1000 * 3600);
+                    elapsed[2] = ((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) / (1000 * 60);
+                    elapsed[3] = (((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) % (1000 * 60)) / 1000;
+                    timearry[0] = DateTime.Now.ToLocalTime().AddDays(-elapsed[0]).AddHours(-elapsed[1]).AddMinutes(-elapsed[2]).AddSeconds(-elapsed[3]).ToString();
                     temp1 = ((long)Convert.ToUInt32(cutime1[1]) - Convert.ToUInt32(gotimeday)) * 24 * 3600 * 1000 + Convert.ToUInt32(cutime1[0]) - Convert.ToUInt32(gotimems);
-                    temp5uint[0] = temp1 / (1000 * 3600 * 24);
-                    temp5uint[1] = (temp1 % (1000 * 3600 * 24)) / (1000 * 3600);
-                    temp5uint[2] = ((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) / (1000 * 60);
-                    temp5uint[3] = (((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) % (1000 * 60)) / 1000;
-                    timearry[1] = DateTime.Now.ToLocalTime().AddDays(-temp5uint[0]).AddHours(-temp5uint[1]).AddMinutes(-temp5uint[2]).AddSeconds(-temp5uint[3]).ToString();
+                    elapsed[0] = temp1 / (1000 * 3600 * 24);
+                    elapsed[1] = (temp1 % (1000 * 3600 * 24)) / (1000 * 3600);
+                    elapsed[2] = ((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) / (1000 * 60);
+                    elapsed[3] = (((temp1 % (1000 * 3600 * 24)) % (1000 * 3600)) % (1000 * 60)) / 1000;
+                    timearry[1] = DateTime.Now.ToLocalTime().AddDays(-elapsed[0]).AddHours(-elapsed[1]).AddMinutes(-elapsed[2]).AddSeconds(-elapsed[3]).ToString();
                     temp1 = ((long)Convert.ToUInt32(gotimeday) - Convert.ToUInt32(cometimeday)) * 24 * 3600 * 1000 + Convert.ToUInt32(gotimems) - Convert.ToUInt32(comtimems);
                     // Fault duration in minutes between coming and going, for example 90,000 ms
                     // gives "1.50".
