@@ -230,7 +230,7 @@ CREATE TABLE datelist (
 );
 -- Templates of the core's monthly tables (MySQL.CreatNewTableOneYear makes <name>yyyy_MM LIKE <name>);
 -- the core writes each row from column 1 on, in the order below (DataInterface's key lists name them).
--- MM drives: 4 head columns + 15 + 3 values + quality + 2 current ratios + 3 (Program.7.cs).
+-- MM drives: 4 head columns + 15 + 3 values + quality + 2 current ratios + 3 (Program.ReadRealData.cs).
 CREATE TABLE realdata (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 日期 VARCHAR(16), 时间 VARCHAR(32), 状态 VARCHAR(32), 故障代码 VARCHAR(255),
@@ -270,14 +270,14 @@ CREATE TABLE userdefined (
   data1 VARCHAR(32), data2 VARCHAR(32), data3 VARCHAR(32), data4 VARCHAR(32), data5 VARCHAR(32), data6 VARCHAR(32), data7 VARCHAR(32), data8 VARCHAR(32),
   data9 VARCHAR(32), data10 VARCHAR(32), data11 VARCHAR(32), data12 VARCHAR(32), data13 VARCHAR(32), data14 VARCHAR(32), data15 VARCHAR(32), data16 VARCHAR(32)
 );
--- Trace samples (InverterEdgeV32.2.cs): 4 head columns + 8 recorded signals.
+-- Trace samples (InverterEdgeV32.MainThreadAndTrace1.cs): 4 head columns + 8 recorded signals.
 CREATE TABLE inverterfaultrecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 日期 VARCHAR(16), 时间 VARCHAR(32),
   data1 VARCHAR(32), data2 VARCHAR(32), data3 VARCHAR(32), data4 VARCHAR(32), data5 VARCHAR(32), data6 VARCHAR(32), data7 VARCHAR(32), data8 VARCHAR(32)
 );
 CREATE TABLE infeedfaultrecord LIKE inverterfaultrecord;
--- Events (Program.3.cs EventToSQL): 4 head columns + type, type (en), event id, value, level, "-", text, text (en);
+-- Events (Program.EventToSQL.cs): 4 head columns + type, type (en), event id, value, level, "-", text, text (en);
 -- the older layout writes type, type (en), fault code, alarm code, level, "-" in the same places.
 CREATE TABLE eventrecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
@@ -285,7 +285,7 @@ CREATE TABLE eventrecord (
   事件ID VARCHAR(255), 事件值 VARCHAR(64), 事件等级 VARCHAR(8), 备注 VARCHAR(64), 事件描述 VARCHAR(512), 事件描述_en VARCHAR(512),
   故障代码 VARCHAR(255), 报警代码 VARCHAR(255)
 );
--- Fault history (InverterEdgeV32.3.cs, USS.cs): 4 head columns + code, value, 3 time strings and 2 values, "-".
+-- Fault history (InverterEdgeV32.FaultAlarmRecord.cs, USS.cs): 4 head columns + code, value, 3 time strings and 2 values, "-".
 CREATE TABLE faultrecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 日期 VARCHAR(16), 时间 VARCHAR(32),
@@ -297,7 +297,7 @@ CREATE TABLE sysinforecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   日期 VARCHAR(16), 时间 VARCHAR(32), 信息ID VARCHAR(32), 值 VARCHAR(255)
 );
--- Assets, one row per drive (Program.5.cs AessettoMySQL, USS.cs Asset): 7 head columns, the control unit's
+-- Assets, one row per drive (Program.AssetToMySQL.cs AessettoMySQL, USS.cs Asset): 7 head columns, the control unit's
 -- type/firmware/serial/series (r0964), power unit type and order number, serial number, 4 motor fields,
 -- feedback flag; rows are written from column 1 on; the web reads the named columns.
 CREATE TABLE assetrecord (
@@ -307,7 +307,7 @@ CREATE TABLE assetrecord (
   系列信息 VARCHAR(64), 功率单元类型 VARCHAR(128), 装置订货号 VARCHAR(64), 装置序列号 VARCHAR(64), 电机类型 VARCHAR(64),
   电机订货号 VARCHAR(64), 电机额定数据 VARCHAR(128), 编码器类型 VARCHAR(64), 是否回馈 VARCHAR(8)
 );
--- Fixed parameters per drive (Program.4.cs FixParameters, USS.cs FixRecod): 3 head columns + up to 25
+-- Fixed parameters per drive (Program.FixParameters.cs, USS.cs FixRecod): 3 head columns + up to 25
 -- values; the web reads data1, data10, data13..data18.
 CREATE TABLE inverterparameter (
   Id INT AUTO_INCREMENT PRIMARY KEY,
@@ -317,7 +317,7 @@ CREATE TABLE inverterparameter (
   data15 VARCHAR(64), data16 VARCHAR(64), data17 VARCHAR(64), data18 VARCHAR(64), data19 VARCHAR(64), data20 VARCHAR(64), data21 VARCHAR(64),
   data22 VARCHAR(64), data23 VARCHAR(64), data24 VARCHAR(64), data25 VARCHAR(64)
 );
--- Last fault/alarm per drive (InverterEdgeV32.3.cs, USS.cs FaultRecord): device, drive, time, then fault
+-- Last fault/alarm per drive (InverterEdgeV32.FaultAlarmRecord.cs, USS.cs FaultRecord): device, drive, time, then fault
 -- code, ms, day, alarm code, ms, day, fault and alarm counters, two flags; SELECT * reads [4]..[9].
 CREATE TABLE inforecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
@@ -347,14 +347,14 @@ CREATE TABLE datarecord (
   data64 VARCHAR(20), data65 VARCHAR(20), data66 VARCHAR(20), data67 VARCHAR(20), data68 VARCHAR(20), data69 VARCHAR(20), data70 VARCHAR(20), data71 VARCHAR(20), data72 VARCHAR(20),
   data73 VARCHAR(20), data74 VARCHAR(20), data75 VARCHAR(20), data76 VARCHAR(20), data77 VARCHAR(20), data78 VARCHAR(20), data79 VARCHAR(20), data80 VARCHAR(20), data81 VARCHAR(20)
 );
--- Event texts by event ID (Program.2.cs Eventr2, for the S7 and USS event rows): SELECT * reads [1] event ID,
+-- Event texts by event ID (Program.Trace2AndEventTexts.cs Eventr2, for the S7 and USS event rows): SELECT * reads [1] event ID,
 -- [3] level, [5]/[6] type, [7]/[8] text, [9]/[10] further texts; its rows come with the maker's data, not here.
 CREATE TABLE eventidinfo (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   事件ID VARCHAR(32), 事件名称 VARCHAR(128), 事件等级 VARCHAR(8), 事件分类 VARCHAR(64), 事件类型 VARCHAR(64), 事件类型_en VARCHAR(64),
   事件描述 VARCHAR(512), 事件描述_en VARCHAR(512), 处理措施 VARCHAR(512), 处理措施_en VARCHAR(512)
 );
--- Current trace samples (Program.2.cs RecordCurrentTraceData, BatchSQL): 4 head columns + 4 recorded signals.
+-- Current trace samples (Program.Trace2AndEventTexts.cs RecordCurrentTraceData, BatchSQL): 4 head columns + 4 recorded signals.
 CREATE TABLE currentrecord (
   Id INT AUTO_INCREMENT PRIMARY KEY,
   设备名称 VARCHAR(64), 变频器名称 VARCHAR(64), 日期 VARCHAR(16), 时间 VARCHAR(32),
