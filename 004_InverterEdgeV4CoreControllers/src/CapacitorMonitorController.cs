@@ -172,6 +172,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                MSconn.Close();
                 string errordata = ex.Message;
                 all_data_sb.Append(errordata);
             }
@@ -456,6 +457,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                MSconn.Close();
                 string errordata = ex.Message;
                 checkRes_sb.Append(errordata);
             }
@@ -522,6 +524,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception ex)
                 {
+                    MSconn.Close();
                     // A failed lookup adds no key, and the error text is prepended to the JSON, so
                     // the response is no longer plain JSON.
                     string errordata = ex.Message;

@@ -444,6 +444,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 stString.Append(errMsg);
             }
@@ -583,6 +584,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 sbReadReal.Append(errMsg);
             }
@@ -992,6 +994,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 stString.Append(errMsg);
             }
@@ -1182,6 +1185,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 sbrsread.Append(errMsg);
             }
@@ -1379,6 +1383,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 // Any failure, including a parse error in data7, is reported as "no Data",
                 // possibly appended after text that was already built.
@@ -1519,6 +1524,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 sbrsread.Append(errMsg);
             }
@@ -1710,6 +1716,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 sbrsread.Append(errMsg);
             }
@@ -1956,6 +1963,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string errMsg = e.Message;
                 sbrsread.Append(errMsg);
             }

@@ -62,6 +62,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch(Exception e) 
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -266,6 +267,8 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
+                conn_cap.Close();
                 errorNo++;
                 string myError = e.Message;
                 result.Append(myError);
@@ -427,6 +430,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception e_DT)
                 {
+                    conn_DT.Close();
                     errorNo++;
                     string myError = e_DT.Message;
                     result.Append(myError);
@@ -513,6 +517,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -569,6 +574,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
             }
             catch(Exception e) {
+                conn.Close();
                 sb.Append(e.Message);
             }
             return sb.ToString();
@@ -621,6 +627,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 licenseStatus = e.Message;
                 licenseDays = "0";
             }
@@ -647,6 +654,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 configStatus = e.Message;
             }
 
@@ -729,6 +737,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 licenseStatus = e.Message;
                 licenseMode = "无";
                 licenseType = "";
@@ -759,6 +768,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 configStatus = e.Message;
             }
 
@@ -818,6 +828,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 dataonStatus = e.Message;
             }
             return dataonStatus;
@@ -859,6 +870,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -899,6 +911,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception e)
                 {
+                    conn.Close();
                     sb.Append(e.Message);
                 }
             return sb.ToString();
@@ -938,6 +951,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -991,6 +1005,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
                 }
                 catch (Exception e){
+                    conn.Close();
                     string result = e.Message;
                     sb.Append(result);
                     isOK = false;
@@ -1026,6 +1041,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
                 isOK = false;
@@ -1079,6 +1095,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result1 = e.Message;
                 sb.Append(result1);
                 isOK = false;
@@ -1101,6 +1118,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception e)
                 {
+                    conn.Close();
                     string result = e.Message;
                     sb.Append(result);
                 }
@@ -1188,6 +1206,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string str = e.Message;
                 result = str;
             }
@@ -1235,6 +1254,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string str = e.Message;
                 result = str;
             }
@@ -1310,6 +1330,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception e)
                 {
+                    conn.Close();
                     string str = e.Message;
                     result = str;
                 }
@@ -1397,6 +1418,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string str = e.Message;
                 result = str;
             }
@@ -1481,6 +1503,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -1633,6 +1656,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -1672,6 +1696,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -1709,6 +1734,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception e)
                 {
+                    conn1.Close();
                     string result = e.Message;
                     return result;
                 }
@@ -1797,6 +1823,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -1949,6 +1976,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
             return sb.ToString();
@@ -2013,6 +2041,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -2103,6 +2132,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2141,6 +2171,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception e)
                 {
+                    conn1.Close();
                     string result = e.Message;
                     return result;
                 }
@@ -2243,6 +2274,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2292,6 +2324,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -2330,6 +2363,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
             return sb.ToString();
@@ -2387,6 +2421,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2432,6 +2467,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2480,6 +2516,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -2515,6 +2552,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2573,6 +2611,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
             return sb.ToString();
@@ -2615,6 +2654,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2684,6 +2724,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2719,6 +2760,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
             }
             catch (Exception e){
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2760,6 +2802,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -2799,6 +2842,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -2863,6 +2907,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result1 = e.Message;
                 sb.Append(result1);
             }
@@ -2903,6 +2948,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 sb.Append(e.Message);
             }
 
@@ -2967,6 +3013,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result1 = e.Message;
                 sb.Append(result1);
             }
@@ -3028,6 +3075,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3093,6 +3141,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3164,6 +3213,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3203,6 +3253,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3238,6 +3289,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
             }
             catch (Exception e){
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3275,6 +3327,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3338,6 +3391,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3377,6 +3431,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3420,6 +3475,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3463,6 +3519,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3534,6 +3591,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
             }
             catch (Exception e){
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3573,6 +3631,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3623,6 +3682,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3675,6 +3735,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception e)
             {
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }
@@ -3748,6 +3809,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
             }
             catch (Exception e){
+                conn.Close();
                 string result = e.Message;
                 sb.Append(result);
             }

@@ -312,6 +312,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -543,6 +544,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -628,6 +630,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -851,6 +854,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -1020,6 +1024,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 sb.Append(ex.Message);
             }
             return sb.ToString();
@@ -1085,6 +1090,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -1162,6 +1168,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -1225,6 +1232,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1314,6 +1322,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1413,6 +1422,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1510,6 +1520,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1611,6 +1622,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1703,6 +1715,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1794,6 +1807,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1884,6 +1898,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -1920,6 +1935,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -1997,6 +2013,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append(getMessage);
             }
@@ -2064,6 +2081,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string getMessage = ex.Message;
                 sb.Append("no Data");
             }
@@ -2123,6 +2141,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append("no Data");
             }
@@ -2213,6 +2232,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -2289,6 +2309,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -2352,6 +2373,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                conn.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }

@@ -241,6 +241,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -372,6 +373,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 gaugedata.Append(str);
             }
@@ -454,6 +456,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -572,6 +575,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -682,6 +686,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -810,6 +815,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 eventData.Append(str);
             }
@@ -904,6 +910,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 eventData.Append(str);
             }
@@ -1043,6 +1050,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 labelData.Append(str);
             }
@@ -1138,6 +1146,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 faultsolution.Append(str);
             }
@@ -1203,6 +1212,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -1296,6 +1306,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -1371,6 +1382,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception r)
             {
+                myConn.Close();
                 string str = r.Message;
                 dataStr.Append(str);
             }
@@ -1480,6 +1492,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConn.Close();
                 string str = ex.Message;
                 jsonStr.Append(str);
             }
@@ -1585,6 +1598,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConn.Close();
                 string str = ex.Message;
                 jsonStr.Append(str);
             }
@@ -1690,6 +1704,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConn.Close();
                 string str = ex.Message;
                 jsonStr.Append(str);
             }
@@ -1770,6 +1785,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConn.Close();
                 string str = ex.Message;
                 stringBuilder.Append(str);
             }

@@ -179,6 +179,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 return EE.Message;
             }
 
@@ -222,6 +223,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 return EE.Message;
             }
 
@@ -285,6 +287,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 return EE.Message;
             }
 
@@ -397,6 +400,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 return EE.Message;
             }
             return loginstate;
@@ -466,6 +470,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 string str = EE.Message;
                 runState = str;
             }
@@ -538,6 +543,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception EE)
                 {
+                    myConnection.Close();
                     string str = EE.Message;
                     runState = str;
                 }
@@ -591,6 +597,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 string str = EE.Message;
                 runState = str;
             }
@@ -663,6 +670,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception EE)
                 {
+                    myConnection.Close();
                     string str = EE.Message;
                     runState = str;
                 }
@@ -717,6 +725,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 string str = EE.Message;
                 runState = str;
             }
@@ -789,6 +798,7 @@ namespace InverterEdgeV4Core.Controllers
                 }
                 catch (Exception EE)
                 {
+                    myConnection.Close();
                     string str = EE.Message;
                     runState = str;
                 }
@@ -826,6 +836,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
             return resultStr.ToString();
@@ -861,6 +872,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
             return resultStr.ToString();
@@ -896,6 +908,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
             return resultStr.ToString();
@@ -931,6 +944,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
             return resultStr.ToString();
@@ -966,6 +980,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
             return resultStr.ToString();
@@ -1014,6 +1029,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 string str = EE.Message;
                 returnState = str;
             }
@@ -1080,6 +1096,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
 
@@ -1103,6 +1120,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 resultStr.Append(EE.Message);
             }
             return resultStr.ToString();
@@ -1161,6 +1179,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 return EE.Message;
             }
 
@@ -1255,6 +1274,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 loginfree = EE.Message;
             }
 
@@ -1312,6 +1332,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 licenseStatus = EE.Message;
                 licenseDays = "0";
             }
@@ -1338,6 +1359,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception EE)
             {
+                myConnection.Close();
                 sysConfStatus = EE.Message;
             }
 

@@ -73,6 +73,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConnection.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -137,6 +138,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConnection.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -192,6 +194,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConnection.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -258,6 +261,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConnection.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -342,6 +346,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConnection.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }
@@ -398,6 +403,7 @@ namespace InverterEdgeV4Core.Controllers
             }
             catch (Exception ex)
             {
+                myConnection.Close();
                 string msg = ex.Message;
                 sb.Append(msg);
             }

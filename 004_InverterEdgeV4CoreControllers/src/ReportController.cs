@@ -107,7 +107,7 @@ namespace InverterEdgeV4Core.Controllers
 
                 }
             }
-            catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+            catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
 
 
 
@@ -461,7 +461,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
 
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
             var jsonResult = new Dictionary<String, Object>
                         {
@@ -646,7 +646,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
 
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
             var jsonResult = new Dictionary<String, Object>
                         {
@@ -781,7 +781,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
 
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
             var jsonResult = new Dictionary<String, Object>
                         {
@@ -954,7 +954,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
 
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
             var jsonResult = new Dictionary<String, Object>
                         {
@@ -1074,7 +1074,7 @@ namespace InverterEdgeV4Core.Controllers
                             }
 
                         }
-                        catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                        catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
                         //总建议-取综合健康度
                     }
                 }
@@ -1182,7 +1182,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
                    
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
 
             var jsonResult = new Dictionary<String, Object>
@@ -1362,7 +1362,7 @@ namespace InverterEdgeV4Core.Controllers
                     }
 
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
 
             var jsonResult = new Dictionary<String, Object>
@@ -1527,7 +1527,7 @@ namespace InverterEdgeV4Core.Controllers
                         contents[i * 2 + 1][6] = setNull(ds2.Tables[0].Rows[0][2].ToString());
                     }
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
 
             var jsonResult = new Dictionary<String, Object>
@@ -1743,7 +1743,7 @@ namespace InverterEdgeV4Core.Controllers
                         contents[i * 2 + 1][6] = setNull(ds2.Tables[0].Rows[0][2].ToString());
                     }
                 }
-                catch (Exception e) { string a = e.Message; strBuilder.Append(a); }
+                catch (Exception e) { mycn.Close(); string a = e.Message; strBuilder.Append(a); }
             }
 
             var jsonResult = new Dictionary<String, Object>
