@@ -79,6 +79,8 @@ public class WebDetailInforTests
             Assert.Equal("-;-;-;-;-;-", await c.GetStringAsync("DetailInfor/readLabelData?axisName=wtdg:ax1&axisType=MM"));
             Sql("INSERT INTO realdatatemp111 (设备名称, 变频器名称, 速度实际值, 实际电流, 变频器负荷率, 电机负荷率, 实际运行时间, 变频器进风口温度, 故障代码, 报警代码) VALUES ('wtdg', 'ax1', '1490', '12.5', '45.678', '30', '100', '25', '0', 'A1')");
             Assert.Equal("1490;12.5;-;-;-;-", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames=" + Uri.EscapeDataString("速度实际值,实际电流")));
+            // the older reader takes the switched-on gauges from the configuration (ids 1 and 2 of the MOMO list)
+            Assert.Equal("12.5;30;0;0;0;0", await c.GetStringAsync("DetailInfor/readGaugeData0?axisName=wtdg:ax1&axisType=MM"));
             Assert.Equal("No Data", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames="));
             Assert.Equal("No Data", await c.GetStringAsync("DetailInfor/readGaugeData?axisName=wtdg:ax1&axisType=MM&gauDataColNames=" + Uri.EscapeDataString("1;drop")));
             Assert.Equal("45.68%;30%;100h;25℃;无;A1", await c.GetStringAsync("DetailInfor/readLabelData?axisName=wtdg:ax1&axisType=MM"));

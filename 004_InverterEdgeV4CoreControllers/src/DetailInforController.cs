@@ -394,12 +394,12 @@ namespace InverterEdgeV4Core.Controllers
             StringBuilder dataStr = new StringBuilder();
             string connStr = WebConStr.GetConnStr();
             int i;
-            string sqlStr = "";
+            string sqlStr = "SELECT ";
             string sql2 = "";
             String[] TempName = axisName.Split(':');
             string commName = TempName[0];
             string slaveName = TempName[1];
-            string[][] gaugeTypeArr = new string[2][];
+            string[][] gaugeTypeArr = { new string[0], new string[0], new string[0], new string[0] };
             int tempCount = 0;
             sql2 = "SELECT id,devicetype FROM gaugeboardconfig WHERE isactive = 1";
             //构造数据库的连接对象            
@@ -411,7 +411,7 @@ namespace InverterEdgeV4Core.Controllers
                 // 打开数据源
                 myConn.Open();
 
-                MySqlDataAdapter da = new MySqlDataAdapter(sqlStr, myConn);
+                MySqlDataAdapter da = new MySqlDataAdapter(sql2, myConn);
                 DataSet ds = new DataSet();
                 da.Fill(ds); // 显示查询语句（Select语句） 返回的结果集 
 
@@ -422,13 +422,18 @@ namespace InverterEdgeV4Core.Controllers
                 // 获取列的数目、 行的数目 ,从0开始
                 int columnLen = ds.Tables[0].Columns.Count;//列数
                 int rowLen = ds.Tables[0].Rows.Count;//行数
+                string[] gaugeTypes = { "MOMO", "ALM", "SLM", "BLM" };
+                for (i = 0; i < 4; i++)
+                {
+                    gaugeTypeArr[i] = new string[ds.Tables[0].Select("devicetype = '" + gaugeTypes[i] + "'").Length];
+                }
 
                 //构造一个通道对应列名的二维数组mv
                 int countMM = 0;
                 int countALM = 0;
                 int countSLM = 0;
                 int countBLM = 0;
-                for (i = 0; i < columnLen; i++)
+                for (i = 0; i < rowLen; i++)
                 {
                     if (ds.Tables[0].Rows[i][1].ToString() == "MOMO")
                     {
@@ -473,49 +478,49 @@ namespace InverterEdgeV4Core.Controllers
                         sqlStr = sqlStr + ",";
                     }
                 }
-                sqlStr = sqlStr + " FROM FROM realdata_almtemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
+                sqlStr = sqlStr + " FROM realdata_almtemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
             }
             else if (axisType.Contains("SLM"))
             {
                 int ile1 = gaugeTypeArr[2].Length;
                 for (i = 0; i < ile1; i++)
                 {
-                    tempCount = Convert.ToInt32(gaugeTypeArr[1][i]);
+                    tempCount = Convert.ToInt32(gaugeTypeArr[2][i]);
                     sqlStr = sqlStr + nameArr.columnNameSLM[tempCount, 0];
                     if (i < ile1 - 1)
                     {
                         sqlStr = sqlStr + ",";
                     }
                 }
-                sqlStr = sqlStr + " FROM FROM realdata_slmtemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
+                sqlStr = sqlStr + " FROM realdata_slmtemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
             }
             else if (axisType.Contains("BLM"))
             {
-                int ile1 = gaugeTypeArr[2].Length;
+                int ile1 = gaugeTypeArr[3].Length;
                 for (i = 0; i < ile1; i++)
                 {
-                    tempCount = Convert.ToInt32(gaugeTypeArr[1][i]);
+                    tempCount = Convert.ToInt32(gaugeTypeArr[3][i]);
                     sqlStr = sqlStr + nameArr.columnNameBLM[tempCount, 0];
                     if (i < ile1 - 1)
                     {
                         sqlStr = sqlStr + ",";
                     }
                 }
-                sqlStr = sqlStr + " FROM FROM realdata_blmtemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
+                sqlStr = sqlStr + " FROM realdata_blmtemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
             }
             else
             {
                 int ile1 = gaugeTypeArr[0].Length;
                 for (i = 0; i < ile1; i++)
                 {
-                    tempCount = Convert.ToInt32(gaugeTypeArr[1][i]);
+                    tempCount = Convert.ToInt32(gaugeTypeArr[0][i]);
                     sqlStr = sqlStr + nameArr.columnNameMM[tempCount, 0];
                     if (i < ile1 - 1)
                     {
                         sqlStr = sqlStr + ",";
                     }
                 }
-                sqlStr = sqlStr + " FROM FROM realdatatemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
+                sqlStr = sqlStr + " FROM realdatatemp111 WHERE 设备名称=@commName AND 变频器名称=@slaveName ORDER BY ID DESC LIMIT 1";
             }
 
             try
