@@ -50,6 +50,8 @@ public class WebDetailInforTests
         var sol = System.Text.Json.JsonDocument.Parse(await c.GetStringAsync("DetailInfor/readFaultSolution?faultCode=AWT7&faultValue=" + Uri.EscapeDataString("1100/12/C") + "&sysLan=1&axisType=S120")).RootElement[0];
         Assert.Equal("FWT7<br><br>Fault value<br>BIN: 1100<br>DEC: 12<br>HEX: C<br><br>Spare Part Suggestions：<br>encoder", sol.GetProperty("故障报警代码").GetString());
         Assert.Equal("check", sol.GetProperty("故障报警解决措施").GetString());
+        // each value goes with its own code, also where a code before it has no solution row
+        Assert.StartsWith("FWT7<br><br>Fault value<br>BIN: 1100<br>", System.Text.Json.JsonDocument.Parse(await c.GetStringAsync("DetailInfor/readFaultSolution?faultCode=AWT0,AWT7&faultValue=" + Uri.EscapeDataString("1/1/1,1100/12/C") + "&sysLan=1&axisType=S120")).RootElement[0].GetProperty("故障报警代码").GetString());
         Assert.Equal("no Data", await c.GetStringAsync("DetailInfor/readFaultSolution?faultCode=AWT7&sysLan=1&axisType=G120"));
         Assert.Equal("wt replaced encoder", System.Text.Json.JsonDocument.Parse(await c.GetStringAsync("DetailInfor/readUserRecords?faultCode=AWT7")).RootElement[0].GetProperty("维护内容").GetString());
         Sql($"INSERT INTO userdefined{Month} (设备名称, 变频器名称, 日期, 时间, data1, data2, data9, data10) VALUES ('wtdi', 'ax1', '2026/12/01', '08:00:00', '1.5', '2', '1', '0')");

@@ -1119,7 +1119,7 @@ namespace InverterEdgeV4Core.Controllers
                     String[] faultValNum = faultVals.Split(',');
                     for (int i = 0; i < rowLen; i++)
                     {
-                        String[] temp2 = faultValNum[i].Split("/");
+                        String[] temp2 = faultValNum[Array.IndexOf(fcodes, ds.Tables[0].Rows[i][0].ToString().Substring(1))].Split("/");
                         for (int k = 0; k < temp2.Length; k++)
                         {
                             temp2[k] = System.Net.WebUtility.HtmlEncode(temp2[k]);
