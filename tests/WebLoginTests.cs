@@ -22,6 +22,7 @@ public class WebLoginTests
         // the administrator that the schema ships (README)
         Assert.Equal("2", await Post(c, "Login/UserLogin", ("username", "admin"), ("password", "admin"), ("sysLan", "1")));
         Assert.Equal("admin;管理员;admin;-;distributor;/Default.html", await c.GetStringAsync("Login/LoginValidation"));
+        Assert.Equal("admin;;管理员;admin;-;distributor;/Default.html/Entrance_html", await c.GetStringAsync("Dashboard/readlk"));  // no password in it
         Assert.Equal("/Default.html", await c.GetStringAsync("Login/UserLogout"));
         Assert.Equal("0", await c.GetStringAsync("Login/LoginValidation"));
     }

@@ -887,7 +887,7 @@ namespace InverterEdgeV4Core.Controllers
                 if (userName != null && passWord != null && userRights != null && realname != null && phone != null)
                 {
                     string lk2 = lk + "/Entrance_html";
-                    select = userName + ";" + passWord + ";" + userRights + ";" + realname + ";" + phone + ";" + sc + ";" + lk2;
+                    select = userName + ";" + ";" + userRights + ";" + realname + ";" + phone + ";" + sc + ";" + lk2;
                 }
                 else
                 {
