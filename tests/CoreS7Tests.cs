@@ -134,6 +134,10 @@ public class CoreS7Tests
         Assert.Empty(S7Rig.Rows("assetrecord", "设备名称 = 's7uss'"));  // the USS row is not filled from the S7 drive
         // the unreachable drive's placeholder: its name, drive, address and type
         Assert.Equal(new[] { "s7ghost", "s7ghostmm", "127.0.0.59", "-", "S120" }, S7Rig.Row("assetrecord", "设备名称 = 's7ghost'") is var g ? new[] { g[1], g[2], g[4], g[7], g[8] } : null);
+        // a later pass brings a stored row up to date, the control unit's too
+        S7Rig.Sql("UPDATE assetrecord SET 传动对象类型 = 'old' WHERE 变频器名称 = 's7cu'");
+        Core.AessettoMySQL(S7Rig.Found);
+        Assert.Equal("S120CU", S7Rig.Row("assetrecord", "变频器名称 = 's7cu'")[7]);
     }
 
     [Fact]

@@ -872,9 +872,7 @@ namespace InverterEdgeV32netcore
                                                     dataToProtocolStruct.Update = true;
                                                     dataToProtocolStruct.DeviceName = AST.Rows[i][1].ToString();
                                                     dataToProtocolStruct.InverterName = AST.Rows[i][2].ToString();
-                                                    // In this branch a match only sets the update fields
-                                                    // and isrepeat. Publishing happens only through the
-                                                    // insert branch below.
+                                                    EventPublish.DataToProtocols(dataToProtocolStruct);
                                                     isrepeat = true;
                                                 }
                                             }
