@@ -89,12 +89,13 @@ public sealed class DeployToolTests : IDisposable
         Assert.Equal("capacitor_v2_0 invedgeproductlines inverteredge_v4_1_0 motoredge_v1", Sql("SELECT GROUP_CONCAT(SCHEMA_NAME ORDER BY 1 SEPARATOR ' ') FROM information_schema.SCHEMATA WHERE SCHEMA_NAME NOT IN ('mysql', 'information_schema', 'performance_schema', 'sys')"));
         Assert.NotEqual("0", Sql("SELECT COUNT(*) FROM information_schema.TABLES WHERE TABLE_SCHEMA = 'inverteredge_v4_1_0'"));
         Assert.Equal("1", Sql("SELECT COUNT(*) FROM mysql.user WHERE User = 'YOUR_APP_USER'"));
+        Assert.Equal("inverteredge_v4_1_0", Sql("SELECT GROUP_CONCAT(Db) FROM mysql.db WHERE User = 'YOUR_APP_USER'"));  // the schema that holds the data
         Assert.Equal($"Target={bundle}/05_CMS/CMS.exe\nWorkingDirectory={bundle}/05_CMS\nDescription=CMS Description\n", File.ReadAllText(Path.Combine(home, "Desktop/CMS.lnk")));
         Assert.Equal(3, Directory.GetFiles(Path.Combine(home, "Desktop"), "*.lnk").Length);
         var iis = XDocument.Load(Path.Combine(host, "applicationHost.config")).Root;
         Assert.Equal("Integrated", (string)iis.Element("applicationPool").Attribute("managedPipelineMode"));
         Assert.Equal("127.0.0.1:8011:", (string)iis.Element("site").Descendants("binding").Single().Attribute("bindingInformation"));
-        Assert.Equal("false", (string)iis.Element("location").Descendants("httpLogging").Single().Attribute("enabled"));
+        Assert.Equal("true", (string)iis.Element("location").Descendants("httpLogging").Single().Attribute("dontLog"));
         Assert.Contains("netsh advfirewall firewall add rule name=8023 dir=in action=allow protocol=tcp localport=8011,8066,8022", File.ReadAllText(Path.Combine(host, "cmd.log")));
         Assert.Contains($"Start-Process '{bundle}/02_InverterEdge/InverterEdge_V4.1.0.exe'", File.ReadAllText(Path.Combine(host, "Tasks/CheckAndStartInverterEdge.xml")));
         Assert.Contains("-like '*AnalyzingMyDrive*'", File.ReadAllText(Path.Combine(host, "Tasks/CheckAndStartAnalyzingMyDrive.xml")));  // the program's own name

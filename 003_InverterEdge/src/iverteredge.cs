@@ -499,7 +499,7 @@ namespace InverterEdge部署
                     conn.Open();
                     // Doubling each backtick keeps Sheetname inside the quoted identifier, e.g.
                     // a`b becomes `a``b`.
-                    MySql.Data.MySqlClient.MySqlCommand myCmd = new MySql.Data.MySqlClient.MySqlCommand("CREATE TABLE `" + Sheetname.Replace("`", "``") + "` ;", conn);
+                    MySql.Data.MySqlClient.MySqlCommand myCmd = new MySql.Data.MySqlClient.MySqlCommand("CREATE TABLE `" + Sheetname.Replace("`", "``") + "` (id INT PRIMARY KEY AUTO_INCREMENT, name VARCHAR(255))", conn);
                     myCmd.ExecuteNonQuery();
                     conn.Close();
                 }
@@ -990,9 +990,6 @@ namespace InverterEdge部署
             /// <returns>快捷方式指向的目标路径，如果无法获取则返回 null</returns>
             private string GetAppPathFromQuick(string shortcutPath)
             {
-                // 构建桌面快捷方式的路径
-                string desktopShortcutPath = Path.Combine(desktopPath, "CMS.lnk");
-
                 // 创建 ShellLink 对象
                 IShellLink shellLink = (IShellLink)new ShellLink();
                 System.Runtime.InteropServices.ComTypes.IPersistFile persistFile = (System.Runtime.InteropServices.ComTypes.IPersistFile)shellLink;
@@ -1002,7 +999,7 @@ namespace InverterEdge部署
                 {
                     // A missing or unreadable link makes Load throw, and the method returns null,
                     // which matches no non-null target.
-                    persistFile.Load(desktopShortcutPath, 2); // STGM_READ
+                    persistFile.Load(shortcutPath, 2); // STGM_READ
                 }
                 catch (Exception)
                 {
@@ -1135,7 +1132,7 @@ namespace InverterEdge部署
                 try
                 {
                     conn.Open();
-                    MySql.Data.MySqlClient.MySqlCommand myCmd = new MySql.Data.MySqlClient.MySqlCommand("CREATE TABLE `" + Sheetname.Replace("`", "``") + "` ;", conn);
+                    MySql.Data.MySqlClient.MySqlCommand myCmd = new MySql.Data.MySqlClient.MySqlCommand("CREATE TABLE `" + Sheetname.Replace("`", "``") + "` (id INT PRIMARY KEY AUTO_INCREMENT, name VARCHAR(255))", conn);
                     myCmd.ExecuteNonQuery();
                     conn.Close();
                 }
@@ -1497,7 +1494,7 @@ namespace InverterEdge部署
                 string mySqlPassword = "YOUR_SQL_ROOT_PASSWORD"; // 管理员权限的 MySQL 用户密码
 
                 // 需要添加的新 MySQL 用户信息
-                string newDBName = "inverteredge";
+                string newDBName = "inverteredge_v" + inveredgeSQLVersion;
                 string newUsername = "YOUR_APP_USER"; // 新用户名
                 string newPassword = "YOUR_APP_PASSWORD"; // 新用户密码
 
@@ -1700,8 +1697,8 @@ namespace InverterEdge部署
                     // 检查日志配置节是否存在
                     if (loggingElement != null)
                     {
-                        // 将 enabled 设为 false 以关闭日志功能
-                        loggingElement["enabled"] = false;
+                        // 将 dontLog 设为 true 以关闭日志功能
+                        loggingElement["dontLog"] = true;
                         // Commits the httpLogging change for this site, so IIS stops writing
                         // request logs for it.
                         serverManager_close_log.CommitChanges();
