@@ -7,14 +7,15 @@ using OpcUaHelper;
 using Xunit;
 
 /// <summary>
-/// Two CMS vibration modules (asset rows cmsline/cmsmotor and cmsline2/cmspump, channels 1 and 3) served by the OPC UA
+/// Two CMS vibration modules (asset rows cmsline/cmsmotor and cmsline2/cmspump, channels 1 and 3; before them cmsline0/cmsfan
+/// on the first one's address with no channel named) served by the OPC UA
 /// stand-in, with the settings Main2 makes on Linux, the monthly tables it makes after the licence check and the workers
 /// Thread1 starts for them (threads that never end). Dispose takes the modules away, so the workers fall into their
 /// reconnect waits (5 min each) instead of writing on.
 /// </summary>
 public class CmsModule : IDisposable
 {
-    public const string Line = "cmsline", Url = "opc.tcp://127.0.0.1:4840", Line2 = "cmsline2", Url2 = "opc.tcp://127.0.0.12:4840";
+    public const string Line0 = "cmsline0", Line = "cmsline", Url = "opc.tcp://127.0.0.1:4840", Line2 = "cmsline2", Url2 = "opc.tcp://127.0.0.12:4840";
     public static readonly string M = DateTime.Now.ToString("yyyy_MM");
     public readonly CMSOPC.ThreadStructData[] Modules;
 
@@ -24,21 +25,21 @@ public class CmsModule : IDisposable
         (MySQL.SQLhost, MySQL.SQLpassword, CMSOPC.RealScantime, CMSOPC.ProScantime, CMSOPC.Auxtime) = ("datamysql", CMSOPC.SQLpassword, 1000, 1000, 1000 * 60 * 60 * 12);
         InverterEdgeV32.Program.logger ??= new MethodLibrary.Logger(CMSOPC.Logpath);
         InverterEdgeV32.Program.SQLname = CMSOPC.SQLnameInv;
-        Sql("DELETE FROM asset WHERE 产线名称 IN (@p0, @p1); DELETE FROM spetrigger WHERE 产线名称 IN (@p0, @p1); INSERT INTO asset (产线名称, 设备名称, 模块IP, 通道1名称, 通道3名称, 机械类型) VALUES (@p0, 'cmsmotor', '127.0.0.1', 'DE', 'NDE', 'M'), (@p1, 'cmspump', '127.0.0.12', 'DE', 'NDE', 'P')", Line, Line2);
+        Sql("DELETE FROM asset WHERE 产线名称 IN (@p0, @p1, @p2); DELETE FROM spetrigger WHERE 产线名称 IN (@p0, @p1); INSERT INTO asset (产线名称, 设备名称, 模块IP, 通道1名称, 通道3名称, 机械类型) VALUES (@p2, 'cmsfan', '127.0.0.1', '', '', 'F'), (@p0, 'cmsmotor', '127.0.0.1', 'DE', 'NDE', 'M'), (@p1, 'cmspump', '127.0.0.12', 'DE', 'NDE', 'P')", Line, Line2, Line0);
         foreach (string url in Urls()) OpcUaClient.AddServer(url);  // other tests' asset rows: modules with no nodes
         foreach (string url in new[] { Url, Url2 }) Serve(OpcUaClient.AddServer(url));
-        Modules = CMSOPC.Intialization().Where(m => m.DeviceName is Line or Line2).ToArray();
-        Assert.True(Modules.Length == 2 && Modules.All(m => m.opcUaClient.Connected));
+        Modules = CMSOPC.Intialization().Where(m => m.DeviceName is Line0 or Line or Line2).ToArray();
+        Assert.True(Modules.Length == 3 && Modules.All(m => m.opcUaClient.Connected));
         CMSOPC.CreatNewAllTableOneYear();
         foreach (var t in new[] { "realdata", "processdata", "message", "velocity_channel3", "acceleration_channel1", "envelope_channel3" })
-            Sql($"DELETE FROM {t}{M} WHERE 产线名称 IN (@p0, @p1)", Line, Line2);
+            Sql($"DELETE FROM {t}{M} WHERE 产线名称 IN (@p0, @p1, @p2)", Line, Line2, Line0);
         CMSOPC.Thread1(Modules);
     }
 
     static void Serve(System.Collections.Concurrent.ConcurrentDictionary<string, object> s)
     {
         s["ns=2;s=General.CurrentSpeed"] = 1480.5;
-        s["ns=2;s=General.Messages"] = new[] { "2026-12-01\t08:15:00\tA201\tDKW alarm" };
+        s["ns=2;s=General.Messages"] = new[] { "2026-12-01\t08:15:00\tA201\tDKW alarm", "2026-12-01\t08:10:00\tA200\tvRMS warning" };
         foreach (int c in new[] { 1, 3 })
         {
             string[] sig = { "DKW", "aRMS", "vRMS", "aPeak" }, st = { "Monitoring Status", "Alarm Level", "Warning Level", "Quality" }, spe = { "Acceleration", "Envelope", "Velocity" };
@@ -133,7 +134,7 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
         DataRow[] rows = CmsModule.Rows("processdata");
         Assert.NotEmpty(rows);
         DataRow r = rows[0];
-        Assert.Equal(("cmsmotor", "1480.5", "2026-12-01\t08:15:00\tA201\tDKW alarm", "M"), ((string)r["设备名称"], (string)r["转速"], (string)r["报警信息"], (string)r["机械类型"]));
+        Assert.Equal(("cmsmotor", "1480.5", "2026-12-01\t08:15:00\tA201\tDKW alarm///2026-12-01\t08:10:00\tA200\tvRMS warning", "M"), ((string)r["设备名称"], (string)r["转速"], (string)r["报警信息"], (string)r["机械类型"]));
         Assert.Equal(DateTime.Now.ToString("yyyy/MM/dd"), r["日期"]);
         // Channel3.vRMS.Quality = 323 lands in slot 3; slots 2 and 4 have no channel
         Assert.Equal(("100", "323", "-1", "-1"), ((string)r["DKW状态Channel1"], (string)r["vRMS质量Channel3"], (string)r["aRMS报警等级Channel2"], (string)r["vRMS质量Channel4"]));
@@ -153,7 +154,12 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
         DataRow r = real[0];
         Assert.Equal(("10.25", "32.25", "33.25", "-1.0", "M"), ((string)r["轴承指标Channel1"], (string)r["振动速度Channel3"], (string)r["加速度峰值Channel3"], (string)r["振动速度Channel2"], (string)r["机械类型"]));
         Assert.NotEmpty(CmsModule.Sql("SELECT Id FROM realdatatemp111 WHERE 产线名称=@p0", CmsModule.Line).Rows);  // the rolling copy
-        DataRow m = Assert.Single(CmsModule.Rows("message"));
+        // each active alarm once, also where there are several
+        CmsModule.Rows("message", 2);
+        Thread.Sleep(2500);
+        DataRow[] ms = CmsModule.Rows("message");
+        Assert.Equal(new[] { "A201", "A200" }, ms.Select(x => (string)x["信息代码"]));
+        DataRow m = ms[0];
         Assert.Equal(("2026/12/01", "08:15:00", "A201", "DKW alarm", "M"), ((string)m["信息日期"], (string)m["信息时间"], (string)m["信息代码"], (string)m["信息内容"], (string)m["机械类型"]));
     }
 
@@ -179,8 +185,8 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
         // Paint of each spectrum type and configured channel with number 0 and faulttimes 0
         var w = new CMSOPC.ThreadStruct();
         foreach (var (type, table) in new[] { (".Acceleration", "acceleration_channel"), (".Envelope", "envelope_channel"), (".Velocity", "velocity_channel") })
-            foreach (var ch in cms.Modules[0].ChannleNumber)
-                w.Paint(cms.Modules[0], type, table, Convert.ToInt16(ch), 0, 0);
+            foreach (var ch in cms.Modules[1].ChannleNumber)
+                w.Paint(cms.Modules[1], type, table, Convert.ToInt16(ch), 0, 0);
         Assert.Equal(new[] { "1", "0", "0.5" }, CmsModule.Rows("acceleration_channel1", 3, "功能号='0'").Select(x => (string)x["幅值"]));
         Assert.Equal(new[] { "3", "1", "0.5" }, CmsModule.Rows("envelope_channel3", 3, "功能号='0'").Select(x => (string)x["幅值"]));
         Assert.Equal(new[] { "3", "2", "0.5" }, CmsModule.Rows("velocity_channel3", 3, "功能号='0'").Select(x => (string)x["幅值"]));

@@ -144,13 +144,13 @@ namespace CMS
             Process[] processes = Process.GetProcesses();
             // For each running process, the list of processes whose name contains CMS is read
             // again, so the kills stop as soon as only one such process remains; with a single
-            // match nothing is killed.
+            // match nothing is killed. The current process is skipped.
             foreach (Process process in processes)
             {
                 //获取当前运行进程中名字包含 "CMS" 的进程列表
                 List<Process> processesList = (from p in Process.GetProcesses() where p.ProcessName.Contains("CMS") select p).ToList();
                 //判断进程列表的个数是否大于 1
-                if (processesList.Count > 1 && process.ProcessName.Contains("CMS"))
+                if (processesList.Count > 1 && process.ProcessName.Contains("CMS") && process.Id != Environment.ProcessId)
                 {
                     try
                     {
@@ -241,9 +241,10 @@ namespace CMS
                         }
                     }
 
-                    // Only the first module's flag decides whether the outer loop runs again; true
-                    // ends Main2 while the started threads keep the process alive.
-                    databaseok = DataToThread[0].Intiaok;
+                    // The outer loop runs again when no thread was started or the first module's
+                    // flag is false; otherwise Main2 ends while the started threads keep the
+                    // process alive.
+                    databaseok = intiaok && DataToThread[0].Intiaok;
                 }
                 else//未配置，延时等待配置之后开始扫描
                 {
@@ -968,11 +969,11 @@ namespace CMS
                                     // channels are used. With channels [1, 3], slot 1 takes values
                                     // 0–11, slot 2 gets twelve -1, slot 3 takes 12–23 and CMSCNT
                                     // clamps at 1, and slot 4 compares against 3 and gets -1. An
-                                    // empty channel list throws at index 0.
+                                    // empty channel list gives -1 in every slot.
                                     for (int q = 1; q < 5; q++)
                                     {
                                         // 比较转换确认模块与现有通道的关系
-                                        if (Convert.ToInt16(DataToThread[i].ChannleNumber[CMSCNT]) == q)
+                                        if (DataToThread[i].ChannleNumber.Count > 0 && Convert.ToInt16(DataToThread[i].ChannleNumber[CMSCNT]) == q)
                                         {
                                             for (int n = CMSCNT * 12; n < CMSCNT * 12 + 12; n++)
                                             {
@@ -1004,7 +1005,7 @@ namespace CMS
                                     for (int q = 1; q < 5; q++)
                                     {
                                         // 比较转换确认模块与现有通道的关系
-                                        if (Convert.ToInt16(DataToThread[i].ChannleNumber[k1]) == q)
+                                        if (DataToThread[i].ChannleNumber.Count > 0 && Convert.ToInt16(DataToThread[i].ChannleNumber[k1]) == q)
                                         {
                                             for (int n = k1 * 3; n < k1 * 3 + 3; n++)
                                             {
@@ -1176,17 +1177,18 @@ namespace CMS
                                                     string value = String.Join(",", (string[])Messages2.ToArray(typeof(string)));
 
                                                     sil.Add(value);
-                                                    //对比
-                                                    if (!(_sigName == Messages2[4].ToString() && _magFormula == Messages2[5].ToString()))
+                                                    //对比: only alarms not yet stored for this module
+                                                    if (!(_sigName == Messages2[4].ToString() && _magFormula == Messages2[5].ToString())
+                                                        && MySQL.SQLCount(SQLnameCMS, SQLMessage + DateYYYYMM, new[] { "产线名称", "设备名称", "信息日期", "信息时间" }, Messages2[0], Messages2[1], Messages2[4], Messages2[5]) == 0)
                                                     {
-                                                        TN = sil;
+                                                        TN.Add(value);
                                                     }
                                                     Messages2.Clear();
                                                 }
                                             }
                                             if (TN.Count > 0)
                                             {
-                                                MySQL.BatchSQL(SQLnameCMS, SQLMessage + DateYYYYMM, sil);
+                                                MySQL.BatchSQL(SQLnameCMS, SQLMessage + DateYYYYMM, TN);
                                             }
                                         }
                                     }
@@ -1223,7 +1225,7 @@ namespace CMS
                                     for (int q = 1; q < 5; q++)
                                     {
                                         // 比较转换确认模块与现有通道的关系
-                                        if (Convert.ToInt16(DataToThread[i].ChannleNumber[k1]) == q)
+                                        if (DataToThread[i].ChannleNumber.Count > 0 && Convert.ToInt16(DataToThread[i].ChannleNumber[k1]) == q)
                                         {
                                             // Realdata row: device, motor, date, time, four values
                                             // for each of slots 1 to 4 (-1.0 for slots with no

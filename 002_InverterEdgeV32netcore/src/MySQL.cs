@@ -255,6 +255,12 @@ namespace InverterEdgeV32netcore
             return Convert.ToInt32(Scalar(db, "SELECT COUNT(*) FROM " + Q(table)));
         }
 
+        /// <summary>columns依次等于values的行数</summary>
+        public static int SQLCount(string db, string table, string[] columns, params object[] values)
+        {
+            return Convert.ToInt32(Scalar(db, "SELECT COUNT(*) FROM " + Q(table) + " WHERE " + string.Join(" AND ", columns.Select((c, i) => Q(c) + "=@p" + i)), values));
+        }
+
         /// <summary>最后一行的field值，无行时为""</summary>
         public static string GetFieldNameOnly1(string db, string table, string field)
         {
