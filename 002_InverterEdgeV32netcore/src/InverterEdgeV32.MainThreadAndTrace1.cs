@@ -111,7 +111,16 @@ namespace InverterEdgeV32netcore
                         {
                             loopCount = 0;
                             //检查配置是否变化
-                            if (MySQL.ReadDataFromSQL(SQLname, SQLInverterConfig).Rows[0][15].ToString() == "1")
+                            string updateFlag = "";
+                            try
+                            {
+                                updateFlag = MySQL.ReadDataFromSQL(SQLname, SQLInverterConfig).Rows[0][15].ToString();
+                            }
+                            catch (Exception ex)
+                            {
+                                logger.WriteLog(ex.ToString() + "检查配置");
+                            }
+                            if (updateFlag == "1")
                             {
                                 // The flag is cleared before restarting, so the new process does
                                 // not see "1" and restart again at once.
