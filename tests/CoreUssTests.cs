@@ -103,6 +103,10 @@ public class CoreUssTests
         Assert.NotNull(S7Rig.WaitRow("realdata_cu" + month, "变频器名称 = 'usscu'"));
         // the drive is controlled (r0898 not 0): its state r0002 = 41 goes to the event table
         Assert.StartsWith(" Switching on inhibited", S7Rig.WaitRow("eventrecord" + month, "设备名称 = 'ussdev1'")[12]);
+        // a fault code with no active fault listed yet: the row is still written
+        Uss.D2[(2131, 0)] = "7860";
+        try { Assert.NotNull(S7Rig.WaitRow("realdata" + month, "设备名称 = 'ussdev2' AND 故障代码 = ''")); }
+        finally { Uss.D2[(2131, 0)] = "0"; }
     }
 
     [Fact]

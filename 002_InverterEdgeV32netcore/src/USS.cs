@@ -885,15 +885,14 @@ namespace InverterEdgeV32netcore
                 int n = 0;//数据库参数读取计数
                           //参数读写
                 int ParameterReadAndWrite = 0;
-                string[] modbariplist = new string[] { };
+                string[][] modbariplist = new string[usscs.Count()][];
                 MyClass[] mc = new MyClass[usscs.Count()];//上位机读写数据，1530周轮询
                 DataToSQLMonitor[] DataToSQLMonitorArray = new DataToSQLMonitor[usscs.Count()];
                 DataToSQLMonitor[] DataToSQLMonitorArrayFault = new DataToSQLMonitor[usscs.Count()];
                 for (int i = 0; i < usscs.Count(); i++)
                 {
-                    // Only the P500 values of the last device in the group are kept, and that one
-                    // list is used to scale every device in the thread.
-                    modbariplist = usscs[i].USSpro.ParameterP500(usscs[i].InverterType);//P500参数
+                    // Each device keeps its own P500 values, which scale its own readings.
+                    modbariplist[i] = usscs[i].USSpro.ParameterP500(usscs[i].InverterType);//P500参数
                     mc[i] = new MyClass();
                     DataToSQLMonitorArray[i] = new DataToSQLMonitor();
                     DataToSQLMonitorArrayFault[i] = new DataToSQLMonitor();
@@ -1121,11 +1120,9 @@ namespace InverterEdgeV32netcore
                                                     break;
                                                 }
                                             }
-                                            // Drops the trailing ":" separator. Only reached when
-                                            // dtreal[5] was non-zero, which assumes at least one
-                                            // entry was appended; if fr31[0] is "0" the string is
-                                            // empty and Substring throws.
-                                            dtreal3[5] = ((String)dtreal3[5]).Substring(0, ((String)dtreal3[5]).Length - 1);
+                                            // Drops the trailing ":" separator; if fr31[0] is "0"
+                                            // no entry was appended and the text stays empty.
+                                            dtreal3[5] = ((String)dtreal3[5]).TrimEnd(':');
                                         }
                                         if (dtreal[6].ToString() != "0")
                                         {
@@ -1161,9 +1158,9 @@ namespace InverterEdgeV32netcore
                                     // percentage taken from P500; for example 40 with a factor of
                                     // 150 becomes 40 * 150 / 100 = 60.00. The scaled value at
                                     // index 12 is then used for both pf ratios.
-                                    if(modbariplist[0].ToString() == "2")
+                                    if(modbariplist[i][0].ToString() == "2")
                                     {
-                                        dtreal[12] = ((Convert.ToSingle(dtreal[12])) * (Convert.ToSingle(modbariplist[1])) / 100.0f).ToString("0.00");
+                                        dtreal[12] = ((Convert.ToSingle(dtreal[12])) * (Convert.ToSingle(modbariplist[i][1])) / 100.0f).ToString("0.00");
                                     }
                                     // A zero divisor leaves the ratio at 0.00 instead of producing
                                     // infinity or NaN.
@@ -1182,17 +1179,17 @@ namespace InverterEdgeV32netcore
                                     dtreal.Add(datareal[23]);
                                     // This scaling runs after pf1 and pf2 are computed, so the
                                     // ratios use the already scaled index 12 but the unscaled
-                                    // divisors. Indices 19 and 20 here are the appended pf values,
-                                    // not datareal[19] and datareal[20].
-                                    if (modbariplist[0].ToString() == "2")
+                                    // divisors. Indices 19 and 20 here are datareal[15] and
+                                    // datareal[16]; the appended pf values sit at 23 and 24.
+                                    if (modbariplist[i][0].ToString() == "2")
                                     {
-                                        dtreal[9] = ((Convert.ToSingle(dtreal[9])) * (Convert.ToSingle(modbariplist[2])) / 100.0f).ToString("0.00");
-                                        dtreal[10] = ((Convert.ToSingle(dtreal[10])) * (Convert.ToSingle(modbariplist[1])) / 100.0f).ToString("0.00");
-                                        dtreal[11] = ((Convert.ToSingle(dtreal[11])) * (Convert.ToSingle(modbariplist[1])) / 100.0f).ToString("0.00");
-                                        dtreal[13] = ((Convert.ToSingle(dtreal[13])) * (Convert.ToSingle(modbariplist[2])) / 100.0f).ToString("0.00");
-                                        dtreal[14] = ((Convert.ToSingle(dtreal[14])) * (Convert.ToSingle(modbariplist[2])) / 100.0f).ToString("0.00");
-                                        dtreal[19] = ((Convert.ToSingle(dtreal[19])) * (Convert.ToSingle(modbariplist[1])) / 100.0f).ToString("0.00");
-                                        dtreal[20] = ((Convert.ToSingle(dtreal[20])) * (Convert.ToSingle(modbariplist[1])) / 100.0f).ToString("0.00");
+                                        dtreal[9] = ((Convert.ToSingle(dtreal[9])) * (Convert.ToSingle(modbariplist[i][2])) / 100.0f).ToString("0.00");
+                                        dtreal[10] = ((Convert.ToSingle(dtreal[10])) * (Convert.ToSingle(modbariplist[i][1])) / 100.0f).ToString("0.00");
+                                        dtreal[11] = ((Convert.ToSingle(dtreal[11])) * (Convert.ToSingle(modbariplist[i][1])) / 100.0f).ToString("0.00");
+                                        dtreal[13] = ((Convert.ToSingle(dtreal[13])) * (Convert.ToSingle(modbariplist[i][2])) / 100.0f).ToString("0.00");
+                                        dtreal[14] = ((Convert.ToSingle(dtreal[14])) * (Convert.ToSingle(modbariplist[i][2])) / 100.0f).ToString("0.00");
+                                        dtreal[19] = ((Convert.ToSingle(dtreal[19])) * (Convert.ToSingle(modbariplist[i][1])) / 100.0f).ToString("0.00");
+                                        dtreal[20] = ((Convert.ToSingle(dtreal[20])) * (Convert.ToSingle(modbariplist[i][1])) / 100.0f).ToString("0.00");
                                         datatoprotocols.DatatoMySQL = dtreal;
                                     }
                                     else
