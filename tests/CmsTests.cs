@@ -166,7 +166,8 @@ public class CmsTests(CmsModule cms) : IClassFixture<CmsModule>
     [Fact]
     public void Job5_TriggerRowsStoreTheirSpectraCountedAndAreDeleted()
     {
-        CmsModule.Sql("INSERT INTO spetrigger (产线名称, 设备名称, 触发类型, 通道号) VALUES (@p0, 'cmsmotor', 'vRMS故障', '3'), (@p0, 'cmsmotor', 'vRMS故障', '3'), (@p0, 'cmsmotor', 'vRMS故障', '3')", CmsModule.Line);
+        // Ids above 32767, as after long use
+        CmsModule.Sql("ALTER TABLE spetrigger AUTO_INCREMENT = 40000; INSERT INTO spetrigger (产线名称, 设备名称, 触发类型, 通道号) VALUES (@p0, 'cmsmotor', 'vRMS故障', '3'), (@p0, 'cmsmotor', 'vRMS故障', '3'), (@p0, 'cmsmotor', 'vRMS故障', '3')", CmsModule.Line);
         CmsModule.Rows("velocity_channel3", 9, "功能号='2'");
         Thread.Sleep(2500);  // a second worker would store them again
         DataRow[] r = CmsModule.Rows("velocity_channel3", 9, "功能号='2'");

@@ -43,7 +43,7 @@ static class Uss
         return true;
     }
 
-    static ConcurrentDictionary<(int No, int Index), string> Drive(int port)
+    public static ConcurrentDictionary<(int No, int Index), string> Drive(int port)
     {
         var d = PNUSS.AddDrive("127.0.0.1", port);
         foreach (var (no, ix, v) in new (int, int, string)[] {
@@ -93,6 +93,27 @@ public class CoreUssTests
         // then the new alarm, with its value
         Assert.Equal(new[] { "7860", "7960" }, f.Select(r => r[5]));
         Assert.Equal("44", f[1][6]);
+    }
+
+    [Fact]
+    public void AFailedFaultReadLeavesTheOtherDrivesRecorded()
+    {
+        // ussdev8 (a stored last fault) loses its link after start-up; ussdev7 after it is still recorded
+        foreach (var t in new[] { "inforecord", "faultrecord" })
+            Uss.Sql($"DELETE FROM {t} WHERE 设备名称 IN ('ussdev7', 'ussdev8')");
+        MySQL.WriteInverterDataToMysql(Core.SQLname, "inforecord", new System.Collections.ArrayList { "ussdev8", "ussinv8", "-", "7850", "500", "8", "0", "0", "0", "0", "0", "0", "0" });
+        var table = new DataTable();
+        for (int c = 0; c < 6; c++) table.Columns.Add();
+        foreach (var (dev, port) in new[] { ("ussdev8", 17108), ("ussdev7", 17107) })
+        {
+            Uss.Drive(port);
+            table.Rows.Add(dev, "G120", "127.0.0.1:" + port, "usscu", "", dev.Replace("dev", "inv"));
+        }
+        var devices = USS.Intialization(table);
+        PNUSS.RemoveDrive("127.0.0.1", 17108);
+        typeof(USS).GetMethod("FaultRecord", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, new object[] { devices });
+        Assert.Equal("7860", S7Rig.Row("inforecord", "设备名称 = 'ussdev7'")?[4]);
+        Assert.Equal(new[] { "7860", "7850", "7840" }, S7Rig.Rows("faultrecord", "设备名称 = 'ussdev7' ORDER BY Id").Select(r => r[5]));
     }
 
     [Fact]

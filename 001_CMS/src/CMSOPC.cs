@@ -1355,7 +1355,7 @@ namespace CMS
                                                 // capture.
                                                 if (okis == false)
                                                 {
-                                                    MySQL.DelSQLByID(SQLnameCMS, "spetrigger", "Id", Convert.ToInt16(dataTableFT.Rows[j][0]));
+                                                    MySQL.DelSQLByID(SQLnameCMS, "spetrigger", "Id", Convert.ToInt32(dataTableFT.Rows[j][0]));
                                                 }
 
                                             }

@@ -599,187 +599,195 @@ namespace InverterEdgeV32netcore
                 DataTable dslastfault = MySQL.ReadDataFromSQL(SQLname, SQLLastFaultSheetName);//从数据库读取配置表数据               
                 for (int inverternum = 0; inverternum < faultdata.Count(); inverternum++)
                 {
-                    //分发结构体
-                    DataToProtocolStruct datatoprotocols = new DataToProtocolStruct();
-                    DataToProtocolStruct datatoprotocolsfault = new DataToProtocolStruct();
-                    string[] lastfaultdata;//最近一次故障
-                    ArrayList insertdata = new ArrayList();//数据库
-                    ArrayList faultdt = new ArrayList();//存储故障记录
-                    bool lastplc = false;//最近一次故障由PLC复位是false
-                    bool lastnotchange = false;//最近30个故障历史没有更改
-                    string lastr2, lastaction, lastAlarm, lastAlarmtime;
-                    DataRow[] result = dslastfault.Select("设备名称 = '" + faultdata[inverternum].DeviceName?.Replace("'", "''") + "' and 变频器名称 = '" + faultdata[inverternum].InverterName?.Replace("'", "''") + "'");
-                    if (result.Count() != 0)
+                    try
                     {
-                        lastr2 = result.First().ItemArray[4].ToString();
-                        string lastr2name = result.First().ItemArray[6].ToString();
-                        lastaction = result.First().ItemArray[5].ToString();
-                        lastAlarm = result.First().ItemArray[7].ToString();
-                        string lastAlarmname = result.First().ItemArray[9].ToString();
-                        lastAlarmtime = result.First().ItemArray[8].ToString();
-                    }
-                    else
-                    {
-                        lastr2 = "1";
-                        lastaction = "0";
-                        lastAlarm = "1";
-                        lastAlarmtime = "0";
-                    }
-                    lastfaultdata = LastFaultByUSS(faultdata[inverternum]);
-                    //判断时否需要自动复位
-                    if (lastfaultdata[0] != "0" || lastfaultdata[7] != "0")
-                    {
-                        if (lastfaultdata[0] != null)
+                        //分发结构体
+                        DataToProtocolStruct datatoprotocols = new DataToProtocolStruct();
+                        DataToProtocolStruct datatoprotocolsfault = new DataToProtocolStruct();
+                        string[] lastfaultdata;//最近一次故障
+                        ArrayList insertdata = new ArrayList();//数据库
+                        ArrayList faultdt = new ArrayList();//存储故障记录
+                        bool lastplc = false;//最近一次故障由PLC复位是false
+                        bool lastnotchange = false;//最近30个故障历史没有更改
+                        string lastr2, lastaction, lastAlarm, lastAlarmtime;
+                        DataRow[] result = dslastfault.Select("设备名称 = '" + faultdata[inverternum].DeviceName?.Replace("'", "''") + "' and 变频器名称 = '" + faultdata[inverternum].InverterName?.Replace("'", "''") + "'");
+                        if (result.Count() != 0)
                         {
-                            insertdata.Add(faultdata[inverternum].DeviceName);
-                            insertdata.Add(faultdata[inverternum].InverterName);
-                            insertdata.Add($"{DateTime.Now.ToLocalTime():yyyy'/'MM'/'dd HH:mm:ss}");
-                            for (int i = 0; i < 8; i++)
+                            lastr2 = result.First().ItemArray[4].ToString();
+                            string lastr2name = result.First().ItemArray[6].ToString();
+                            lastaction = result.First().ItemArray[5].ToString();
+                            lastAlarm = result.First().ItemArray[7].ToString();
+                            string lastAlarmname = result.First().ItemArray[9].ToString();
+                            lastAlarmtime = result.First().ItemArray[8].ToString();
+                        }
+                        else
+                        {
+                            lastr2 = "1";
+                            lastaction = "0";
+                            lastAlarm = "1";
+                            lastAlarmtime = "0";
+                        }
+                        lastfaultdata = LastFaultByUSS(faultdata[inverternum]);
+                        //判断时否需要自动复位
+                        if (lastfaultdata[0] != "0" || lastfaultdata[7] != "0")
+                        {
+                            if (lastfaultdata[0] != null)
                             {
-                                insertdata.Add(lastfaultdata[i]);
-                            }
-                            insertdata.Add("0");
-                            insertdata.Add("0");
-                            if (result.Count() == 0)
-                            {
-                                datatoprotocols.SQLname = SQLname;
-                                datatoprotocols.SQLTableName = SQLLastFaultSheetName;
-                                datatoprotocols.DatatoMySQL = insertdata;
-                                datatoprotocols.Update = false;
-                                DataToProtocols(datatoprotocols);
-                                insertdata.Clear();
-                            }
-                            else
-                            {
-                                // A changed alarm (7) or alarm time (8) compared with the stored
-                                // row marks that the alarm history should also be replayed.
-                                if (result.First().ItemArray[7].ToString() != lastfaultdata[3].ToString() || result.First().ItemArray[8].ToString() != lastfaultdata[4].ToString())
+                                insertdata.Add(faultdata[inverternum].DeviceName);
+                                insertdata.Add(faultdata[inverternum].InverterName);
+                                insertdata.Add($"{DateTime.Now.ToLocalTime():yyyy'/'MM'/'dd HH:mm:ss}");
+                                for (int i = 0; i < 8; i++)
                                 {
-                                    lastplc = true;
+                                    insertdata.Add(lastfaultdata[i]);
                                 }
-                                if (result.First().ItemArray[4].ToString() != lastfaultdata[0].ToString() || result.First().ItemArray[5].ToString() != lastfaultdata[1].ToString() || result.First().ItemArray[7].ToString() != lastfaultdata[3].ToString() || result.First().ItemArray[8].ToString() != lastfaultdata[4].ToString())
+                                insertdata.Add("0");
+                                insertdata.Add("0");
+                                if (result.Count() == 0)
                                 {
                                     datatoprotocols.SQLname = SQLname;
                                     datatoprotocols.SQLTableName = SQLLastFaultSheetName;
                                     datatoprotocols.DatatoMySQL = insertdata;
-                                    datatoprotocols.Update = true;
-                                    datatoprotocols.InverterName = faultdata[inverternum].InverterName;
-                                    datatoprotocols.DeviceName = faultdata[inverternum].DeviceName;
+                                    datatoprotocols.Update = false;
                                     DataToProtocols(datatoprotocols);
                                     insertdata.Clear();
                                 }
                                 else
                                 {
-                                    lastnotchange = true;
+                                    // A changed alarm (7) or alarm time (8) compared with the stored
+                                    // row marks that the alarm history should also be replayed.
+                                    if (result.First().ItemArray[7].ToString() != lastfaultdata[3].ToString() || result.First().ItemArray[8].ToString() != lastfaultdata[4].ToString())
+                                    {
+                                        lastplc = true;
+                                    }
+                                    if (result.First().ItemArray[4].ToString() != lastfaultdata[0].ToString() || result.First().ItemArray[5].ToString() != lastfaultdata[1].ToString() || result.First().ItemArray[7].ToString() != lastfaultdata[3].ToString() || result.First().ItemArray[8].ToString() != lastfaultdata[4].ToString())
+                                    {
+                                        datatoprotocols.SQLname = SQLname;
+                                        datatoprotocols.SQLTableName = SQLLastFaultSheetName;
+                                        datatoprotocols.DatatoMySQL = insertdata;
+                                        datatoprotocols.Update = true;
+                                        datatoprotocols.InverterName = faultdata[inverternum].InverterName;
+                                        datatoprotocols.DeviceName = faultdata[inverternum].DeviceName;
+                                        DataToProtocols(datatoprotocols);
+                                        insertdata.Clear();
+                                    }
+                                    else
+                                    {
+                                        lastnotchange = true;
+                                    }
                                 }
+                                insertdata.Clear();
                             }
-                            insertdata.Clear();
+                            else
+                            {
+                                lastnotchange = true;
+                            }
                         }
                         else
                         {
                             lastnotchange = true;
                         }
-                    }
-                    else
-                    {
-                        lastnotchange = true;
-                    }
-                    if (!lastnotchange)
-                    {
-                        //最近一次故障为0
-                        string[] lastfaultdata2 = faultdata[inverternum].USSpro.LastFault(faultdata[inverternum].InverterType);//最近一次故障
-                        int newfaultindex = 64;
-                        for (int i = 0; i < 7; i++)
+                        if (!lastnotchange)
                         {
-                            // Finds where the stored last fault and its action code sit in the
-                            // drive's 7 slots; the read then covers the newer entries before it, 8
-                            // values each (i * 8; none when it is still case 0). With no match it reads all 64.
-                            if (lastfaultdata2[i] == lastr2 && lastaction == lastfaultdata2[i + 7])
+                            //最近一次故障为0
+                            string[] lastfaultdata2 = faultdata[inverternum].USSpro.LastFault(faultdata[inverternum].InverterType);//最近一次故障
+                            int newfaultindex = 64;
+                            for (int i = 0; i < 7; i++)
                             {
-                                newfaultindex = i * 8;
-                            }
-                        }
-                        string[] tempfault = faultdata[inverternum].USSpro.FaultToRecord(newfaultindex, faultdata[inverternum].InverterType);
-                        // Each fault takes 8 values: number, value, times at i+2 to i+5, then two
-                        // more fields. Entries whose number is "0" are skipped.
-                        for (int i = 0; i < tempfault.Length; i += 8)
-                        {
-                            if (tempfault[i] != "0")
-                            {
-                                ArrayList dtset = new ArrayList();
-                                dtset.Add(faultdata[inverternum].DeviceName);
-                                dtset.Add(faultdata[inverternum].InverterName);
-                                string temp5 = DateTime.Now.ToLocalTime().ToString("yyyy_MM_dd");
-                                temp5.Substring(0, 7);
-                                dtset.Add(temp5.Replace("_", "/"));
-                                DateTime rowTime = DateTime.Now.ToLocalTime();
-                                dtset.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
-
-                                dtset.Add(tempfault[i]);
-                                dtset.Add(tempfault[i + 1]);
-                                string[] cutimeday = faultdata[inverternum].USSpro.CUTime(faultdata[inverternum].InverterType);
-                                string[] temp5arry = FaultTimeUSS(faultdata[inverternum].InverterType, tempfault[i + 3], tempfault[i + 5], tempfault[i + 2], tempfault[i + 4], cutimeday, faultdata[inverternum].InverterType);
-                                dtset.Add(temp5arry[0]);
-                                dtset.Add(temp5arry[1]);
-                                dtset.Add(tempfault[i + 6]);
-                                dtset.Add(tempfault[i + 7]);
-                                dtset.Add(temp5arry[2]);
-                                dtset.Add("-");
-                                datatoprotocolsfault.DatatoMySQL = dtset;
-                                datatoprotocolsfault.SQLname = SQLname;
-                                datatoprotocolsfault.SQLTableName = SQLFaultSheetName;
-                                datatoprotocolsfault.Update = false;
-                                datatoprotocolsfault.DeviceName = faultdata[inverternum].DeviceName;
-                                datatoprotocolsfault.InverterName = faultdata[inverternum].InverterName;
-                                DataToProtocols(datatoprotocolsfault);
-                                dtset.Clear();
-                            }
-                        }
-                        //发过来lastplc的值
-                        if (lastplc)
-                        {
-                            int alarmrecord = Convert.ToInt16(lastfaultdata[7]);
-                            string[] temp22 = faultdata[inverternum].USSpro.LastAlarm(alarmrecord, faultdata[inverternum].InverterType);
-                            for (int n = 0; n < temp22.Length / 8; n++)
-                            {
-                                // Alarm arrays are laid out as columns of alarmrecord values each.
-                                // Replay stops at the first alarm matching the stored one, so only
-                                // newer alarms are inserted.
-                                if (temp22[n] == lastAlarm && temp22[alarmrecord * 2 + n] == lastAlarmtime)
+                                // Finds where the stored last fault and its action code sit in the
+                                // drive's 7 slots; the read then covers the newer entries before it, 8
+                                // values each (i * 8; none when it is still case 0). With no match it reads all 64.
+                                if (lastfaultdata2[i] == lastr2 && lastaction == lastfaultdata2[i + 7])
                                 {
-                                    break;
+                                    newfaultindex = i * 8;
                                 }
-                                else
+                            }
+                            string[] tempfault = faultdata[inverternum].USSpro.FaultToRecord(newfaultindex, faultdata[inverternum].InverterType);
+                            // Each fault takes 8 values: number, value, times at i+2 to i+5, then two
+                            // more fields. Entries whose number is "0" are skipped.
+                            for (int i = 0; i < tempfault.Length; i += 8)
+                            {
+                                if (tempfault[i] != "0")
                                 {
-                                    ArrayList dtreal2 = new ArrayList();
-                                    dtreal2.Add(faultdata[inverternum].DeviceName);
-                                    dtreal2.Add(faultdata[inverternum].InverterName);
+                                    ArrayList dtset = new ArrayList();
+                                    dtset.Add(faultdata[inverternum].DeviceName);
+                                    dtset.Add(faultdata[inverternum].InverterName);
                                     string temp5 = DateTime.Now.ToLocalTime().ToString("yyyy_MM_dd");
                                     temp5.Substring(0, 7);
-                                    dtreal2.Add(temp5.Replace("_", "/"));
+                                    dtset.Add(temp5.Replace("_", "/"));
                                     DateTime rowTime = DateTime.Now.ToLocalTime();
-                                    dtreal2.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
-                                    dtreal2.Add(temp22[n]);
-                                    dtreal2.Add(temp22[alarmrecord + n]);
-                                    string[] cutimeday2 = faultdata[inverternum].USSpro.CUTime(faultdata[inverternum].InverterType);
-                                    string[] ff = FaultTimeUSS(faultdata[inverternum].InverterType, temp22[alarmrecord * 3 + n], temp22[alarmrecord * 5 + n], temp22[alarmrecord * 2 + n], temp22[alarmrecord * 4 + n], cutimeday2, faultdata[inverternum].InverterType);
-                                    dtreal2.Add(ff[0]);
-                                    dtreal2.Add(ff[1]);
-                                    dtreal2.Add(temp22[alarmrecord * 6 + n]);
-                                    dtreal2.Add(temp22[alarmrecord * 7 + n]);
-                                    dtreal2.Add(ff[2]);
-                                    dtreal2.Add("-");
-                                    datatoprotocolsfault.DatatoMySQL = dtreal2;
+                                    dtset.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
+
+                                    dtset.Add(tempfault[i]);
+                                    dtset.Add(tempfault[i + 1]);
+                                    string[] cutimeday = faultdata[inverternum].USSpro.CUTime(faultdata[inverternum].InverterType);
+                                    string[] temp5arry = FaultTimeUSS(faultdata[inverternum].InverterType, tempfault[i + 3], tempfault[i + 5], tempfault[i + 2], tempfault[i + 4], cutimeday, faultdata[inverternum].InverterType);
+                                    dtset.Add(temp5arry[0]);
+                                    dtset.Add(temp5arry[1]);
+                                    dtset.Add(tempfault[i + 6]);
+                                    dtset.Add(tempfault[i + 7]);
+                                    dtset.Add(temp5arry[2]);
+                                    dtset.Add("-");
+                                    datatoprotocolsfault.DatatoMySQL = dtset;
                                     datatoprotocolsfault.SQLname = SQLname;
                                     datatoprotocolsfault.SQLTableName = SQLFaultSheetName;
                                     datatoprotocolsfault.Update = false;
                                     datatoprotocolsfault.DeviceName = faultdata[inverternum].DeviceName;
                                     datatoprotocolsfault.InverterName = faultdata[inverternum].InverterName;
                                     DataToProtocols(datatoprotocolsfault);
-                                    dtreal2.Clear();
+                                    dtset.Clear();
+                                }
+                            }
+                            //发过来lastplc的值
+                            if (lastplc)
+                            {
+                                int alarmrecord = Convert.ToInt16(lastfaultdata[7]);
+                                string[] temp22 = faultdata[inverternum].USSpro.LastAlarm(alarmrecord, faultdata[inverternum].InverterType);
+                                for (int n = 0; n < temp22.Length / 8; n++)
+                                {
+                                    // Alarm arrays are laid out as columns of alarmrecord values each.
+                                    // Replay stops at the first alarm matching the stored one, so only
+                                    // newer alarms are inserted.
+                                    if (temp22[n] == lastAlarm && temp22[alarmrecord * 2 + n] == lastAlarmtime)
+                                    {
+                                        break;
+                                    }
+                                    else
+                                    {
+                                        ArrayList dtreal2 = new ArrayList();
+                                        dtreal2.Add(faultdata[inverternum].DeviceName);
+                                        dtreal2.Add(faultdata[inverternum].InverterName);
+                                        string temp5 = DateTime.Now.ToLocalTime().ToString("yyyy_MM_dd");
+                                        temp5.Substring(0, 7);
+                                        dtreal2.Add(temp5.Replace("_", "/"));
+                                        DateTime rowTime = DateTime.Now.ToLocalTime();
+                                        dtreal2.Add($"{rowTime:HH:mm:ss}" + " " + rowTime.Millisecond + "ms");
+                                        dtreal2.Add(temp22[n]);
+                                        dtreal2.Add(temp22[alarmrecord + n]);
+                                        string[] cutimeday2 = faultdata[inverternum].USSpro.CUTime(faultdata[inverternum].InverterType);
+                                        string[] ff = FaultTimeUSS(faultdata[inverternum].InverterType, temp22[alarmrecord * 3 + n], temp22[alarmrecord * 5 + n], temp22[alarmrecord * 2 + n], temp22[alarmrecord * 4 + n], cutimeday2, faultdata[inverternum].InverterType);
+                                        dtreal2.Add(ff[0]);
+                                        dtreal2.Add(ff[1]);
+                                        dtreal2.Add(temp22[alarmrecord * 6 + n]);
+                                        dtreal2.Add(temp22[alarmrecord * 7 + n]);
+                                        dtreal2.Add(ff[2]);
+                                        dtreal2.Add("-");
+                                        datatoprotocolsfault.DatatoMySQL = dtreal2;
+                                        datatoprotocolsfault.SQLname = SQLname;
+                                        datatoprotocolsfault.SQLTableName = SQLFaultSheetName;
+                                        datatoprotocolsfault.Update = false;
+                                        datatoprotocolsfault.DeviceName = faultdata[inverternum].DeviceName;
+                                        datatoprotocolsfault.InverterName = faultdata[inverternum].InverterName;
+                                        DataToProtocols(datatoprotocolsfault);
+                                        dtreal2.Clear();
+                                    }
                                 }
                             }
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        // A device whose read fails is logged and skipped; the others are still recorded.
+                        logger.WriteLog("记录故障数据出错" + ex?.ToString());
                     }
                 }
             }
